@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class EventCapture : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+
+    void SendEvent()
+    {
+        Debug.Log("AttackEvent");
+    }
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[DisallowMultipleComponent]
+public class AbyssManager : MonoBehaviour
+{
+    void Awake()
+    {
+        Destroy(this);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ShipSpoun : MonoBehaviour
+{
+	public string ShipID;
+	public bool Allay, AlreadySpouned;
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public abstract class SailsController : MonoBehaviour {
+    public abstract void SetSails(float value);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class H_locaHolder : MonoBehaviour
+{
+    public  string LocaLink;
+}

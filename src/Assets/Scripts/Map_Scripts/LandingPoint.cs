@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LandingPoint : MonoBehaviour
+{
+
+    public Transform ShipPoint;
+}

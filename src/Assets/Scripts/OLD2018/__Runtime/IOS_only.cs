@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class IOS_only : MonoBehaviour
+{
+
+    void Awake()
+    {
+        Destroy(gameObject);
+
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SkyBoxAlign : MonoBehaviour {
+
+	void LateUpdate () {
+        if (H_camera.CurCamera == null)
+            return;
+        transform.position = H_camera.CurCamera.transform.position - Vector3.up * 0.07f;
+	}
+}

@@ -1,0 +1,49 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(Text))]
+public class H_UI_popup_text : RectTransformMonoBehaviour
+{
+    private Text textControl;
+
+    private const float DefaultDuration = 2.0f; // In seconds
+    private const float DefaultSpeed = 100f; // Pixels per second
+
+    protected override void Awake()
+    {
+        base.Awake();
+
+        textControl = GetComponent<Text>();
+    }
+
+    public void Show(string text, Color textColor, Transform parent, Vector3 localPosition)
+    {
+        StartCoroutine(MovingCoroutine(text, textColor, DefaultDuration, DefaultSpeed, parent, localPosition));
+    }
+
+    private IEnumerator MovingCoroutine(string text, Color textColor, float duration, float speed, Transform parent, Vector3 localPosition)
+    {
+        // Initial
+        RectTransform.SetParent(parent, false);
+        RectTransform.localPosition = localPosition;
+
+        textControl.text = text;
+        textControl.color = textColor;
+
+        var time = 0.0f;
+        while (time < duration)
+        {
+            var position = RectTransform.anchoredPosition;
+            position.y += speed * Time.deltaTime;
+            RectTransform.anchoredPosition = position;
+
+            textControl.color = new Color(textColor.r, textColor.g, textColor.b, Mathf.Lerp(textColor.a, 0, time / duration));
+
+            time += Time.deltaTime;
+            yield return null;
+        }
+
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MOBILE_Only : MonoBehaviour
+{
+    void Awake() 
+    {
+        Destroy(gameObject);  
+    }
+}

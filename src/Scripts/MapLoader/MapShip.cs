@@ -1,0 +1,70 @@
+using UnityEngine;
+
+public class MapShip : MonoBehaviour
+{
+    public int UniquieID;
+    public int WasFraction;
+    public int Fraction;
+    public bool OwnerOnMap;
+    public TextMesh PlayerName;
+
+    public Vector3 OSM_PrevMustBeHere;
+    public float OSM_PrevMustBeRotation;
+    public Vector3 OSM_MustBeHere;
+    public float OSM_MustBeRotation;
+    public float OSM_SyncTime;
+
+    void Start()
+    {
+
+    }
+
+    void OnDestroy()
+    {
+        Ship.RecalcMapShipList();
+    }
+
+    void Update()
+    {
+        if (WasFraction != Fraction)
+        {
+            WasFraction = Fraction;
+            if (Fraction < 100)
+            {
+                gameObject.GetComponent<SpriteRenderer>().color =
+                    (Color)(new Color32(0, 86, 255, 255));
+            }
+            else
+            {
+                gameObject.GetComponent<SpriteRenderer>().color =
+                    (Color)(new Color32(255, 58, 0, 255));
+            }
+        }
+
+        if (OSM_SyncTime >= 0)
+        {
+            if (OSM_PrevMustBeRotation != OSM_MustBeRotation)
+            {
+                float angle = Mathf.LerpAngle(OSM_PrevMustBeRotation, OSM_MustBeRotation, 1f - OSM_SyncTime * 2f);
+                transform.localRotation = Quaternion.Euler(0f, 0f, angle);
+            }
+
+            if (OSM_MustBeHere != OSM_PrevMustBeHere)
+            {
+                if ((OSM_PrevMustBeHere - OSM_MustBeHere).magnitude > (0.35f * 2f))
+                {
+                    OSM_PrevMustBeHere = OSM_MustBeHere;
+                }
+
+                Vector3 _coo = OSM_PrevMustBeHere + (OSM_MustBeHere - OSM_PrevMustBeHere) * (1f - OSM_SyncTime * 2f);
+                transform.position = _coo;
+            }
+        }
+
+        H_math.Fade(ref OSM_SyncTime, -3f, 0.5f, false);
+        if (OSM_SyncTime <= (-3f + 0.2f))
+        {
+            Destroy(gameObject);
+        }
+    }
+}

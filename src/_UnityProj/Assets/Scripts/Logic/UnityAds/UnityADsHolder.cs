@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UnityADsHolder : MonoBehaviour
+{
+    public static UnityADsHolder singleton;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MRGSHolder : MonoBehaviour
+{
+	public void Awake()
+	{
+		Destroy(this);
+	}
+}

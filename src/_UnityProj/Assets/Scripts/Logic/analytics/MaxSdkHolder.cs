@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MaxSdkHolder : MonoBehaviour
+{
+
+	public void Awake()
+	{
+		Destroy(this);
+    }
+}

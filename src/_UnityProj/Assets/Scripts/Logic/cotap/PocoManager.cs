@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PocoManager : MonoBehaviour
+{
+    void Awake () => Destroy (this);
+}
