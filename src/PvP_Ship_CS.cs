@@ -5,11 +5,6 @@ using System.Linq.Expressions;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Assets.Scripts.UI._1x1;
-using DarkTonic.MasterAudio;
-using Holoville.HOTween;
-using Invector.EventSystems;
-using Rewired;
 
 public partial class Ship : MonoBehaviour
 {

@@ -115,7 +115,7 @@ ConfigPanel.Singleton.CountAvailableQwests();
 }
 else
 {
-H_Message.ShowMessage("No such qwest in events list:\n" + questId, "ok", null, null);
+H_Message.ShowMessage("No such qwest in events list:\n" + questId, "ok", (System.Action)null, null);
 }
 }
 
@@ -139,7 +139,7 @@ Services_Repair.singletone.ProgerssbarChanging();
 int missingAmmo = 200 - (profile.GetTowarCountUNIVERSAL(TowarListLoad.Free_ammo_pirates._SysIndex) + profile.GetTowarCountUNIVERSAL(TowarListLoad.Free_ammo_pirates._SysIndex, Events.Town_Event.SaveIndex));
 if (missingAmmo != 0)
 {
-H_Notify.AddNotify(ConfigPanel.GetIconTovar(TowarListLoad.Free_ammo_pirates), 5f, isSinglePirateAddNotify: false, "+" + missingAmmo + " ");
+H_Notify.AddNotify(ConfigPanel.GetIconTovar(TowarListLoad.Free_ammo_pirates), 5f, false, "+" + missingAmmo + " ");
 profile.AddTovarUNIVERSAL(TowarListLoad.Free_ammo_pirates._SysIndex, missingAmmo);
 }
 InGameEventManager.SendEvent(InGameEvents.OnFracPiratePerkClicked);
@@ -322,7 +322,7 @@ break;
 if (artefact != null)
 {
 profile.AddTovarUNIVERSAL(artefact._SysIndex, 1);
-H_Notify.AddNotify(artefact.spriteIcon, 7f, isSinglePirateAddNotify: false, "+1");
+H_Notify.AddNotify(artefact.spriteIcon, 7f, false, "+1");
 }
 }
 else
@@ -390,7 +390,7 @@ H_Message.ShowMessage("no_slabak");
 }
 else
 {
-H_Notify.AddNotify(Team_managment_new.singletone.team_case[2].sprite, 3f, isSinglePirateAddNotify: false, "+" + upgraded);
+H_Notify.AddNotify(Team_managment_new.singletone.team_case[2].sprite, 3f, false, "+" + upgraded);
 Team_managment_new.singletone.Refresh();
 }
 return;
@@ -433,7 +433,7 @@ if (func == 6)
 int missingAmmo = 30 - (profile.GetTowarCountUNIVERSAL(TowarListLoad.Free_ammo_dominion._SysIndex) + profile.GetTowarCountUNIVERSAL(TowarListLoad.Free_ammo_dominion._SysIndex, Events.Town_Event.SaveIndex));
 if (missingAmmo > 0)
 {
-H_Notify.AddNotify(ConfigPanel.GetIconTovar(TowarListLoad.Free_ammo_dominion), 5f, isSinglePirateAddNotify: false, "+" + missingAmmo + " ");
+H_Notify.AddNotify(ConfigPanel.GetIconTovar(TowarListLoad.Free_ammo_dominion), 5f, false, "+" + missingAmmo + " ");
 profile.AddTovarUNIVERSAL(TowarListLoad.Free_ammo_dominion._SysIndex, missingAmmo);
 }
 return;
@@ -623,7 +623,7 @@ if (healed != null)
 healedGroups++;
 profile.AddTovarUNIVERSAL(healed._SysIndex, woundedCount);
 profile.DecTowarUNIVERSAL(woundedIndex, woundedCount);
-H_Notify.AddNotify(healed.spriteIcon, 3.7f, isSinglePirateAddNotify: false, "+" + woundedCount);
+H_Notify.AddNotify(healed.spriteIcon, 3.7f, false, "+" + woundedCount);
 }
 }
 if (healedGroups != 0)

@@ -343,7 +343,7 @@ public class T_Core : MonoBehaviour
 
     public void InitShipAsPlayer(
         int CaseView, int _UniqueID,  int Flag, int Frac,      float SpounX, 
-        float SpounY,  float  Angle,  bool  isMy,  bool  isAI, float TargetSpped,    bool  isqwest,
+        float SpounY,  float  Angle,  bool  isMy,  bool  isAI = false, float TargetSpped = 0f, bool  isqwest = false,
         Loot Loot_Index = null)
     {
         float SurrenderValue = UnityEngine.Random.Range(0f, 0.4f);

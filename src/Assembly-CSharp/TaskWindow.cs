@@ -1,4 +1,3 @@
-using Rewired.UI.ControlMapper;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -145,7 +144,7 @@ public class TaskWindow : MonoBehaviour
         return formattedString;
     }
 
-    public void SetCurrentTask(string task, params string[] args)
+    public void SetCurrentTask(string task = null, params string[] args)
     {
         last_task_string = task;
         last_task_args = args;

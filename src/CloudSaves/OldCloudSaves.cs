@@ -48,7 +48,7 @@ public static class OldCloudSaves
 			}
 			if (T_Core.MyShip == null)
 			{
-				T_Core.MySelf.InitShipAsPlayer(0, -UnityEngine.Random.Range(1, 49999999), ConfigPanel.FlagIndex, ConfigPanel.FracIndex);
+				T_Core.MySelf.InitShipAsPlayer(0, -UnityEngine.Random.Range(1, 49999999), ConfigPanel.FlagIndex, ConfigPanel.FracIndex, 0f, 0f, 180f, true);
 			}
 			Debug.Log((object)"!!Tempest cloud data map");
 			try

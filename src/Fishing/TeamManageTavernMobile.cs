@@ -40,7 +40,7 @@ public class TeamManageTavernMobile : BaseMonoBehaviour
 		if ((crewman.State == CrewmanShipMobile.States.InTavern || crewman.State == CrewmanShipMobile.States.Hirable)
 			&& ConfigPanel.__TeamMAX - cfg_tm.TotalCount <= 0)
 		{
-			H_Message.ShowMessage("full_team", "ok", null);
+			H_Message.ShowMessage("full_team", "ok", (System.Action)null);
 			return;
 		}
 		switch (crewman.State)

@@ -78,7 +78,7 @@ public class CustomizeEquipSlotMobile : RectTransformMonoBehaviour, IDropHandler
                 type == AWE_global.SlotType.decor_water ||
                 type == AWE_global.SlotType.Flag)
             {
-                H_Message.ShowMessage("grim_reaper_lock_decor", "OK", null, null);
+                H_Message.ShowMessage("grim_reaper_lock_decor", "OK", (System.Action)null, null);
                 return;
             }
         }

@@ -1,5 +1,3 @@
-using OblaVan.Scripts.Core.Game.api.models;
-using Core.FileSystem.Converter;
 using UnityEngine;
 using UnityEngine.UI;
 

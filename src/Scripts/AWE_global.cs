@@ -31,6 +31,16 @@ public class AWE_global : MonoBehaviour
 		XP_poin,
 		ALL,
 		ALL_decor,
-		Fraction
+		Fraction,
+		Weapons,
+		Hull,
+		Amulet,
+		BandanaOrHat,
+		Consumable,
+		Decor,
+		Equip,
+		Trum,
+		InterfaceUI,
+		FlesourceCollectRate
 	}
 }

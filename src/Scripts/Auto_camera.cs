@@ -23,7 +23,7 @@ public class Auto_camera : MonoBehaviour
 
 	public static Vector3 MidPointSmooth;
 
-	public static void SetRakurs(Camera setIt, float OnTime, Transform TargOn)
+	public static void SetRakurs(Camera setIt, float OnTime, Transform TargOn = null)
 	{
 		if (!Explore.AbordageMode && !Explore.ExploreMode)
 		{
@@ -34,7 +34,7 @@ public class Auto_camera : MonoBehaviour
 			if (!NewControlling.zoom)
 			{
 				H_camera.ChangeCamera(setIt);
-				H_camera.CurCamera.SmoothPowerRotMin0 = 5f;
+				H_camera.CurCamera.SmoothPowerRotMin0 = 5;
 				H_camera.CurCamera.Rot_As_Fallow_object = TargOn;
 				Rakurs = true;
 				NewControlling.cinematic = OnTime;

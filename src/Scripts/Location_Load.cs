@@ -45,7 +45,7 @@ public class Location_Load : SingletonMonoBehaviour<Location_Load>
         return prefab;
     }
 
-    public GameObject LOAD(string filename, Vector3 CoordOnMap, float LocRotation, bool SETPLAYERSPOUN, bool INIT_AS_QUEST = false)
+    public GameObject LOAD(string filename, Vector3 CoordOnMap, float LocRotation, bool SETPLAYERSPOUN = false, bool INIT_AS_QUEST = false)
     {
         GameObject Loca = null; // Инстанс локации
 

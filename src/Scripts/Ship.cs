@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using Holoville.HOTween;
-using Holoville.HOTween.Plugins;
-using Holoville.HOTween.Core;
 
 public partial class Ship : MonoBehaviour {
 
@@ -251,12 +248,12 @@ public partial class Ship : MonoBehaviour {
 			this.ShootPrecission_z = this.ParamsLink.Base_Precission;
 		}
 
-		this.positionAround += 0.4f;
-		if (this.positionAround > H_math.PI2)
+		positionAround += 0.4f;
+		if (positionAround > H_math.PI2)
 		{
-			this.positionAround -= H_math.PI2;
+			positionAround -= H_math.PI2;
 		}
-		this.mypositionAround = this.positionAround;
+		this.mypositionAround = positionAround;
 
 		if (this.IsTower)
 		{
@@ -625,7 +622,7 @@ public partial class Ship : MonoBehaviour {
 			{
 				magnitude = 0.25f;
 			}
-			if (!this.isDisabledShipRam && magnitude > 0.18f)
+			if (!isDisabledShipRam && magnitude > 0.18f)
 			{
 				T_Core.MySelf.PutCollision(collision.contacts[0].point);
 
@@ -810,11 +807,11 @@ public partial class Ship : MonoBehaviour {
 
     private void FixedUpdate()
     {
-        if (this.isEnableFixedUpdate) MyUpdate();
+        if (isEnableFixedUpdate) MyUpdate();
     }
 
     private void Update()
     {
-        if (!this.isEnableFixedUpdate) MyUpdate();
+        if (!isEnableFixedUpdate) MyUpdate();
     }
 }

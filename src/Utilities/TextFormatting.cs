@@ -1,9 +1,9 @@
 using System.Text;
 using System.Text.RegularExpressions;
 
-public class TextFormatting
+public static class TextFormatting
 {
-    public static string FormatGameText(string localizationText)
+    public static string FormatGameText(this string localizationText)
     {
         var result = new StringBuilder(Regex.Replace(localizationText, "(?<!<color(_mobile)?=)\\#", "\n"));
         var matches = Regex.Matches(result.ToString(), @"<color_mobile=#\w+>(?<Text>.+)</color>");

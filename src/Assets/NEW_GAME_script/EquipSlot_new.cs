@@ -1,5 +1,4 @@
 using System;
-using ExtraLinqFunctions;
 using UnityEngine;
 using UnityEngine.UI;
 

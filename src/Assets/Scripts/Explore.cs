@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using GalaxyWarships.Scripts.Client.Configs;
-using GalaxyWarships.Scripts.UI;
-using RSG;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -563,7 +560,7 @@ public class Explore : MonoBehaviour
 		this.ImStandWalkRun = 0;
 		Explore.MinShootTimer = 0f;
 		this.AIM_breaked = true;
-		this.IK_hand.WeightIK = 0f;
+		IK_hand.WeightIK = 0f;
 		this.AIM = false;
 		Explore.MicroReload = 0f;
 		if (Auto_camera.FirstPerson && ChangeCamera)
@@ -689,7 +686,7 @@ public class Explore : MonoBehaviour
 		this.ImStandWalkRun = 0;
 		Explore.MinShootTimer = 0f;
 		this.AIM_breaked = true;
-		this.IK_hand.WeightIK = 0f;
+		IK_hand.WeightIK = 0f;
 		this.AIM = false;
 		Explore.MicroReload = 0f;
 		if (!NewGlobalMap.MapShowed&&Auto_camera.FirstPerson)
@@ -3007,7 +3004,7 @@ public class Explore : MonoBehaviour
 			this.showRapire = 1f;
 			Explore.MinShootTimer = 0f;
 			this.AIM_breaked = true;
-			this.IK_hand.WeightIK = 0f;
+			IK_hand.WeightIK = 0f;
 			Explore.showAimWeight = 0f;
 			this.AIM = false;
 			Explore.MicroReload = 0f;
@@ -3642,7 +3639,7 @@ public class Explore : MonoBehaviour
 				{
 					Explore.MinShootTimer = 0f;
 					this.AIM_breaked = true;
-					this.IK_hand.WeightIK = 0f;
+					IK_hand.WeightIK = 0f;
 					Explore.showAimWeight = 0f;
 					Explore.showRapireWeight = 0f;
 					this.AIM = false;

@@ -513,7 +513,7 @@ public class H_Settings : MonoBehaviour {
             else {
                 KeyCode key = FetchKey();
                 if (key != 0) {
-                    SavesManager.Instance.Settings.keys[listenKey] = (int)key;
+                    SavesManager.Instance.Settings.keys[listenKey] = key;
                     KeyTitle[listenKey].text = key.ToString();
                     listenKey = -1;
                     enabled = false;
@@ -523,7 +523,7 @@ public class H_Settings : MonoBehaviour {
     }
 
     public void ShowControlls() {
-        int[] cont = SavesManager.Instance.Settings.keys;
+        KeyCode[] cont = SavesManager.Instance.Settings.keys;
 
         for (int i = 0; i < cont.Length; i++) {
             KeyTitle[i].text = ((KeyCode)cont[i]).ToString();

@@ -2,7 +2,7 @@ using SimpleFogOfWar;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static Config;
+using static ConfigPanel;
 
 public class Journal : MonoBehaviour
 {

@@ -1,4 +1,4 @@
-using AWE_global;
+using static AWE_global;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -626,7 +626,7 @@ public class SaveLoadUtils
         bool.Parse(streamReader.ReadLine());
         for (int i = 0; i < 40; i++)
         {
-            settings.keys[i] = int.Parse(streamReader.ReadLine());
+            settings.keys[i] = (KeyCode)int.Parse(streamReader.ReadLine());
         }
         settings.TV3DRender = bool.Parse(streamReader.ReadLine());
         settings.eyeDistance = float.Parse(streamReader.ReadLine().Replace(H_Core.rep_it, H_Core.rep_on));
@@ -793,7 +793,7 @@ public class SaveLoadUtils
             {
                 if (saveIndex < QuestinableData.Count)
                 {
-                    settings.keys[j] = int.Parse(GetDataFromStringArr(QuestinableData));
+                    settings.keys[j] = (KeyCode)int.Parse(GetDataFromStringArr(QuestinableData));
                 }
             }
         }

@@ -459,7 +459,7 @@ public class TownDetector : MonoBehaviour
 					}
 					else
 					{
-						H_Message.ShowMessage("Morale_nomoney", "ok", null);
+						H_Message.ShowMessage("Morale_nomoney", "ok", (System.Action)null);
 						LoseTeam();
 					}
 				});

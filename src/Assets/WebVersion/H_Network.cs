@@ -1262,7 +1262,7 @@ public class H_Network : MonoBehaviour
 		}
 
 		if (MeUseIT != null) {
-			MeUseIT.RunArtefact(slotUse, power, ITargetIT, LotTargetIT, FlameTarg);
+			MeUseIT.RunArtefact(slotUse, power, ITargetIT, LotTargetIT, FlameTarg, false, false);
 		}
 	}
 
@@ -1561,7 +1561,7 @@ public class H_Network : MonoBehaviour
 
                 if (s == null)
                 {
-                    T_Core.MySelf.InitShipAsPlayer(LinkParam, UniqueID, FracIndex, -1, coord.x - NewGlobalMap.OFFSET.x, coord.z - NewGlobalMap.OFFSET.z, rot);
+                    T_Core.MySelf.InitShipAsPlayer(LinkParam, UniqueID, FracIndex, -1, coord.x - NewGlobalMap.OFFSET.x, coord.z - NewGlobalMap.OFFSET.z, rot, false, false);
                 }
                 else
                 {
@@ -1616,7 +1616,7 @@ public class H_Network : MonoBehaviour
     //Event message
     public void TournInfoMsg()
     {
-        H_Message.ShowMessage("Tournament_Info", "Close", null, null);
+        H_Message.ShowMessage("Tournament_Info", "Close", (System.Action)null, null);
     }
 
     public void ToggleTournament()

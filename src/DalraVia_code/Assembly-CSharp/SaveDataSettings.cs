@@ -70,7 +70,7 @@ public class SaveDataSettings : SaveDataBase
 	[Range(-1300f, -150f)]
 	public int UISize = -150;
 
-	public int[] keys;
+	public KeyCode[] keys;
 
 	public int[] gamepadMap;
 
@@ -156,7 +156,7 @@ public class SaveDataSettings : SaveDataBase
 		base.CheckValues();
 		if (keys == null)
 		{
-			keys = new int[defaultKeys.Length];
+			keys = new KeyCode[defaultKeys.Length];
 			Array.Copy(defaultKeys, keys, defaultKeys.Length);
 		}
 		if (gamepadMap == null)
@@ -166,11 +166,11 @@ public class SaveDataSettings : SaveDataBase
 		}
 		if (keys.Length < defaultKeys.Length)
 		{
-			int[] array = new int[defaultKeys.Length];
+			KeyCode[] array = new KeyCode[defaultKeys.Length];
 			Array.Copy(keys, array, keys.Length);
 			for (int i = keys.Length; i < defaultKeys.Length; i++)
 			{
-				array[i] = defaultKeys[i];
+				array[i] = (KeyCode)defaultKeys[i];
 			}
 			keys = array;
 		}

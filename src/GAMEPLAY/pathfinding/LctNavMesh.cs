@@ -78,7 +78,7 @@ public class LctNavMesh{
         cleanUp();
     }
 
-    public LctPath GetPath(int mesh, float x1, float y1, float x2, float y2, float radius, float angles, bool bezier){
+    public LctPath GetPath(int mesh, float x1, float y1, float x2, float y2, float radius, float angles, bool bezier = false){
         if (getPath(mesh, x1, y1, x2, y2, radius, angles, 0.5f, false)){
             int size = getPathLength();
             LctPath path = new LctPath(size);

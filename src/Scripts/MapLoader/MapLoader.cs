@@ -53,7 +53,7 @@ public class MapLoader : MonoBehaviour
 
         SavesManager.Profile.map.currentMapNumber = MapNumber;
         SimpleFogOfWar.FogOfWarSystem.Instance.ClearPersistenFog();
-        H_Core.GLOBAL_LOAD(use_loc: false, use_quests: false, use_card: true);
+        H_Core.GLOBAL_LOAD(false, false, true, false);
 
         if (T_Core.MyShip != null)
         {

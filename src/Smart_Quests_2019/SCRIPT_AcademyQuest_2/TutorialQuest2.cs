@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using H_Core;
+using static H_Core;
 using UnityEngine;
 using UnityEngine.UI;
 

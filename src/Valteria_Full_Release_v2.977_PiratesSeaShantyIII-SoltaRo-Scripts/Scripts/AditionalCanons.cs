@@ -31,7 +31,7 @@ public class AditionalCanons : MonoBehaviour
 	private void Start()
 	{
 		MyShootPoints.gameObject.SetActive(value: false);
-		MyTeleg.SetVisible(vis: false);
+		MyTeleg.SetVisible(false);
 		MyTeleg.SetParams_Cone(7.5f, 7f);
 	}
 
@@ -39,7 +39,7 @@ public class AditionalCanons : MonoBehaviour
 	{
 		if (MyShip.DEFEATED)
 		{
-			MyTeleg.SetVisible(vis: false);
+			MyTeleg.SetVisible(false);
 			Reload = 0f;
 			return;
 		}
@@ -51,7 +51,7 @@ public class AditionalCanons : MonoBehaviour
 	{
 		if (!NEW_UI_aditional.singletne.UI_fight.activeSelf || isDisabledAdditionalCannons)
 		{
-			MyTeleg.SetVisible(vis: false);
+			MyTeleg.SetVisible(false);
 			Reload = 0f;
 			return;
 		}
@@ -92,7 +92,7 @@ public class AditionalCanons : MonoBehaviour
 				}
 				SeconsShoot = 0f;
 				PrecisProc = 0f;
-				MyTeleg.SetVisible(vis: false);
+				MyTeleg.SetVisible(false);
 			}
 		}
 		else

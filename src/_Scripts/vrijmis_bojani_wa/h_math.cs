@@ -248,7 +248,7 @@ public class H_math : MonoBehaviour {
 		else who += Step;
     }
 	
-	public static void Flow(ref float who, float to, int mul, int div, bool isUnscaledTime = false)
+	public static void Flow(ref float who, float to, float mul, float div, bool isUnscaledTime = false)
 	{
         float timeFactor = isUnscaledTime ? UnscaledDeltaTime : Time.deltaTime;
 		who+=((who*mul+to)/div-who)*timeFactor*10;

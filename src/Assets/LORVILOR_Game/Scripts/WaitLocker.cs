@@ -1,5 +1,3 @@
-using Facebook.MiniJSON;
-using LightJson;
 using UnityEngine;
 using UnityEngine.UI;
 

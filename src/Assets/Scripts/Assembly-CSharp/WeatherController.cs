@@ -1,4 +1,3 @@
-using Akvadrone.WaterEffect;
 using System;
 using System.Collections;
 using System.Collections.Generic;

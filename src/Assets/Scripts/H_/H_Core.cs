@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.Networking;
 using Debug = UnityEngine.Debug;
 
 public class H_Core : MonoBehaviour
@@ -337,7 +336,7 @@ public class H_Core : MonoBehaviour
         }
     }
 
-    public static void GLOBAL_LOAD(bool load_settings, bool load_base, bool load_map, bool load_quests)
+    public static void GLOBAL_LOAD(bool load_settings = true, bool load_base = true, bool load_map = true, bool load_quests = true)
     {
         if (!IsLogoSceneFinished)
         {

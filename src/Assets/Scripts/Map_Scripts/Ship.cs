@@ -176,7 +176,7 @@ public partial class Ship : MonoBehaviour
                 #endregion
 
                 #region * У НАЗНАЧЕННЫХ ФРАКЦИЙ ЕСТЬ СКРЫТЫЙ ПАРАМЕТР "ЗАХВАЧЕНО"
-                List<NewEvent> task = Events.Singletone.NewEventsList;
+                task = Events.Singletone.NewEventsList;
 
                 foreach (NewEvent aEvent in task)
                 {

@@ -514,6 +514,9 @@ public class ConfigPanel : MonoBehaviour
         }
     }
 
+    public void Show_TRUMED_TOWAR(AWE_global.SlotType type) { Show_TRUMED_TOWAR((int)type); }
+    public void Show_STORED_TOWAR(AWE_global.SlotType type) { Show_STORED_TOWAR((int)type); }
+    public void Show_MARKET_TOWAR(AWE_global.SlotType type) { Show_MARKET_TOWAR((int)type); }
     public void Show_TRUMED_TOWAR(int type)
     {
         this.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, (Tovar)null, (Tovar)null, (Tovar)null, (Tovar)null, (Tovar)null, (Tovar)null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, false, false, false, false, false, true, true, (AWE_global.SlotType)type, false, true, false, 0);
@@ -3770,7 +3773,7 @@ public class ConfigPanel : MonoBehaviour
 
                                 if (num11 > tovar._TeamMAX)
                                 {
-                                    int sysIndex = TowarListLoad.TEAM_rank_Wund1._SysIndex;
+                                    sysIndex = TowarListLoad.TEAM_rank_Wund1._SysIndex;
 
                                     if (profile.GetTowarCountUNIVERSAL(sysIndex) > 0)
                                     {
@@ -3781,7 +3784,7 @@ public class ConfigPanel : MonoBehaviour
 
                                 if (num11 > tovar._TeamMAX)
                                 {
-                                    int sysIndex = TowarListLoad.TEAM_rank_Wund2._SysIndex;
+                                    sysIndex = TowarListLoad.TEAM_rank_Wund2._SysIndex;
 
                                     if (profile.GetTowarCountUNIVERSAL(sysIndex) > 0)
                                     {
@@ -3792,7 +3795,7 @@ public class ConfigPanel : MonoBehaviour
 
                                 if (num11 > tovar._TeamMAX)
                                 {
-                                    int sysIndex = TowarListLoad.TEAM_rank_Wund3._SysIndex;
+                                    sysIndex = TowarListLoad.TEAM_rank_Wund3._SysIndex;
 
                                     if (profile.GetTowarCountUNIVERSAL(sysIndex) > 0)
                                     {
@@ -3803,7 +3806,7 @@ public class ConfigPanel : MonoBehaviour
 
                                 if (num11 > tovar._TeamMAX)
                                 {
-                                    int sysIndex = TowarListLoad.TEAM_rank_Wund4._SysIndex;
+                                    sysIndex = TowarListLoad.TEAM_rank_Wund4._SysIndex;
 
                                     if (profile.GetTowarCountUNIVERSAL(sysIndex) > 0)
                                     {
@@ -3814,7 +3817,7 @@ public class ConfigPanel : MonoBehaviour
 
                                 if (num11 > tovar._TeamMAX)
                                 {
-                                    int sysIndex = TowarListLoad.TEAM_rank_Wund5._SysIndex;
+                                    sysIndex = TowarListLoad.TEAM_rank_Wund5._SysIndex;
 
                                     if (profile.GetTowarCountUNIVERSAL(sysIndex) > 0)
                                     {

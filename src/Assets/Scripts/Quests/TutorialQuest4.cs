@@ -1,6 +1,5 @@
 using System.Collections;
-using AWE_global;
-using GlobalMap;
+using static AWE_global;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -261,8 +260,7 @@ public class TutorialQuest4 : AbstractQuest
                 DisableSpecialButtons(false);
                 SetInteracrableAllAmmunition(true);
                 SetInteractibleButton(btnChooseAmmunition.gameObject, true);
-                H_Core.GLOBAL_LOAD(updateMyShipUI: false, updateMyCaptainsUI: true, updateGame: false,
-                    updateTrumCam: false);
+                H_Core.GLOBAL_LOAD(false, true, false, false);
                 RestoreTime(savedTime);
                 task_wnd.SetSizeInTown();
                 state = States.EnterToTown;
@@ -357,7 +355,7 @@ public class TutorialQuest4 : AbstractQuest
             if (ShipListLoader.SingletoneEnemy.ShipParams[i].ID == "Пират_туториал")
             {
                 Vector3 vecter = T_Core.MyShip.transform.forward * -6f + T_Core.MyShip.transform.position;
-                return T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams[i], -1, 0, vecter.x, vecter.z, 15f, false, true, 0.1f, true, true);
+                return T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams[i], -1, 0, vecter.x, vecter.z, 15f, false, true, 0.1f, true, true, 0);
             }
         }
         return null;

@@ -89,7 +89,7 @@ public class Octopus_kraken : MonoBehaviour {
 
 
 
-        Me.FindNearesShip();
+        Me.FindNearesShip(false);
 
         if (Me.NearestEnemyShip == null || Me.DEFEATED)
         {

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public partial class Ship : MonoBehaviour
 {
-	public void DamageShip(int _case, int _parus, int _team, int _type = 0, bool RefreshView = true, bool FromUs = false)
+	public void DamageShip(int _case, int _parus = 0, int _team = 0, int _type = 0, bool RefreshView = true, bool FromUs = false)
 	{
 		if (SavesManager.Profile == null)
 		{

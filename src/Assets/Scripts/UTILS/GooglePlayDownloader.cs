@@ -2,8 +2,6 @@ using UnityEngine;
 
 #if UNITY_ANDROID && !UNITY_EDITOR
 using UIElements = UnityEngine.UI;
-using Google.Play.Common;
-using Google.Play.AssetDelivery;
 #endif
 
 public class GooglePlayDownloader

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using JetBrains.Annotations;
 using Newtonsoft.Json;
 
 public class Skills : SingletonMonoBehaviour<Skills>
@@ -48,7 +47,7 @@ public class Skills : SingletonMonoBehaviour<Skills>
 		}
 		else 
 		{
-			H_Message.ShowMessage("WriteNotEnought", "ok", null, null);
+			H_Message.ShowMessage("WriteNotEnought", "ok", (System.Action)null, null);
 		}
 	}
 

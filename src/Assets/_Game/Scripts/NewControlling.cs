@@ -264,7 +264,7 @@ public class NewControlling : MonoBehaviour
         H_Message.ShowMessage(
             "HintMorale2",
             "ok",
-            null);
+            (System.Action)null);
     }
 
     public void HintHP()
@@ -276,7 +276,7 @@ public class NewControlling : MonoBehaviour
         H_Message.ShowMessage(
             "HP_desc",
             "ok",
-            null);
+            (System.Action)null);
         // хак, на случай незнания какой перевод был сделан.
         H_Message.singletone.MessageText.text = H_Message.singletone.MessageText.text.Replace("olor=\n", "olor=#");
     }
@@ -1112,7 +1112,7 @@ public class NewControlling : MonoBehaviour
         T_Core.MyShip.FindNearesShip(true, 2.5f, false, false);
         Ship sdraggres = T_Core.MyShip.NearestEnemyShip;
 
-        T_Core.MyShip.RunArtefact(loc, 1.0f, sd, sdr, sdraggres, EnemyCountTest);
+        T_Core.MyShip.RunArtefact(loc, 1.0f, sd, sdr, sdraggres, EnemyCountTest, true);
 
         T_Core.MyShip.FindNearesShip(true, Ship.searchRadius, false);
         EnemyInAGR = T_Core.MyShip.NearestEnemyShip;

@@ -1,4 +1,4 @@
-using Events;
+using static Events;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

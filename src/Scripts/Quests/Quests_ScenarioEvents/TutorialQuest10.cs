@@ -310,6 +310,7 @@ public class TutorialQuest10 : AbstractQuest
     PrepareLearnSkill,
     WaitForLearnSkill,
     WaitBeforeFinal,
-    Final
+    Final,
+    EndQuest
   }
 }

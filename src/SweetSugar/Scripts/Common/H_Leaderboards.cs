@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 public class H_Leaderboards : SingletonMonoBehaviour<H_Leaderboards>
 {

@@ -5,69 +5,6 @@ using ExitGames.Client.Photon;
 
 public partial class Ship : MonoBehaviour
 {
-    Rigidbody shipRigid;
-    public Renderer[] PaintParts;
-    public Renderer Deck;
-    public int CaseIndex;    
-    public GameObject BoardingArea1;
-    public GameObject BoardingArea2;
-    public bool[] LootSolver;
-    public GameObject[] Decor_NOSE;
-    public GameObject[] Decor_BORT;
-    public GameObject[] Decor_AURA;
-    public GameObject[] Decor_WATR;
-    public GameObject[] Decor_PTCH;    
-    public bool debuf_P_slow = false;
-    public bool debuf_P_freez = false;
-    public ShipParams ParamsLink;
-    public bool ESC_SURREND = false;
-    public GameObject MyMarker;
-    public Ship lastHitedBy;
-    public Loot LootLink;
-    public Ship NearestEnemyShip;
-    public float NearestEnemyShip_dst;
-    public int ArtefactsLimit;
-    public int[] ArtefactOnBoard;        
-    public float Artef_speedUP = 0f;
-    public float Artef_Rotor = 0f;
-    public Octopus OctoOnMe = null;    
-    public GameObject[] ArtefactGO;    
-    private bool AlreadyLooted = false;
-    private Transform MyTransform;
-    public Transform MyVisualTransform;
-    public bool IsTower;
-    public bool is_Me = false; //находится под моим управлением
-    public bool is_AI = false; //находится под управлением ИИ
-    public float Ship_CurrentSpeed = 0; //какую скорость мне пожелали задать    
-    public float Ship_RotationChange = 0; //Угол, на который меня намерены повернуть
-    public float Ship_RotationCurr = 0;  //текущая развернутость
-    public float Ship_RotationCurr360 = 0;  //текущая развернутость в ГРАДУСАХ и ОТ 0 ПО 360 
-    [System.NonSerialized]
-    public int_z case_HP;
-    [System.NonSerialized]
-    public int_z team_HP;
-    [System.NonSerialized]
-    public int_z Max_HP_team;
-    public bool DEFEATED = false;
-    public float sinkin = 0f;
-    public Ship UnderAbordage;
-    public int FlagIndex = 1;
-    public int HerbIndex = 1;
-    public int CaseColor = 1;
-    public H_Flag[] FlagsArray;    
-    public Transform MyShootPoints;
-    public Transform ArtefactPlacingGO;    
-    private int[] WasArtefactOnBoard;
-    public Tovar[] ArtefactTovar;
-    public int FracIndex;
-    public int DecoInx_Aura = -1;
-    public int DecoInx_Path = -1;
-    public int DecoInx_Watr = -1;
-    public int DecoInx_Bort = -1;
-    public int DecoInx_Nose = -1;
-    public static bool isDisabledWindChanging = false;
-    public static bool isSearchAreaIncreased = false;
-    public static Ship[] ShipsArray;
     public void CheckForDestroing_And_SWIM()
     {
         if (shipRigid)

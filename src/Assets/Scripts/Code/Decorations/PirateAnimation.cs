@@ -20,8 +20,8 @@ public class PirateAnimation : MonoBehaviour
     void Start()
     {
         bool day = false;
-	    short Year = SavesManager.Profile.map.day;
-	    short Mon = SavesManager.Profile.map.month;
+	    short Year = (short)SavesManager.Profile.map.day;
+	    short Mon = (short)SavesManager.Profile.map.month;
 		if ((Year == 8 && Mon == 8) || (Year == 22 && Mon == 2) || (Year == 1 && Mon == 3) || (Year == 29 && Mon == 10) || ((Events.Town_Event != null) && Events.Town_Event.SaveIndex == 2105))
 		{
             day = true;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
 using Debug = UnityEngine.Debug;
 
 public class Settings_mobile : BaseWindow

@@ -602,7 +602,7 @@ public class H_camera : MonoBehaviour
     }
 
     //Тряска камеры
-    public static void ShakeOnce(float powerDefault30)
+    public static void ShakeOnce(float powerDefault30 = 30f)
     {
         CurCamera.CamShk += powerDefault30;
     }

@@ -16,6 +16,7 @@ public class NewGlobalMap : MonoBehaviour
     public Vector3 offset2;
     public Text QwestListText;
 
+    public const int MAP_POINT_ORDER = 0; // sorting order of the map points; event markers draw one above
     public static float SCALE_COORD = 320f;
     public static Vector3 OFFSET = new Vector3(0, 0, 0);
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using HellTap.PlayablesStudio;
 using SimpleFogOfWar;
 using UnityEngine;
 using UnityEngine.UI;
@@ -170,7 +169,7 @@ public class TutorialQuest0 : AbstractQuest
 			return;
 		case States.WaitForPlayerShootSecondTime:
 			InGameEventManager.Unsubsribe(InGameEvents.OnPlayerShoot, PlayerShootedSecondTime);
-			highlight.Set(setActive: false, null, changeTime: false, timeTarget: 1f);
+			highlight.Set(false, null, false, 1f);
 			if (enemyShip == null)
 			{
 				Log.OutError("TutorialQuest0.QuestLogic() WaitForPlayerShootSecondTime  enemyShip is null");
@@ -256,8 +255,8 @@ public class TutorialQuest0 : AbstractQuest
 				Log.OutError("TutorialQuest0.QuestLogic() WaitForShipDestroyed  MyShip is null");
 				return;
 			}
-			T_Core.MyShip.Telegraph_LEFT.SetVisible(visible: false);
-			T_Core.MyShip.Telegraph_RIGHT.SetVisible(visible: false);
+			T_Core.MyShip.Telegraph_LEFT.SetVisible(false);
+			T_Core.MyShip.Telegraph_RIGHT.SetVisible(false);
 			krakenInited.GetComponent<Ship>().MyMarker.transform.GetChild(4).gameObject.SetActive(value: false);
 			if (T_Core.MyShip.DEFEATED)
 			{
@@ -374,7 +373,7 @@ public class TutorialQuest0 : AbstractQuest
 	private void LoadProfile()
 	{
 		Events.isDisabledEvents = false;
-		H_Core.STRICT_LOAD_INSTANT(infApply: false, new_game: false, question: false, is_old_save_file_load: false);
+		H_Core.STRICT_LOAD_INSTANT(false, false, false, false);
 		SavesManager.Profile.tutorialAsked = true;
 		SetQuestParametrs(active: false);
 		H_Core.GLOBAL_SAVE();
@@ -390,7 +389,7 @@ public class TutorialQuest0 : AbstractQuest
 		{
 			if (ShipListLoader.SingletoneEnemy.ShipParams[i].ID == "Пират_3")
 			{
-				T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams[i], -1, 0, vector.x, vector.y, 45f, NPC: false, Flipped: true, 0.5f, _to_load_fraction_index: true, _to_load_cannons: true, 0);
+				T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams[i], -1, 0, vector.x, vector.y, 45f, false, true, 0.5f, true, true, 0);
 				enemyShip = T_Core.LastSpounedShip;
 				break;
 			}
@@ -465,7 +464,7 @@ public class TutorialQuest0 : AbstractQuest
 		H_camera.CurCamera.Rot_By_LMB_or_Finger = true;
 		H_camera.CurCamera.Rot_By_RMB_or_TwoFingers = true;
 		SetInteractibleButton(btnShoot.gameObject, inter: true);
-		highlight.Set(setActive: true, NewControlling.singletone.CANON_SHOOT_BUTTON_ICON.transform);
+		highlight.Set(true, NewControlling.singletone.CANON_SHOOT_BUTTON_ICON.transform);
 	}
 
 	private void ShowLegendInformation(States nextState)
@@ -522,7 +521,7 @@ public class TutorialQuest0 : AbstractQuest
 	{
 		H_Core.SetSlowMo(1f);
 		enemyShip.parus_HP -= enemyShip.parus_HP + 1;
-		highlight.Set(setActive: false, null, changeTime: false, timeTarget: 1f);
+		highlight.Set(false, null, false, 1f);
 		state = States.WaitAfterShoot;
 	}
 
@@ -534,7 +533,7 @@ public class TutorialQuest0 : AbstractQuest
 
 	private void ShowMap()
 	{
-		NewGlobalMap.singletone.ShowMap();
+		NewGlobalMap.singletone.ShowMap(true);
 	}
 
 	private void CreateFakeProfile()

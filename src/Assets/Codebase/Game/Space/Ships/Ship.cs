@@ -32,7 +32,7 @@ public partial class Ship : MonoBehaviour
     public int DefenceCase = 2, DefenceTeam = 2, DefenceParus = 2, ZalpCnt = 10;
     public float ShootPrecission_z = 60;
     private float FireFreq = 1f;
-    public enum ViewType { Zoom = -1, Default, FirstPerson, Boarding, CaptainSkills }
+    public enum ViewType { Zoom = -1, Default, FirstPerson, Boarding, CaptainSkills, ThirdPerson }
     public static bool isDisabledShipRam = false;
     public string MultiplayerName = "";
     public float AUTO_reload_left = 5;

@@ -1,4 +1,3 @@
-using Debugging;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -207,7 +207,7 @@ public class TutorialQuest8 : AbstractQuest
                 }
             case States.Final:
                 {
-                    H_Core.GLOBAL_LOAD(need_save: false);
+                    H_Core.GLOBAL_LOAD();
                     SetQuestParametersState(false);
                     SetInteractableAllUI(true);
                     SetTimeToDay(out savedTime);
@@ -298,7 +298,7 @@ public class TutorialQuest8 : AbstractQuest
         {
             if (ShipListLoader.SingletoneEnemy.ShipParams[i].ID == "Пират_2")
             {
-                ship = T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams[i], -1, 0, spawnCoordinates.x, spawnCoordinates.z, 15.0f);
+                ship = T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams[i], -1, 0, spawnCoordinates.x, spawnCoordinates.z, 15.0f, false, true, 0.1f, true, true, 0);
             }
         }
 
@@ -389,13 +389,13 @@ public class TutorialQuest8 : AbstractQuest
     public void ShowInformation(string text, States nextState)
     {
         state = States.None;
-        M_Event_ResultWin.singletone.ShowTutorialTextWindowMobile(text, onClose: () => state = nextState, setEvent: currentEvent.NAME);
+        M_Event_ResultWin.singletone.ShowTutorialTextWindowMobile(text, callback: () => state = nextState, title: currentEvent.NAME);
     }
 
     public void ShowInformation(string text, System.Action onClose)
     {
         state = States.None;
-        M_Event_ResultWin.singletone.ShowTutorialTextWindowMobile(text, onClose: () => onClose.Invoke(), setEvent: currentEvent.NAME);
+        M_Event_ResultWin.singletone.ShowTutorialTextWindowMobile(text, callback: () => onClose.Invoke(), title: currentEvent.NAME);
     }
 
     private void CloseSea()
@@ -406,7 +406,7 @@ public class TutorialQuest8 : AbstractQuest
 
     private IEnumerator OpenMap(States nextState)
     {
-        NewGlobalMap.singletone.ShowMap(openTown: true);
+        NewGlobalMap.singletone.ShowMap(true);
         yield return SceneManager.UnloadSceneAsync(additionalScene);
 
         state = nextState;
@@ -424,7 +424,7 @@ public class TutorialQuest8 : AbstractQuest
         Tovar tovar = ConfigPanel.Singleton.TowarListLoad.Tovars.Find(t => t._ID == ID);
 
         SavesManager.Profile.AddTovarUNIVERSAL(tovar._SysIndex, count);
-        NewControlling.singletone.SetAmunition(0);
+        NewControlling.singletone.SetAmunition(0, true);
     }
 
     private void SetEnemyShipHP(Ship ship)

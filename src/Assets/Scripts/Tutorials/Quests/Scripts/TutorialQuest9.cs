@@ -70,7 +70,7 @@ public class TutorialQuest9 : AbstractQuest
     private void OpenMapAndShowOffer(bool lowOffer)
     {
         ConfigPanel.Singleton.Call_BACK_All();
-        NewGlobalMap.singletone.ShowMap(openTown: true);
+        NewGlobalMap.singletone.ShowMap(true);
 
         string[] texts = lowOffer ? new string[] { "t_quest_9_low_offer", "t_quest_9_task_buy" } 
                                   : new string[] { "t_quest_9_high_offer", "t_quest_9_task_sell" };
@@ -88,14 +88,14 @@ public class TutorialQuest9 : AbstractQuest
             {
                 p.MapHighlight.GetComponent<Map_HL_autohide>()?.SetEnable(false);
                 scr_map.ShipGotoCoords((int)p.mypos.x, (int)p.mypos.y);
-                ButtonSpeedUpDown.singletone.SetSlowMo_nonstatc(mult: 2.0f);
+                ButtonSpeedUpDown.singletone.SetSlowMo_nonstatc(2.0f);
                 break;
             }
             else if (!lowOffer && p.transform.GetChild(5).gameObject.activeInHierarchy)
             {
                 p.MapHighlight.GetComponent<Map_HL_autohide>()?.SetEnable(false);
                 scr_map.ShipGotoCoords((int)p.mypos.x, (int)p.mypos.y);
-                ButtonSpeedUpDown.singletone.SetSlowMo_nonstatc(mult: 2.0f);
+                ButtonSpeedUpDown.singletone.SetSlowMo_nonstatc(2.0f);
                 break;
             }
         }

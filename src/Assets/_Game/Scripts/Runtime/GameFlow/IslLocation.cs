@@ -297,7 +297,7 @@ public class IslLocation : MonoBehaviour{
 				{
 					if(ev.ID==TownEventLink)
 					{
-						TownDetector.SysEnterTown(ev);
+						TownDetector.SysEnterTown(ev, (int)ev.EXE);
 					}
 				}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Networking;
 
 [DisallowMultipleComponent]
 public class Purchaser : MonoBehaviour

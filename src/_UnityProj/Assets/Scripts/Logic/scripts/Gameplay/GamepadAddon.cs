@@ -11,6 +11,7 @@ public class GamepadAddon : MonoBehaviour
 
 #pragma warning disable 649
 	public static int CurrLinkList = 0;
+	public enum GamepadLinkArea { SlotCanonball = 10 } // the link lists 0..9 are set in LateUpdate
 	public Button FracBtnSlot;
 #pragma warning restore 649
 

@@ -19,7 +19,7 @@ public class DamagePoint : MonoBehaviour
         {          
             if(!MySword && ray.collider.gameObject == Explore.Singletone.Personague.gameObject)
             {
-                Explore.Singletone.DamagePlayer(Random.Range(10f, 20f), damageSkipsShield: true);
+                Explore.Singletone.DamagePlayer(Random.Range(10f, 20f), true);
             }
 
             if (MySword && ray.collider.GetComponent<FoliageDestr>() != null)
@@ -38,7 +38,7 @@ public class DamagePoint : MonoBehaviour
                 {
                     ray.collider.GetComponent<Skeleton>().DamageItFromPlayer = 0.5f;
                     int Damage = 10+ Random.Range(ConfigPanel.__AbordDamage_min, ConfigPanel.__AbordDamage_max);
-                    if (SavesManager.Profile.totemBuffs[(int)SavesManager.Profile.TotemBuff.physDPSLow].Get() > 0) { Damage += 7; }
+                    if (SavesManager.Profile.totemBuffs[(int)SaveDataProfile.TotemBuff.physDPSLow].Get() > 0) { Damage += 7; }
                     ray.collider.GetComponent<Skeleton>().DamageIt(Damage, false,
                                                                 true, Explore.Singletone.Personague,
                                                                 true);

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Barmetler;
-using I2.Loc;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
@@ -210,7 +208,7 @@ public class H_Message : BaseWindow {
         singletone.CheckBtnsInteractable();
     }
 
-    public static void ShowMessage(string MsgText, string Btn_1, Action BtnFunc1 = null, Transform extraContent = null) {
+    public static void ShowMessage(string MsgText, string Btn_1 = "ok", Action BtnFunc1 = null, Transform extraContent = null) {
         Debug.Log("msg_called");
         singletone.Open();
         GUIWindowsController.Instance.Push(singletone, false);

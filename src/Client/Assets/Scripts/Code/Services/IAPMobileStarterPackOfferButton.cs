@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Offer button of the shop. The billing service is not here: nothing is bought through it.
+public class IAPMobileStarterPackOfferButton : MonoBehaviour
+{
+}

@@ -1,0 +1,5 @@
+//Kind of sail
+public enum SailType
+{
+    Squaresail
+}

@@ -1,0 +1,5 @@
+public static class ESaveHashTableNames
+{
+	// A command parameter that is not saved.
+	public const int none = -1;
+}

@@ -1,0 +1,13 @@
+/// <summary>
+/// Step of a multi-phase sea battle (WaterFightTasks.type).
+/// </summary>
+public enum WaterFightTasksType
+{
+    ShowMessage,
+    WaitTime,
+    WaitForDestroingEnemies,
+    SpounEnemy,
+    Branching,
+    ClearField,
+    End
+}

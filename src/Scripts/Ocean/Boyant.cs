@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Simple floating for objects without a buoyancy descriptor. Water physics is not simulated here.
+public class Boyant : MonoBehaviour
+{
+}

@@ -1,0 +1,44 @@
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent listener lists that really call their listeners.
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public abstract class UnityEventBase
+    {
+        // Listeners added at run time belong to this instance only: a copied event starts without them, as in Unity.
+        static readonly ConditionalWeakTable<UnityEventBase, List<Delegate>> calls = new ConditionalWeakTable<UnityEventBase, List<Delegate>>();
+        internal List<Delegate> listeners => calls.GetOrCreateValue(this);
+
+        public void RemoveAllListeners() => listeners.Clear();
+
+        // Listeners added or removed while invoking take effect from the next Invoke, as in Unity.
+        internal Delegate[] Snapshot() => listeners.ToArray();
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => listeners.Add(call);
+        public void RemoveListener(UnityAction call) => listeners.Remove(call);
+        public void Invoke()
+        {
+            foreach (var d in Snapshot()) ((UnityAction)d)();
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
+        public void Invoke(T0 arg0)
+        {
+            foreach (var d in Snapshot()) ((UnityAction<T0>)d)(arg0);
+        }
+    }
+}
