@@ -88,8 +88,8 @@ public class SaveLoadUtils
                         n_d1dataN2.Write((int)1);
                         n_d1dataN2.Write(NewGlobalMap.singletone.ShipPointVirtual.x);
                         n_d1dataN2.Write(NewGlobalMap.singletone.ShipPointVirtual.z);
-                        var fow_data = SingletonMonoBehaviour<SimpleFogOfWar.FogOfWarSystem>.Instance.GetPersistentData();
-                        n_d1dataN2.Write((Int32)SingletonMonoBehaviour<SimpleFogOfWar.FogOfWarSystem>.Instance.Resolution);
+                        var fow_data = SimpleFogOfWar.FogOfWarSystem.Instance.GetPersistentData();
+                        n_d1dataN2.Write((Int32)SimpleFogOfWar.FogOfWarSystem.Instance.Resolution);
                         n_d1dataN2.Write(fow_data.Length);
                         n_d1dataN2.Write(fow_data);
 
@@ -276,14 +276,14 @@ public class SaveLoadUtils
                     }
                     streamReader.Close();
 
-                    SingletonMonoBehaviour<SimpleFogOfWar.FogOfWarSystem>.Instance.LoadFromOldData(fogOfWarData);
+                    SimpleFogOfWar.FogOfWarSystem.Instance.LoadFromOldData(fogOfWarData);
                 }
 
 
                 else if (binver < 1)
                 {
 
-                    SingletonMonoBehaviour<SimpleFogOfWar.FogOfWarSystem>.Instance.LoadFromSaveVersion(binver, n_d1dataN2, ref LoadCrdX, ref LoadCrdZ);
+                    SimpleFogOfWar.FogOfWarSystem.Instance.LoadFromSaveVersion(binver, n_d1dataN2, ref LoadCrdX, ref LoadCrdZ);
                     n_d1dataN2.Close();
                     n_d1fileStreamN2.Close();
                 }
@@ -293,8 +293,8 @@ public class SaveLoadUtils
                     LoadCrdZ = n_d1dataN2.ReadSingle();
                     int fow_resolution = n_d1dataN2.ReadInt32();
                     int fow_length = n_d1dataN2.ReadInt32();
-                    SingletonMonoBehaviour<SimpleFogOfWar.FogOfWarSystem>.Instance.SetResolution(fow_resolution);
-                    SingletonMonoBehaviour<SimpleFogOfWar.FogOfWarSystem>.Instance.LoadPersistentData(ReadBytesFromBinaryReader(n_d1dataN2, fow_length));
+                    SimpleFogOfWar.FogOfWarSystem.Instance.SetResolution(fow_resolution);
+                    SimpleFogOfWar.FogOfWarSystem.Instance.LoadPersistentData(ReadBytesFromBinaryReader(n_d1dataN2, fow_length));
                     n_d1dataN2.Close();
                     n_d1fileStreamN2.Close();
 

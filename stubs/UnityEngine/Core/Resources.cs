@@ -46,7 +46,12 @@ namespace UnityEngine
                 asset.name = name;
                 cache[key] = asset;
             }
-            if (asset is GameObject go && type != typeof(GameObject)) return go.GetComponent(type) ?? go.AddComponent(type);
+            if (asset is GameObject go && type != typeof(GameObject))
+            {
+                var c = go.GetComponent(type);
+                if (c == null) StandIn.Blank(c = go.AddComponent(type)); // as the editor saved it: its fields blank
+                return c;
+            }
             return asset;
         }
 

@@ -331,7 +331,8 @@ namespace UnityEngine
         }
 
         // ---- blanks ----
-        /// <summary>Fills each null public or [SerializeField] field of an engine type (declared in the game's classes) with a blank object.</summary>
+        /// <summary>Fills each null public or [SerializeField] field (declared in the game's classes) as Unity's serializer
+        /// would: an engine type with a blank object, an event with an empty event, an array or list with an empty one.</summary>
         public static void Blank(Component c)
         {
             var engine = typeof(Object).Assembly;
@@ -339,10 +340,13 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     var ft = f.FieldType;
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))
-                        || ft.Namespace?.StartsWith("UnityEngine") != true || !typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract || f.GetValue(c) is Object) continue;
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.GetValue(c) != null) continue;
                     object v;
-                    if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
+                    if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                    else if (typeof(Events.UnityEventBase).IsAssignableFrom(ft) && !ft.IsAbstract) v = Activator.CreateInstance(ft);
+                    else if (ft.Namespace?.StartsWith("UnityEngine") != true || !typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract) continue;
+                    else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
                         var g = new GameObject(f.Name);
                         g.transform.SetParent(c.transform, false);

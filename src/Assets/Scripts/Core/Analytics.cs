@@ -89,7 +89,7 @@ public class Analytics : MonoBehaviour
     {
         if (!isDisabledAnalytics)
         {
-            Log.Out(Log.Lvl.Analytics, name + ": " + string.Join(", ", parameters));
+            Log.Out(Log.Lvl.Analytics, parameters.Length > 0 ? name + ": " + string.Join(", ", parameters) : name);
         }
     }
 }

@@ -1638,7 +1638,7 @@ public class NewControlling : MonoBehaviour
                 NewGlobalMap.singletone.WayPoints[NewGlobalMap.WriteFromOpenWorld].transform.position = new Vector3((T_Core.MyShip.transform.position.x + NewGlobalMap.OFFSET.x) / NewGlobalMap.SCALE_COORD, 0, (T_Core.MyShip.transform.position.z + NewGlobalMap.OFFSET.z) / NewGlobalMap.SCALE_COORD);
 
                 SavesManager.Statictics.distancePassed += 1;
-                SingletonMonoBehaviour<SimpleFogOfWar.FogOfWarSystem>.Instance.ExternalUpdate((T_Core.MyShip.transform.position + NewGlobalMap.OFFSET) / NewGlobalMap.SCALE_COORD);
+                SimpleFogOfWar.FogOfWarSystem.Instance.ExternalUpdate((T_Core.MyShip.transform.position + NewGlobalMap.OFFSET) / NewGlobalMap.SCALE_COORD);
 
                 NewGlobalMap.OpenWrldLastCrd = T_Core.MyShip.transform.position;
             }
