@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Rigidbody and ForceMode: holds its values; forces are not simulated.
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1 }
 
     public class Rigidbody : Component
     {
