@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-static class Scenes
+public static class Scenes
 {
     // Scene 0: the logos, the terms of use, then the game scene.
     public static void BuildLogo()

@@ -1,0 +1,45 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Jobs: the splash and terms of use lead into the game scene; the game scene boots a new game, and a saved game
+// is loaded back on the next start.
+public class StartTests
+{
+    [Fact]
+    public void TermsAcceptedOnceThenTheGameSceneLoads()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Prepare();
+        SceneManager.LoadScene(0);
+        StandIn.Frames(50);
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);   // waits for the answer
+
+        GameObject.Find("Logo").SendMessage("OnTermsOfUseAcceptClick");
+        StandIn.Frames(10);
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.True(PlayerPrefsExtra.GetBool("IsTermsOfUseAccepted", false));
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void NewGameBootsAndTheSavedGameLoadsOnTheNextStart()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        Assert.Empty(GameScene.Exceptions);
+        Assert.NotNull(T_Core.MyShip);
+        Assert.NotEmpty(Events.Singletone.NewEventsList);
+        Assert.Equal(1, SavesManager.Profile.analitics.sessionNumber);
+        H_Core.GLOBAL_SAVE(true, true, true, true);
+
+        FreshGame.Start(typeof(StartTests).FullName, nameof(NextStart));
+    }
+
+    static void NextStart()
+    {
+        GameScene.Start(keepSaves: true);
+        Assert.Equal(2, SavesManager.Profile.analitics.sessionNumber);
+        Assert.Empty(GameScene.Exceptions);
+    }
+}
