@@ -2,6 +2,7 @@
 // Fields that the editor would have set are filled with blank placeholders (StandIn.Blank); the few that a job
 // cannot run without are set by hand, each with a comment.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -26,14 +27,39 @@ public static class Scenes
     {
         new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>(); // H_input asks it every frame
         Add<SavesManager>();
+        Add<H_math>();                                    // fills its table of sines by whole degrees on Awake
         var config = Add<ConfigPanel>();
         config.AvailableTeamProblems = Add<Alert>();      // the team alert that Awake lights
+        config.AvailableQwestsCounter = Add<Alert>();     // the count of quests on offer, hidden on the map
+        config.AvailableSkillPoint = Add<Alert>();        // the count of skill points, shown when one can be spent
+        Nest(config.OffersOutput.transform);              // the offers text sits on its own panel, hidden on the map
         config.AllSlots_New = Many<EquipSlot_new>(64);    // the ship's slots, one a saved slot: an image,
         foreach (EquipSlot_new slot in config.AllSlots_New) // its item's icon (child 0) and its lock (child 1)
         {
             slot.gameObject.AddComponent<Image>();
             Child<Image>(slot.transform, 0);
             Child<Transform>(slot.transform, 1);
+        }
+        for (int i = 0; i < 64; i++) Slots(config.AllSlots_New, AWE_global.SlotType.NONE, i); // each slot knows its number
+        foreach (int m in new[] { 0, 3, 6 }) Slots(config.AllSlots_New, AWE_global.SlotType.Parus, m, m + 1, m + 2); // sails and
+        foreach (int m in new[] { 36, 60, 39 }) Slots(config.AllSlots_New, AWE_global.SlotType.Canon, m, m + 1, m + 2); // cannons:
+        Slots(config.AllSlots_New, AWE_global.SlotType.Officer_Parus, 51); // three main slots with two perk slots each;
+        Slots(config.AllSlots_New, AWE_global.SlotType.SHIP, 59);          // the sails officer; the ship itself
+        foreach (int m in new[] { 24, 27, 30, 33 }) Slots(config.AllSlots_New, AWE_global.SlotType.Artefact, m, m + 1, m + 2); // artefacts
+        var offer = Prefab<PredlogItem>();                // an item offered for a slot: its icon (child 0) and count (child 1)
+        offer.gameObject.AddComponent<RectTransform>();
+        Child<Image>(offer.transform, 0);
+        Child<Text>(offer.transform, 1);
+        config.ItemPredlogPrefab = offer.gameObject;
+        config.Selector.AddComponent<RectTransform>();    // the offer list's first child marks the chosen offer
+        config.Selector.transform.SetParent(config.ItemsPredlog_LIST, false);
+        config.buttonsCONFIG = Objs(7);                   // the panel's seven window buttons
+        config.Hire_Price_output = Many<Text>(3);         // the tavern's prices of the three ranks it hires
+        config.PerkSlotsAllToHideOrShow = Objs(3);        // the chosen slot's main and perk slots shown large: each
+        foreach (GameObject big in config.PerkSlotsAllToHideOrShow.Append(config.MainSlotAll)) // an icon and a lock
+        {
+            Child<Image>(big.transform, 0);
+            Child<Transform>(big.transform, 1);
         }
         var items = Add<TowarListLoad>();
         config.TowarListLoad = items;                     // the item list the panel reads
@@ -47,19 +73,52 @@ public static class Scenes
         point.gameObject.AddComponent<SpriteRenderer>();
         Blank(point.gameObject.AddComponent<H_UI_button>()); // a point is a button on the map
         Child<Transform>(point.transform, 6);              // its marks (storm, fight, reputation ...) are children 0..6
+        Child<SpriteRenderer>(point.transform, 0);        // the first: the flag of the town's faction
         Set(events, "Event_Point_Prefab", point);
         var icons = new List<New_Event_Loader.EventIconsSprites>(); // one icon a kind of point
         foreach (EventIcons i in System.Enum.GetValues(typeof(EventIcons)))
             icons.Add(new New_Event_Loader.EventIconsSprites { Key = i, Value = new Sprite { name = i.ToString() } });
         Set(events, "EventIconsParameters", icons);
-        Add<Events>();
+        var fights = Add<Events>();                       // the map's three fight bars: each a bar, its place, three
+        fights.FightBAR = Objs(3);                        // skip fills, an auto button, two flags, an icon button, a title
+        fights.FightBAR_rect = Many<RectTransform>(3);
+        fights.FightBAR_skip1 = Many<Image>(3);
+        fights.FightBAR_skip2 = Many<Image>(3);
+        fights.FightBAR_skip3 = Many<Image>(3);
+        fights.FightBAR_auto = Objs(3);
+        fights.FightBAR_f1 = Many<Image>(3);
+        fights.FightBAR_f2 = Many<Image>(3);
+        fights.FightBAR_icon = Many<Image>(3);
+        foreach (Image icon in fights.FightBAR_icon) icon.gameObject.AddComponent<Button>();
+        fights.FightBAR_title = Many<Text>(3);
+        fights.FightBarEXE = new int[3];                  // and each bar's step, skip and motion
+        fights.FightBAR_skipSpeed = new float[3];
+        fights.FightBAR_skipValue = new float[3];
+        fights.FightBAR_appearCURR = new float[3];
+        fights.FightBAR_appearTARG = new float[3];
+        fights.FightBAR_slide_CURR = new float[3];
+        fights.FightBAR_slide_TARG = new float[3];
+        fights.EventsIcons = Assets<Sprite>(7);           // a bar's icons: the kinds of fight, night and day
+        fights.skipEnem1 = Color.red;                     // a bar's fill tells an enemy from an ally
+        fights.skipAllay1 = Color.green;
         Add<Ocean>();
         Add<SimpleFogOfWar.FogOfWarSystem>();
-        Add<NewGlobalMap>();
-        Add<MapLoader>();
+        var map = Add<NewGlobalMap>();
+        map.FractionFlags = Assets<Sprite>(9);            // each faction's flag, shown on its towns' map points
+        map.MapSignatures = Objs(4);                      // each map's signature, shown for the loaded map
+        map.MySelection.gameObject.AddComponent<SpriteRenderer>(); // the mark of the chosen point
+        Add<MapLoader>().SideMaps = Objs(4);              // the side maps shown around maps 0..3
+        Add<Location_Load>();                             // builds the towns and sea places near the ship
         var controls = Add<NewControlling>();
         controls.Artefact_ICON = Many<Button>(4);         // the four artefact buttons and their backgrounds
         controls.Atefact_BG = Many<Image>(4);
+        foreach (Button b in controls.Artefact_ICON) b.gameObject.AddComponent<Image>(); // each shows its artefact's icon,
+        controls.Artefact_txt_power = Many<Text>(4);      // its power, its energy cost and its cooldown
+        controls.Artefact_txt_energycost = Many<Text>(4);
+        controls.Artefact_reload_culldown = Many<Text>(4);
+        controls.BoardingResult.SetActive(false);         // the choices after a won boarding, shown then
+        foreach (Image icon in new[] { controls.CANON_SHOOT_BUTTON_ICON, controls.SelectedAmunIcon, controls.SpeedToggle_Icon })
+            Nest(icon.transform).gameObject.AddComponent<Button>(); // shoot, ammo and sails: each icon sits on its button
         Child<Transform>(controls.Arrow1_area.transform, 0); // the touch arrows: each turns its first child on or off
         Child<Transform>(controls.Arrow2_area.transform, 0);
         Child<Image>(Child<Transform>(controls.Morale.transform, 0), 0); // the morale bar's fill, coloured by morale
@@ -74,23 +133,52 @@ public static class Scenes
         team.count_case = Many<Text>(5);
         team.GradeButtons = Objs(12);
         team.MoveBtns = Objs(23);
-        Add<Explore>().ExitAreaInited = null;             // made when a landing begins: none at the start
+        var explore = Add<Explore>();
+        explore.ExitAreaInited = null;                    // made when a landing begins: none at the start
+        explore.TotPowIcons = Assets<Sprite>(9);          // the nine totem powers' icons, shown in the buff bar of the
+        config.TotBufsBtns = Many<Image>(6);              // ship panel: up to six buffs, each with its time left
+        config.TotBufsTimers = Many<Image>(6);
         var settings = Add<H_Settings>();
         settings.Resol = Many<Toggle>(9);                 // 8 screen sizes, each named on its 2nd child, then full screen
         for (int i = 0; i < 8; i++) Child<Text>(settings.Resol[i].transform, 1);
         settings.oceanPresetNames = new[] { "low", "mid", "high" }; // the sea's look for each water quality
+        settings.Lang = Many<Toggle>(System.Enum.GetNames(typeof(GameLanguage)).Length); // the screen's toggles: a language each,
+        settings.AA = Many<Toggle>(3);                    // anti-aliasing off, 2x, 4x,
+        Set(settings, "Difficult", Many<Toggle>(3));      // three difficulties, three water qualities
+        Set(settings, "WaterQ", Many<Toggle>(3));
+        settings.KeyTitle = Many<Text>(44);               // the name of each bound key
         var mobile = Add<Settings_mobile>();
         Options(mobile.Language, System.Enum.GetNames(typeof(GameLanguage))); // one entry a language, in its order
         Options(mobile.WaterQ, "low", "mid", "high");                         // OnLanguageChanged names three of each
         Options(mobile.Difficulty, "low", "mid", "high");
-        Add<H_Menu>();
+        Add<H_Menu>().UserMainUI.AddComponent<CanvasGroup>(); // the main UI, locked while a window is over it
         Add<H_profile>();
         var black = Add<H_blackScreen>("BlackScreen");
         black.gameObject.AddComponent<Image>();
         Add<H_InterfacePresetup>().Blackscreen = black;   // the game scene's own black screen
         var ui = Add<NEW_UI_aditional>();
+        ui.gameObject.AddComponent<CanvasGroup>();        // the panels' canvas, made usable when a list shows
         ui.UI_fracBtnChange = Add<EquipSlot_new>();       // the faction button that Awake moves
         Nest(Nest(ui.AvatarVK.transform));                // Start hides the VK avatar's panel, two levels up
+        Child<RectTransform>(ui.UI_journBtn.transform, 0); // the journal button's icon, moved when the map shows
+        ui.UI_RateMeDialog = Part<RateMeDialog>(ui.transform); // the rate-me dialog, hidden
+        ui.UI_RateMeDialog.gameObject.SetActive(false);
+        ui.skipTutBtn.AddComponent<Button>();             // the lessons' skip button
+        foreach (GameObject w in new[] { ui.UI_conf_equip, ui.UI_conf_skill, ui.UI_slot_predlog, config.BackBtn })
+            w.SetActive(false);                           // the ship panel's windows and its back button start closed
+        Child<Button>(config.BackBtn.transform, 0);       // the back button's own button is its first child
+        ui.FF_BuySimple_tovar = Objs(3);                  // an item's price in goods: up to three goods, each an icon and a count
+        ui.FF_BuySimple_tovar_icon = Many<Image>(3);
+        ui.FF_BuySimple_tovar_text = Many<Text>(3);
+        var hold = Blank(ui.UI_trum_storage_market.AddComponent<Trum_managment_new>()); // the hold window: a category
+        hold.Trum_Categories = Many<Image>(8).Select(i => i.gameObject).ToArray(); // button a kind of goods, in the
+        hold.Storage_Categories = Many<Image>(8).Select(i => i.gameObject).ToArray(); // hold, the storage and the
+        hold.Market_Categories = Many<Image>(11).Select(i => i.gameObject).ToArray(); // market (8: ships, 10: decor)
+        var repair = Blank(ui.UI_RepairServ.AddComponent<Services_Repair>()); // the town's repair panel: its slider
+        repair.RepairVal.maxValue = 100f;                 // is the percent of the damage to mend
+        foreach (string say in new[] { "yes", "no" })     // the chat's phrases, a line each: its first child the text and key
+            Child<Text>(Child<Transform>(ui.UI_chat_list, ui.UI_chat_list.childCount), 0).gameObject.AddComponent<H_locaHolder>().LocaLink = say;
+        ui.UI_Journal.SetActive(false);                   // the journal's panel, closed until called
         var journal = Add<Journal>();
         journal.Reputation_Percent = Many<Text>(5);       // the five reputations, each a percent and an icon
         journal.ReputationICONS = Many<Button>(5);
@@ -103,53 +191,129 @@ public static class Scenes
             journal.Task_List[i] = line.gameObject;
         }
         journal.Status_Flags = Many<Image>(9);            // the task status flags
+        journal.Status_StatePoints = Many<Text>(9);       // the factions tab: a line a faction, its points, its name
+        journal.Status_StateName = Many<Text>(9);         // and its bar, filled by its second child's child
+        journal.Status_Progress = Many<Slider>(9);
+        foreach (Slider bar in journal.Status_Progress) Child<Image>(Child<Transform>(bar.transform, 1), 0);
         foreach (GameObject tab in new[] { journal.Legend, journal.Goods, journal.Status, journal.Statistic })
             tab.SetActive(false);                         // the journal opens on its task tab
         var result = Add<M_Event_ResultWin>();
+        result.MySelf = ui.UI_evnt_revard;                // the event window is the interface's reward window,
+        result.MySelf.AddComponent<RectTransform>();      // placed by its anchors, hidden until an event shows it
+        result.MySelf.SetActive(false);
+        Set(result, "rewards", Parts<RewardInMessageBox>(result.MySelf.transform, 5)); // its reward buttons
         Add<TaskWindow>();
-        result.callit = Add<QWEST_window>();              // the quest window that its Start makes the one
+        var board = Prefab<QWEST_window>();               // a town's quest board: a window of its own, hidden until
+        board.MyWindow = board.gameObject;                // called, that the event window's Start makes the one
+        result.callit = board;
+        board.qwests_titles = Many<Text>(10);             // ten quests, each a title, a button and its availability
+        board.qwests_buttons = Many<Button>(10);
+        board.qwests_available = Many<Text>(10);
+        board.Fraction_spec_button = Objs(9);             // each faction's own service button
+        ui.UI_top_alert = Add<Alert>();                   // the alert over the top panel, cleared when the board closes
+        Child<Image>(Child<Transform>(board.ReputatoionBar.transform, 3), 0); // the reputation bar's fill, in its colour
         var weather = Add<WeatherController>();
+        Child<Transform>(weather.skyBoxTransform, 0);     // the sky turns, and its first child against it
         Set(weather, "SkyBoxMaterialTextures", Assets<Material>(4)); // the four skies the weather picks from
         foreach (string hours in new[] { "HoursColor_Light", "HoursColor_HAZE", "HoursColor_Fog", "HoursColor_Shadow" })
             Set(weather, hours, new Color[24]);                      // a colour for each hour of the day
         Add<H_Sound_Music>();
-        Add<H_Network>().gameObject.AddComponent<PhotonView>(); // H_Network sends its RPCs through its PhotonView
-        Add<H_Message>();
+        Set(Add<WaterWeatherController>(), "comunityWeather", Prefab<ComunityOceanWeather>()); // the sea's weather
+        var message = Add<H_Message>();
+        message.Btns = Many<Button>(3);                   // its three buttons, each labelled on its first child
+        foreach (Button b in message.Btns) Child<Text>(b.transform, 0);
+        Set(message, "windowBody", message.MsgWin);       // the message window, closed until a message opens it
+        message.MsgWin.SetActive(false);
         Add<H_Notify>();
-        Add<Skills>();
-        Add<H_Achieves>();
-        Add<RecourcesFactoriesManager>();
+        var skills = Add<Skills>();
+        skills.ButtonsPos = Many<RectTransform>(12);      // the twelve skills' buttons, each with a lock shown once
+        skills.ButtonsLOCK = Objs(12);                    // the other skill of its pair is learned
+        skills.SkillLevelTexts = Many<Text>(4);           // the chosen skill's four levels
+        skills.ResetBtn.AddComponent<Button>();           // the reset button, labelled on its first child
+        Child<Text>(skills.ResetBtn.transform, 0);
+        Add<PartInShopManager>();                         // town shop shares, paid by the hour
+        Add<OurTownScript>();                             // the player's own town (DLC), asked for in every town
+        Set(mobile, "achievementsWindow", Add<H_Achieves>()); // the achievements window the settings open
+        var factories = Add<RecourcesFactoriesManager>();
+        Set(factories, "tutorialFactory", Part<ResourcesFactory>(factories.transform)); // academy lessons: prefabs by name
+        Set(Resources.Load<TutorialQuest0>("TutorialQuest0"), "sprites", Assets<Sprite>(6)); // the first lesson's pictures
         Add<GUIWindowsController>();
+        var speed = Add<ButtonSpeedUpDown>();             // the speed button: pressed, the sea runs twice as fast, or back
+        speed.gameObject.AddComponent<Button>().onClick.AddListener(() => speed.SetSlowMo_nonstatc(2f));
         Add<ScriptsStarter>();
         Add<H_UI_Resizer>();
         var core = Add<T_Core>("H_core");                 // H_input finds itself by this name
         core.TowarLootLoad = loot;                        // enemy ship lists take their loot from it
         core.Ship_Cases_Mtrl = Assets<Material>(3);       // hull paints: a new ship takes paint 2
         core.Ship_Deck_Mtrl = Assets<Material>(3);        // deck paints, the same
+        core.Hit = Assets<AudioClip>(3);                  // the sounds of cannon hits
+        core.BigExplose = Assets<AudioClip>(2);           // and of a ship blowing up
+        var prefabs = new GameObject("Prefabs").transform; // prefabs whose copies wake: kept under an inactive holder
+        prefabs.gameObject.SetActive(false);
+        core._Telegraph = Broadside(prefabs).gameObject;  // the telegraph given to each other ship
+        map.CONT_33 = Tile(prefabs);                      // the map's land tiles, laid around the ship at sea
+        map.CONT_44 = Tile(prefabs);
+        map.CONT_52 = Tile(prefabs);
+        map.CONT_63 = Tile(prefabs);
+        map.CONT_73 = Tile(prefabs);
+        map.CONT_95 = Tile(prefabs);
+        core.Marker = Prefab<Canvas>().gameObject;        // a ship's marker: sails, crew and hull bars 1..3, each with
+        for (int i = 1; i <= 3; i++)                      // a fill image two levels down; parts 6..8 are its marks
+            Child<Image>(Child<Transform>(Child<Slider>(core.Marker.transform, i).transform, 0), 0);
+        Child<Text>(core.Marker.transform, 8);            // and its label
+        Child<Image>(core.Marker.transform, 4).gameObject.SetActive(false); // the aim mark, shown while aimed at
+        core.Ship_Flags_Mtrl = Assets<Material>(2);       // the flag sheets, 8x4 and 4x8 flags
+        core.Pref_Artefacts = Objs(16);                   // the look of each of the 16 artefacts on a deck
+        core.AllLandingFX = Assets<AudioClip>(22);        // the landing sounds: chests, totems ...
+        Transform mapShip = Child<Transform>(map.ShipPoint, 0); // the ship on the map flies the player's flag and
+        for (int i = 3; i <= 4; i++)                            // faction: each a waving mesh
+        {
+            Child<MeshRenderer>(mapShip, i);
+            Child<MeshFilter>(mapShip, i);
+            Child<H_Flag>(mapShip, i);
+        }
         var input = Blank(core.gameObject.AddComponent<H_input>());
         input.Gamepad_Cursor.AddComponent<Image>();       // the pad cursor: an image over an image
         Child<Image>(input.Gamepad_Cursor.transform, 0);
+        input.Gamepad_Title = Many<Text>(24);             // the name of each pad button's action
+        foreach (Text t in input.Gamepad_Title) Nest(t.transform).gameObject.AddComponent<Button>(); // each on its button
         Blank(core.gameObject.AddComponent<H_Core>());
+        var network = Add<H_Network>();                   // after H_core: its Start shows the settings H_Core loads
+        network.gameObject.AddComponent<PhotonView>();    // H_Network sends its RPCs through its PhotonView
+        network.MAIN_button.AddComponent<Button>();       // the network and region buttons
+        network.MAIN_button_region.AddComponent<Button>();
+        network.torn1 = Add<Tornado>();                   // the two tornadoes circling the map, far from the start
+        network.torn2 = Add<Tornado>();
+        foreach (Tornado t in new[] { network.torn1, network.torn2 })
+        {
+            t.globalDistance = 400f;
+            Child<MeshRenderer>(t.transform, 0);          // its funnel, shown when near: two meshes
+            Child<MeshRenderer>(t.transform, 1);
+        }
         H_camera main = Cam("H_Camera_Main");             // the sea camera, the one the scene starts with (it wakes
         main.InitialCamera = true;                        // after H_core, which it finds), following the ship
+        for (int i = 0; i < 2; i++)                       // with the weather's rain and wind as its children 0 and 1
+            Part<ParticleSystem>(main.transform).transform.SetAsFirstSibling();
         Blank(main.gameObject.AddComponent<Auto_camera>()).MainCamera = main;
-        BuildFirstShip();
+        settings.mainCam = main;                          // the settings' camera, turned back to the ship on a reset
+        for (int rank = 1; rank <= 2; rank++) BuildShip(rank); // the ships a player sails: the first, and the next one bought
         // As in Unity, every field is set before the first Awake: the objects wake in the order their scripts rely on.
         foreach (GameObject go in built) go.SetActive(true);
         built.Clear();
     }
 
-    // The first ship's prefab (Resources Ships/Rank1), the parts of it that a new player ship uses.
-    static void BuildFirstShip()
+    // A player ship's prefab (Resources Ships/RankN), the parts of it that a player ship uses.
+    static void BuildShip(int rank)
     {
-        Ship ship = Resources.Load<Ship>("Ships/Rank1");
-        ship.CaseIndex = 1;                               // hull number 1, as its name says
+        Ship ship = Resources.Load<Ship>("Ships/Rank" + rank);
+        ship.CaseIndex = rank;                            // its hull number, as its name says
         Transform model = Part<Transform>(ship.transform); // Awake takes its first child's first child for the model
         model.SetAsFirstSibling();
         Part<Transform>(model);
         ship.gameObject.AddComponent<CapsuleCollider>();  // its hull and body, and the deck the boarders walk
         ship.gameObject.AddComponent<Rigidbody>();
         ship.boardingCollider = Part<PolygonCollider>(ship.transform);
+        ship.DestructibleHolder = null;                   // a tower's ruins: a ship has none
         ship.Telegraph_LEFT = Broadside(ship.transform);  // its two broadsides' telegraphs
         ship.Telegraph_RIGHT = Broadside(ship.transform);
         ship.MapFP.gameObject.AddComponent<MeshRenderer>(); // the small map seen in first person
@@ -158,6 +322,10 @@ public static class Scenes
         ship.Officers1.gameObject.AddComponent<ParticleSystem>();
         ship.ParusesModelCloth.gameObject.AddComponent<Cloth>(); // the sails, cloth in the wind,
         ship.ParusesDamage = Assets<Material>(3);                // whole, torn and in rags
+        Parts<MeshRenderer>(ship.MyShootPoints, 2);       // its cannons, one a side: a ship with cannons flies a faction
+        ship.ArtefactsLimit = 1;                          // and one artefact on board, at its place
+        Parts<MeshRenderer>(ship.ArtefactPlacingGO, 1);
+        ship.ArtefactGO = new GameObject[4];              // the artefacts put on it, one a slot
     }
 
     static readonly List<GameObject> built = new List<GameObject>();
@@ -195,6 +363,21 @@ public static class Scenes
         d.captionText.transform.SetParent(d.transform, false);
     }
 
+    // slots that the editor grouped, all of one kind: a main slot, then its perk slots
+    static void Slots(EquipSlot_new[] all, AWE_global.SlotType type, params int[] group)
+    {
+        foreach (int i in group)
+        {
+            EquipSlot_new s = all[i];
+            s.Auto_InedxNumber = i;
+            s.EquipType = type;
+            s.MyMainLink = group[0];
+            s.MyPerkLink_1 = group.Length > 1 ? group[1] : -1;
+            s.MyPerkLink_2 = group.Length > 2 ? group[2] : -1;
+            s.MyPerkLink_3 = -1;
+        }
+    }
+
     // a private field that the editor sets
     static void Set(object o, string field, object v) =>
         o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(o, v);
@@ -205,6 +388,14 @@ public static class Scenes
         Image[] a = Many<Image>(5);
         foreach (Image i in a) Blank(i.gameObject.AddComponent<Dragable>());
         return a;
+    }
+
+    // a land tile of the map: its shores up, left, down and right (children 0..3), solid
+    static GameObject Tile(Transform holder)
+    {
+        GameObject tile = Part<BoxCollider>(holder).gameObject;
+        Child<Transform>(tile.transform, 3);
+        return tile;
     }
 
     // a ship's broadside telegraph: a cone drawn wide, mid or thin

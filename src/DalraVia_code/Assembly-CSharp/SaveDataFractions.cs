@@ -26,8 +26,13 @@ public class SaveDataFractions : SaveDataBase
 	}
 
 	// Reputation stays within -1000..1000, the range the journal and the town checks use.
+	// A captain under no faction's flag (-1) has no reputation of his own to change.
 	public void ChangeFrac2Player(int fraction, int points)
 	{
+		if (fraction < 0)
+		{
+			return;
+		}
 		int value = fractionToPlayer[fraction].Get() + points;
 		if (value > REPUTATION_LIMIT)
 		{

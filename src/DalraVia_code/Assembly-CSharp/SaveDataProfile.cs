@@ -267,6 +267,8 @@ public class SaveDataProfile : SaveDataBase
 		itemProduct = CheckArray(itemProduct, ITEMS_COUNT, -1);
 		itemWhere = CheckArray(itemWhere, ITEMS_COUNT, 0);
 		allSlotsEqIndx = CheckArray(allSlotsEqIndx, EQUIP_SLOTS_COUNT, -1);
+		if (buyedPerkSlots == null) // a new profile starts with every slot open
+			Array.Fill(buyedPerkSlots = new bool[EQUIP_SLOTS_COUNT], true);
 		buyedPerkSlots = CheckArray(buyedPerkSlots, EQUIP_SLOTS_COUNT);
 		shipCaseHP = CheckArray(shipCaseHP, SHIPS_COUNT, SHIP_FULL_HP);
 		shipSailsHP = CheckArray(shipSailsHP, SHIPS_COUNT, SHIP_FULL_HP);

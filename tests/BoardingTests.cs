@@ -1,0 +1,305 @@
+using UnityEngine;
+using Xunit;
+
+// Jobs: the choices after a won boarding; artefact energy; landing mission rules; land chests and cages.
+public class BoardingTests
+{
+    // A ship of the Returned from the enemy list, spawned beside the player as the scenario spawner does, then boarded.
+    // The approach and the melee need physics and animation: the ships are paired as NewControlling's boarding trigger
+    // pairs them, and the boarding is on as InitBoarding leaves it.
+    static Ship Board()
+    {
+        ShipParams sp = ShipListLoader.SingletoneEnemy.ShipParams.Find(s => s.ID == "Вернувшийся_1");
+        Ship enemy = T_Core.MySelf.InitShipAsPlayer(sp, 0, sp.Fraction + 100, 3f, 0f, 0f, false, true, 0.7f, false, false, sp.Fraction + 100, sp.ShipLoot);
+        StandIn.Frame();
+        T_Core.MyShip.UnderAbordage = enemy;
+        enemy.UnderAbordage = enemy.lastHitedBy = T_Core.MyShip;
+        enemy.BoardedOnce = true;
+        Explore.AbordageMode = true;
+        Explore.BoardingFinished = false;
+        return enemy;
+    }
+
+    // The last fighter of one side falls: each blow's Skeleton.DamageIt ends in RefreshForcesBar.
+    static void LastFighterFalls(params Skeleton[] standing)
+    {
+        Explore.AllEnemOrAllay = standing;
+        Explore.Singletone.RefreshForcesBar();
+    }
+
+    static int Count(string id) => SavesManager.Profile.GetTowarCountUNIVERSAL(id);
+
+    static NewControlling Controls => NewControlling.singletone;
+
+    [Fact]
+    public void WonBoardingTakesTheShipAsTrophyThenTheCaptainLeavesByTheExit()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        Ship enemy = Board();
+        int xp = Count("Xp_point");
+        LastFighterFalls();
+        Assert.True(Controls.BoardingResult.activeSelf);
+        Assert.Same(enemy, Controls.WasUnderBoarding);
+        Assert.Equal(1, SavesManager.Statictics.abordagesTotal.Get());
+        Assert.Equal(1, SavesManager.Statictics.kills.Get());
+        Assert.Equal(xp + enemy.ParamsLink.XP_and_POP, Count("Xp_point"));
+
+        Controls.AfterBoarTrophyShip();
+        Assert.Equal(1, Count("ShipL1"));                 // the ship list's hull 1
+        Assert.Equal(0, enemy.team_HP.Get());
+        Assert.False(Controls.BoardingResult.activeSelf);
+
+        Explore.Singletone.Personague.position = Explore.Singletone.ExitAreaInited.transform.position; // walks to the exit
+        StandIn.Frames(60);                               // the screen fades out and back to sea
+        Assert.False(Explore.AbordageMode);
+        Assert.Null(T_Core.MyShip.UnderAbordage);
+        Assert.Null(enemy.UnderAbordage);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void SinkingTheBoardedShipLootsPiastresAndItsAmmunition()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        Ship enemy = Board();
+        LastFighterFalls();
+        int piastres = SavesManager.Profile.piastresAmount.Get(), balls = Count("AmmoB02"), chains = Count("AmmoK02");
+        Controls.EndBoardingWithDestroy();
+        Assert.InRange(SavesManager.Profile.piastresAmount.Get() - piastres, 100, 299);
+        Assert.InRange(Count("AmmoB02") - balls, 30, 39); // its hull and sails shot
+        Assert.InRange(Count("AmmoK02") - chains, 20, 29);
+        Assert.Equal(0, enemy.case_HP.Get());
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void RepairIsRefusedOnAWholeShipAndMendsADamagedOneUpToItsMaximum()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        Ship me = T_Core.MyShip;
+        int max = me.Max_HP_case.Get();
+        Board();
+        LastFighterFalls();
+        Controls.AfterBoardRepair();
+        Assert.True(Controls.BoardingResult.activeSelf);  // nothing to mend: the choice stays open
+        Controls.EndBoardingWithDestroy();
+
+        me.case_HP.Set(max - 100);
+        Board();
+        LastFighterFalls();
+        Controls.AfterBoardRepair();
+        Assert.Equal(max, me.case_HP.Get());
+        Assert.Equal(max, SavesManager.Profile.shipCaseHP[me.CaseIndex - 1].Get());
+        Assert.False(Controls.BoardingResult.activeSelf);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void RecruitsFillTheCrewToTheShipsMaximumAndAreRefusedWhenItIsFull()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        EquipInSlot(59, "ShipL1");                        // room for 20
+        Board();
+        LastFighterFalls();
+        Controls.AfterBoardTeam();
+        Assert.Equal(20, Crew());
+
+        Board();
+        LastFighterFalls();
+        Controls.AfterBoardTeam();
+        Assert.True(Controls.BoardingResult.activeSelf);
+        Assert.Equal(20, Crew());
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    static int Crew()
+    {
+        int n = 0;
+        foreach (var t in new[] { AWE_global.SlotType.Team_Abordage, AWE_global.SlotType.Team_Canon, AWE_global.SlotType.Team_Parus, AWE_global.SlotType.Team_wunded })
+            n += SavesManager.Profile.GetTowarCountTypeUNIVERSAL(t);
+        return n;
+    }
+
+    [Fact]
+    public void LostBoardingCountsAsFailedTakesTheCrewAndPartsTheShips()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        Ship enemy = Board();
+        var foe = new GameObject("Skeleton");
+        foe.SetActive(false);                             // a fighter still standing, not needed awake
+        Skeleton skeleton = foe.AddComponent<Skeleton>();
+        skeleton.HP = 50f;
+        Explore.Singletone.UI_HP.value = 0f;              // the captain has fallen
+        LastFighterFalls(skeleton);
+        Assert.Equal(1, SavesManager.Statictics.abordagesFailed.Get());
+        Assert.Equal(0, T_Core.MyShip.team_HP.Get());
+        Assert.False(Controls.BoardingResult.activeSelf);
+        Assert.False(Explore.AbordageMode);
+        Assert.Null(enemy.UnderAbordage);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    // Equips an item from the hold in a ship slot as the player does in the ship panel.
+    static void EquipInSlot(int slot, string id)
+    {
+        ConfigPanel panel = ConfigPanel.Singleton;
+        SavesManager.Profile.AddTovarUNIVERSAL(TowarListLoad.singletone.GetTypeByID(id), 1, 0, false, true);
+        panel.CallEquipment();
+        panel.AllSlots_New[slot].ClickME();
+        Transform list = panel.ItemsPredlog_LIST;
+        list.GetChild(list.childCount - 1).GetComponent<PredlogItem>().ClickOnMe();
+        panel.Click_Change_or_Equip();
+    }
+
+    [Fact]
+    public void ArtefactSpendsItsEnergyAndCoolsDown()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        EquipInSlot(24, "Artef_weak_5");                  // a shield: 20 energy of 50, 10.5 s to cool
+        Assert.Equal(50, ConfigPanel.__ArtefMagicMax);
+        SavesManager.Profile.currentArtefactPower = 50;
+        NewControlling.singletone.DownArtefacet(0);
+        Assert.Equal(30, SavesManager.Profile.currentArtefactPower);
+        Assert.Equal(10.5f, ConfigPanel.ArtefactACTIVATION[0], 3);
+        Assert.True(T_Core.MyShip.Artef_Shld > 0);
+        Assert.False(NewControlling.singletone.Artefact_ICON[0].interactable);   // cooling down
+        StandIn.Frames(550);                              // 11 s
+        Assert.True(NewControlling.singletone.Artefact_ICON[0].interactable);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void ArtefactNeedsItsEnergyAndCoolsFasterUnderTheTotemBuff()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        EquipInSlot(24, "Artef_weak_5");
+        SavesManager.Profile.currentArtefactPower = 19;   // one short of its cost
+        NewControlling.singletone.DownArtefacet(0);
+        Assert.Equal(19, SavesManager.Profile.currentArtefactPower);
+        Assert.Equal(0f, T_Core.MyShip.Artef_Shld);
+
+        SavesManager.Profile.currentArtefactPower = 20;
+        SavesManager.Profile.totemBuffs[5].Set(10);       // the totem of quick artefacts
+        NewControlling.singletone.DownArtefacet(0);
+        Assert.Equal(0, SavesManager.Profile.currentArtefactPower);
+        Assert.Equal(10.5f * 0.75f, ConfigPanel.ArtefactACTIVATION[0], 3);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void TargetedArtefactIsNotSpentWithoutAnEnemyInRangeAndStrikesTheNearestOne()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        EquipInSlot(24, "Artef_poison");
+        SavesManager.Profile.currentArtefactPower = 50;
+        ShipParams sp = ShipListLoader.SingletoneEnemy.ShipParams[0];
+        Ship far = T_Core.MySelf.InitShipAsPlayer(sp, 0, sp.Fraction + 100, 20f, 0f, 0f, false, true, 0f, false, false, sp.Fraction + 100);
+        StandIn.Frame();
+        NewControlling.singletone.DownArtefacet(0);       // the only enemy is beyond reach: 210 squared
+        Assert.Equal(50, SavesManager.Profile.currentArtefactPower);
+        Assert.Equal(0f, ConfigPanel.ArtefactACTIVATION[0]);
+
+        Ship near = T_Core.MySelf.InitShipAsPlayer(sp, 0, sp.Fraction + 100, 8f, 0f, 0f, false, true, 0f, false, false, sp.Fraction + 100);
+        StandIn.Frame();
+        NewControlling.singletone.DownArtefacet(0);
+        Assert.Equal(25, SavesManager.Profile.currentArtefactPower);
+        Assert.True(near.PoisonTimer > 0 && near.BlindTimer > 0);
+        Assert.Equal(0f, far.PoisonTimer);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void TotemPowerGivesABuffThatWanesHourByHour()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        SaveDataProfile p = SavesManager.Profile;
+        Explore.Singletone.AwaitTotEnergy = 4;            // the power the landing's Prepare picks: armour
+        Explore.Singletone.EnaTotPow(true);               // both totems lit: the mission's Update calls this
+        Assert.Equal(140, p.totemBuffs[4].Get());
+        Assert.True(ConfigPanel.Singleton.TotBufsBtns[0].gameObject.activeSelf);
+        ConfigPanel.CalculateShipParametrs(true);
+        Assert.Equal(2, ConfigPanel.__Def_case);
+
+        NewGlobalMap.DayProcAdd(1f, true);                // an hour at sea
+        Assert.Equal(139, p.totemBuffs[4].Get());
+        p.totemBuffs[4].Set(1);
+        NewGlobalMap.DayProcAdd(1f, true);
+        Assert.Equal(0, p.totemBuffs[4].Get());
+        Assert.False(ConfigPanel.Singleton.TotBufsBtns[0].gameObject.activeSelf);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void ArenaPointsAddTheWaveNumberTimes200EachWave()
+    {
+        Assert.Equal(new[] { 0, 200, 600, 1200, 3000 }, System.Array.ConvertAll(new[] { 0, 1, 2, 3, 5 }, ExploreLandingArena.GetPointsForWave));
+    }
+
+    // A land object as a landing scene holds it, woken once its parts are set.
+    static T OnLand<T>(System.Action<T> setUp) where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        T c = go.AddComponent<T>();
+        StandIn.Blank(c);
+        setUp(c);
+        go.SetActive(true);
+        return c;
+    }
+
+    [Fact]
+    public void ChestOpensWhenTheCaptainStepsOnItsSpotAndPaysPiastres()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        ChestOpening chest = OnLand<ChestOpening>(c =>
+        {
+            var cam = new GameObject("ChestCam");             // its own camera, off until it opens
+            cam.SetActive(false);
+            cam.AddComponent<Camera>();
+            c.ChestCam = cam.AddComponent<H_camera>();
+            c.OpenArea.position = new Vector3(2f, 0f, 3f);
+        });
+        int piastres = SavesManager.Profile.piastresAmount.Get();
+        StandIn.Frames(60);                               // the start's black screen fades: the spot shows
+        Explore.Singletone.Personague.position = chest.OpenArea.position; // the captain walks onto the spot
+        StandIn.Frame();
+        Assert.True(Explore.LockForChest);
+        Assert.False(chest.OpenArea.gameObject.activeSelf);
+        StandIn.Frames(200);                              // 4 s: the lid rises, the first take
+        Assert.InRange(SavesManager.Profile.piastresAmount.Get() - piastres, 20, 119);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void FreeingTheCaptiveInACageRaisesAFactionsReputationBy15()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        CageOpening cage = OnLand<CageOpening>(c =>
+        {
+            var anim = new GameObject("Door").AddComponent<H_AnimRotation>();
+            anim.enabled = false;                             // the door swings once opened
+            typeof(CageOpening).GetField("OpenAnim", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(c, anim);
+            c.OpenArea.position = new Vector3(2f, 0f, 3f);
+        });
+        int sum() { int n = 0; foreach (int_z r in SavesManager.Fractions.fractionToPlayer) n += r.Get(); return n; }
+        int before = sum();
+        StandIn.Frame();
+        Explore.Singletone.Personague.position = cage.OpenArea.position;
+        StandIn.Frame();
+        Assert.True(cage.Take1);
+        Assert.Equal(before + 15, sum());
+        Assert.Equal(0, SavesManager.Fractions.fractionToPlayer[1].Get()); // never the Returned
+        Assert.Empty(GameScene.Exceptions);
+    }
+}

@@ -1,0 +1,138 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs: Play from the main menu (the first lesson on a fresh profile), the first lesson's steps, loading a map, game speed.
+public class PlayTests
+{
+    static void Play()
+    {
+        GameScene.Start();
+        GameObject.Find("H_Menu").SendMessage("MM_Play");
+        StandIn.Frames(5);
+    }
+
+    // The lesson's skip button, then yes.
+    static void SkipLesson()
+    {
+        NEW_UI_aditional.singletne.skipTutBtn.GetComponent<Button>().onClick.Invoke();
+        Assert.True(H_Core.Pause);                        // asked first, the sea paused
+        GameObject.Find("H_Message").SendMessage("Act_Btn_1");
+        StandIn.Frames(20);
+    }
+
+    [Fact]
+    public void PlayOnAFreshProfileOpensTheFirstLessonAndTheNextPlayTheMap()
+    {
+        if (FreshGame.Outside(this)) return;
+        Play();
+        Assert.True(H_Core.Main_Gameplay);
+        Assert.Equal(1, NewGlobalMap.grid[80, 26]);       // map 0 is loaded: an island east of the start
+        Assert.True(TutorialQuest0.isStartQuest);
+        Assert.NotNull(Object.FindObjectOfType<TutorialQuest0>());
+        Assert.False(H_Menu.singletone.Play_btn.activeSelf);
+        Assert.True(H_Menu.singletone.Resume_btn.activeSelf);
+        Assert.True(H_InterfacePresetup.singletone.StarterUserUI.activeSelf);
+        Assert.Empty(GameScene.Exceptions);
+        FreshGame.Start(typeof(PlayTests).FullName, nameof(PlayAgain));
+    }
+
+    // The profile was saved as asked: on the next start Play opens the map, with no lesson.
+    static void PlayAgain()
+    {
+        GameScene.Start(keepSaves: true);
+        Assert.True(SavesManager.Profile.tutorialAsked);
+        GameObject.Find("H_Menu").SendMessage("MM_Play");
+        StandIn.Frames(5);
+        Assert.True(NewGlobalMap.MapShowed);
+        Assert.True(H_Core.Main_Gameplay);
+        Assert.Null(Object.FindObjectOfType<TutorialQuest0>());
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void TheFirstLessonStepsOnAsThePlayerAnswers()
+    {
+        if (FreshGame.Outside(this)) return;
+        Play();
+        Ship pirate = Object.FindObjectsOfType<Ship>().Single(s => !s.is_Me);   // a pirate beside the player's ship
+        Assert.InRange((pirate.transform.position - T_Core.MyShip.transform.position).magnitude, 5f, 15f);
+        Assert.True(SaveLoadUtils.isDisabledSave);                              // the lesson locks saving and the controls
+        Assert.True(NewControlling.isDisabledShipRotation);
+        GameObject window = NEW_UI_aditional.singletne.UI_evnt_revard;
+        Assert.False(window.activeSelf);
+
+        StandIn.Frames(260);                              // the camera turns towards the pirate, then the legend
+        Assert.True(window.activeSelf);
+        Assert.Equal(0f, H_Core.UserSlowMo);              // the sea stands while the player reads
+        M_Event_ResultWin.singletone.Accept.onClick.Invoke();
+        StandIn.Frames(200);
+        Assert.False(window.activeSelf);                  // now it waits for the pirate in the aim
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void SkippingTheLessonEndsItAndLiftsItsLocks()
+    {
+        if (FreshGame.Outside(this)) return;
+        Play();
+        SkipLesson();
+        Assert.Null(Object.FindObjectOfType<TutorialQuest0>());
+        Assert.Single(Object.FindObjectsOfType<Ship>());  // the pirate is gone
+        Assert.True(H_Core.tutorSkiped);
+        Assert.False(H_Core.Pause);
+        Assert.False(SaveLoadUtils.isDisabledSave);
+        Assert.False(NewControlling.isDisabledShipRotation);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void LoadMapReadsTheGridTheNavPolygonsAndTheMapPicture()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        MapLoader.singletone.LOAD_MAP(0);
+        Assert.Equal(1, NewGlobalMap.grid[80, 26]);       // an island in the sea
+        Assert.Equal(0, NewGlobalMap.grid[73, 26]);
+        Assert.Equal(24, NewGlobalMap.mesh.mesh.Length);  // the sea's bounds and two islands: 12 edges
+        Assert.Equal("Map-0", MapLoader.singletone.MapBG.sprite.name);
+        Assert.True(NewGlobalMap.singletone.MapSignatures[0].activeSelf);
+        Assert.False(NewGlobalMap.singletone.MapSignatures[1].activeSelf);
+
+        // A way across the island goes around it.
+        var way = NewGlobalMap.singletone.FindPath(75, 26, 86, 26);
+        Assert.True(way.Count > 11);                      // longer than straight across
+        Assert.All(way, p => Assert.Equal(0, NewGlobalMap.grid[NewGlobalMap.RealWrldToGridX(p.x), NewGlobalMap.RealWrldToGridY(p.z)]));
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void SpeedButtonRunsTheSeaTwiceAsFastThenBack()
+    {
+        if (FreshGame.Outside(this)) return;
+        Play();
+        SkipLesson();
+        Button speed = GameObject.Find("ButtonSpeedUpDown").GetComponent<Button>();
+        speed.onClick.Invoke();
+        StandIn.Frames(60);
+        Assert.Equal(2f, Time.timeScale);
+        speed.onClick.Invoke();
+        StandIn.Frames(60);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void SpeedUpFallsBackWhenAnEnemyIsNear()
+    {
+        if (FreshGame.Outside(this)) return;
+        Play();                                           // the lesson's pirate is near
+        GameObject.Find("ButtonSpeedUpDown").GetComponent<Button>().onClick.Invoke();
+        StandIn.Frames(60);
+        Assert.NotNull(NewControlling.EnemyInAGR);
+        Assert.Equal(1f, H_Core.UserSlowMo);
+        Assert.Empty(GameScene.Exceptions);
+    }
+}

@@ -1,0 +1,205 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs: entering a town (its services, sale list and the crew's unpaid wages), the market and the storage, the repair
+// yard and the tavern, each in the port of the events data (Town_Port: all services, offer 100%, storage 1).
+public class TownTests
+{
+    static int Id(string id) => TowarListLoad.singletone.GetTypeByID(id);
+    static int Count(string id, int where = 0) => SavesManager.Profile.GetTowarCountUNIVERSAL(Id(id), where);
+
+    // The game scene with a captain as a save holds one: the first ship, a crew of 16, money and wages owed.
+    static SaveDataProfile Captain(int piastres, int teamPay = 0)
+    {
+        GameScene.Start();
+        SaveDataProfile p = SavesManager.Profile;
+        p.AddTovarUNIVERSAL(Id("ShipL1"), 1, 0, true);
+        p.allSlotsEqIndx[59].Set(System.Array.FindIndex(p.itemProduct, i => (int)i == Id("ShipL1")));
+        p.AddTovarUNIVERSAL(Id("TC_1"), 8);
+        p.AddTovarUNIVERSAL(Id("TP_1"), 8);
+        p.piastresAmount = new int_z(piastres);
+        p.teamPay = teamPay;
+        ConfigPanel.CalculateShipParametrs(true);       // as the load applies the profile
+        Team_managment_new.singletone.Refresh();
+        return p;
+    }
+
+    // The ship reaches the port: the detector that the map puts on the town's location lets it in (its check of the
+    // ship's distance needs the sea shown, past the menu).
+    static void EnterPort()
+    {
+        var detector = new GameObject("loc_town_port").AddComponent<TownDetector>();
+        detector.eventLink = Events.Singletone.NewEventsList.Find(e => e.ID == "Town_Port");
+        detector.eventLinkEXE = 0;
+        detector.Enter_TOWN();
+    }
+
+    // Clicks the listed offer of this good, as the player picks it in the open list.
+    static void Pick(string id)
+    {
+        StandIn.Frame();
+        Transform list = ConfigPanel.Singleton.ItemsPredlog_LIST;
+        for (int i = 0; i < list.childCount; i++)
+        {
+            PredlogItem item = list.GetChild(i).GetComponent<PredlogItem>();
+            if (item == null) continue;
+            Tovar t = ConfigPanel.LAST_ListStore ? Events.InTown_sale_list[item.MyIndex_Slot]
+                : ConfigPanel.Singleton.TowarListLoad.Tovars[SavesManager.Profile.itemProduct[item.MyIndex_Slot]];
+            if (t._ID == id) { item.ClickOnMe(); return; }
+        }
+        Assert.Fail(id + " is not listed");
+    }
+
+    [Fact]
+    public void EnteringThePortOpensItsServicesAndSaleListAndTheCrewIsPaid()
+    {
+        if (FreshGame.Outside(this)) return;
+        SaveDataProfile p = Captain(1000, teamPay: 200);
+        EnterPort();
+        Assert.True(Events.InTown && Events.InTown_serv_repair && Events.InTown_serv_reconfig && Events.InTown_serv_storage
+            && Events.InTown_serv_market && Events.InTown_serv_tabern);
+        Assert.Equal(1f, Events.InTown_serv_OFFER);
+        Assert.Equal(1, Events.InTown_SAVEINDEX);
+        Assert.Equal(new[] { "Rum", "Sugar", "Tobacco", "Cannons01", "Sails01", "ShipL1", "ShipL2", "TC_1", "TP_1", "TA_1", "AmmoB02" },
+            Events.InTown_sale_list.Select(t => t._ID));    // the town's goods but the DLC ship, then those always in stock
+        Assert.Equal(1, Count("iwasHere", 1));              // the visit is kept in the town's storage
+        Assert.Equal("Town_Port", p.lastVisitedTown);
+
+        H_Message.singletone.Act_Btn_1();                  // the crew asks for its 200 wages: pay
+        Assert.Equal(800, p.piastresAmount.Get());
+        Assert.Equal(0, p.teamPay);
+        Assert.Equal(8, Count("TC_1"));                     // nobody leaves
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void WagesOver150ThatThePurseCannotPayMakeAQuarterOfTheCrewDesert()
+    {
+        if (FreshGame.Outside(this)) return;
+        SaveDataProfile p = Captain(100, teamPay: 200);
+        float morale = NewControlling.singletone.CurrentMorale;
+        int traders = SavesManager.Fractions.fractionToPlayer[4].Get();
+        EnterPort();
+        H_Message.singletone.Act_Btn_1();                  // pay: not enough money
+        Assert.Equal(100, p.piastresAmount.Get());
+        Assert.Equal(100, p.teamPay);                       // half is still owed
+        Assert.Equal(4, Count("TC_1"));                     // 16 / 4 leave, gunners first
+        Assert.Equal(8, Count("TP_1"));
+        Assert.True(NewControlling.singletone.CurrentMorale < morale);
+        Assert.True(SavesManager.Fractions.fractionToPlayer[4].Get() < traders);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void MarketBuysAndSellsAndTheStorageKeepsGoodsOffTheShip()
+    {
+        if (FreshGame.Outside(this)) return;
+        SaveDataProfile p = Captain(1000);
+        EnterPort();
+        ConfigPanel panel = ConfigPanel.Singleton;
+        panel.Call_Trum_Store_Storage();                   // the hold, storage and market window
+
+        panel.Show_MARKET_TOWAR(AWE_global.SlotType.NONE); // the market's goods
+        Pick("Rum");
+        panel.BUY_DEFAULT(10);                             // 10 x 20
+        Assert.Equal(800, p.piastresAmount.Get());
+        Assert.Equal(10, Count("Rum"));
+        Assert.Equal(1000, ConfigPanel.__Mass);
+
+        panel.Show_TRUMED_TOWAR(AWE_global.SlotType.NONE); // the hold's goods
+        Pick("Rum");
+        panel.Click_To_STORAGE(4);
+        panel.SELL_Selected(2);                            // 2 x 10
+        Assert.Equal(820, p.piastresAmount.Get());
+        Assert.Equal(4, Count("Rum"));
+        Assert.Equal(4, Count("Rum", 1));
+
+        panel.Show_STORED_TOWAR(AWE_global.SlotType.NONE); // the storage's goods
+        Pick("Rum");
+        panel.Click_To_TRUM(3);
+        Assert.Equal(7, Count("Rum"));
+        Assert.Equal(1, Count("Rum", 1));
+        Assert.Equal(700, ConfigPanel.__Mass);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void RepairYardMendsThePartOfTheDamageChosenForItsPrice()
+    {
+        if (FreshGame.Outside(this)) return;
+        SaveDataProfile p = Captain(1000);
+        Ship ship = T_Core.MyShip;
+        ship.DamageShip(200, 100);                         // back from a fight
+        int hull = ship.case_HP.Get(), sails = ship.parus_HP.Get();
+        EnterPort();
+        Assert.True(NEW_UI_aditional.singletne.UI_RepairServ.activeSelf);
+
+        Services_Repair yard = Services_Repair.singletone;
+        yard.RepairVal.value = 50;                         // half the damage
+        yard.Repair_Act_Btn();
+        Assert.Equal(hull + (400 - hull) / 2, ship.case_HP.Get());
+        Assert.Equal(sails + (300 - sails) / 2, ship.parus_HP.Get());
+        Assert.Equal(1000 - (700 - hull - sails) / 2, p.piastresAmount.Get());
+        Assert.Equal(ship.case_HP.Get(), p.shipCaseHP[ship.CaseIndex - 1].Get());
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void TavernHiresHealsAndGradesTheCrewUntilTheShipIsFull()
+    {
+        if (FreshGame.Outside(this)) return;
+        SaveDataProfile p = Captain(1000);                 // 8 gunners and 8 sailors of rank 1 on a ship for 20
+        p.AddTovarUNIVERSAL(Id("TW_1"), 2);                // two wounded, a rum to treat one, three experience points
+        p.AddTovarUNIVERSAL(Id("Rum"), 1);
+        p.AddTovarUNIVERSAL(Id("Xp_point"), 3);
+        EnterPort();
+        ConfigPanel.Singleton.Call_TeamWindow();           // the crew window, with the tavern
+        Team_managment_new crew = Team_managment_new.singletone;
+
+        ConfigPanel.Singleton.Click_HIRE_BTN(2);           // rank 2 for 30: the sails, as weak as the guns, come first
+        Assert.Equal(970, p.piastresAmount.Get());
+        Assert.Equal(1, Count("TP_2"));
+
+        crew.HealIt();                                     // a rum heals a wounded for the guns, now the weakest
+        Assert.Equal(1, Count("TW_1"));
+        Assert.Equal(0, Count("Rum"));
+        Assert.Equal(9, Count("TC_1"));
+
+        crew.GradeIt(8);                                   // a gunner from rank 1 to 2, for one point
+        Assert.Equal(8, Count("TC_1"));
+        Assert.Equal(1, Count("TC_2"));
+        Assert.Equal(2, Count("Xp_point"));
+
+        ConfigPanel.Singleton.Click_HIRE_BTN(1);           // the 20th man; then the ship is full
+        ConfigPanel.Singleton.Click_HIRE_BTN(1);
+        Assert.Equal(20, Team_managment_new.cnt_summ);
+        Assert.Equal(960, p.piastresAmount.Get());
+        Assert.True(H_Message.singletone.IsOpened());
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void WithoutMoneyTheMarketTheYardAndTheTavernRefuse()
+    {
+        if (FreshGame.Outside(this)) return;
+        SaveDataProfile p = Captain(10);
+        T_Core.MyShip.DamageShip(200, 100);
+        int hull = T_Core.MyShip.case_HP.Get();
+        EnterPort();
+        ConfigPanel panel = ConfigPanel.Singleton;
+        panel.Call_Trum_Store_Storage();
+        panel.Show_MARKET_TOWAR(AWE_global.SlotType.NONE);
+        Pick("Rum");
+        panel.BUY_DEFAULT(1);                              // 20
+        Services_Repair.singletone.RepairVal.value = 100;
+        Services_Repair.singletone.Repair_Act_Btn();      // 200
+        panel.Click_HIRE_BTN(2);                           // 30
+        Assert.Equal(0, Count("Rum"));
+        Assert.Equal(hull, T_Core.MyShip.case_HP.Get());
+        Assert.Equal(0, Count("TP_2") + Count("TC_2"));
+        Assert.Equal(10, p.piastresAmount.Get());
+        Assert.True(H_Message.singletone.IsOpened());
+        Assert.Empty(GameScene.Exceptions);
+    }
+}
