@@ -40,6 +40,8 @@ public static class Scenes
             Child<Image>(slot.transform, 0);
             Child<Transform>(slot.transform, 1);
         }
+        foreach (EquipSlot_new slot in config.AllSlots_New)  // each slot is a button: a click offers its items
+            slot.gameObject.AddComponent<Button>().onClick.AddListener(slot.ClickME);
         for (int i = 0; i < 64; i++) Slots(config.AllSlots_New, AWE_global.SlotType.NONE, i); // each slot knows its number
         foreach (int m in new[] { 0, 3, 6 }) Slots(config.AllSlots_New, AWE_global.SlotType.Parus, m, m + 1, m + 2); // sails and
         foreach (int m in new[] { 36, 60, 39 }) Slots(config.AllSlots_New, AWE_global.SlotType.Canon, m, m + 1, m + 2); // cannons:
@@ -48,18 +50,38 @@ public static class Scenes
         foreach (int m in new[] { 24, 27, 30, 33 }) Slots(config.AllSlots_New, AWE_global.SlotType.Artefact, m, m + 1, m + 2); // artefacts
         var offer = Prefab<PredlogItem>();                // an item offered for a slot: its icon (child 0) and count (child 1)
         offer.gameObject.AddComponent<RectTransform>();
+        offer.gameObject.AddComponent<Button>();          // an offer is a button
         Child<Image>(offer.transform, 0);
         Child<Text>(offer.transform, 1);
         config.ItemPredlogPrefab = offer.gameObject;
         config.Selector.AddComponent<RectTransform>();    // the offer list's first child marks the chosen offer
         config.Selector.transform.SetParent(config.ItemsPredlog_LIST, false);
+        Transform offers = Nest(Nest(config.ItemsPredlog_LIST)); // the offer list scrolls in a panel with its page buttons
+        Part<Button>(offers).name = "Prev";
+        Part<Button>(offers).name = "Next";
+        Button close = Child<Button>(Part<Transform>(offers), 0); // and its close area, a button on child 0
+        close.transform.parent.name = "COSE UNCLICK PC";
+        close.onClick.AddListener(config.HideEquipmentDialog);
         config.buttonsCONFIG = Objs(7);                   // the panel's seven window buttons
+        foreach (GameObject b in config.buttonsCONFIG) b.AddComponent<Button>(); // the 2nd opens the captain's skills
+        config.buttonsCONFIG[1].GetComponent<Button>().onClick.AddListener(config.CallHeroXP);
+        config.buttonsCONFIG[4].GetComponent<Button>().onClick.AddListener(config.Call_TeamWindow); // the 5th the team,
+        config.buttonsCONFIG[5].GetComponent<Button>().onClick.AddListener(config.CallEquipment);   // the 6th the equipment,
+        config.buttonsCONFIG[6].GetComponent<Button>().onClick.AddListener(config.Call_Trum_Store_Storage); // the 7th the hold
         config.Hire_Price_output = Many<Text>(3);         // the tavern's prices of the three ranks it hires
         config.PerkSlotsAllToHideOrShow = Objs(3);        // the chosen slot's main and perk slots shown large: each
         foreach (GameObject big in config.PerkSlotsAllToHideOrShow.Append(config.MainSlotAll)) // an icon and a lock
         {
             Child<Image>(big.transform, 0);
             Child<Transform>(big.transform, 1);
+        }
+        UnityEngine.Events.UnityAction[] bigClicks = { config.ClickPerkSlot_1, config.ClickPerkSlot_2, config.ClickPerkSlot_3, config.ClickMainSlot };
+        GameObject[] selectors = { config.Selector_P1, config.Selector_P2, config.Selector_P3, config.Selector_M };
+        for (int i = 0; i < 4; i++)                       // each is a button, marked when chosen by its selector
+        {
+            GameObject big = i < 3 ? config.PerkSlotsAllToHideOrShow[i] : config.MainSlotAll;
+            big.AddComponent<Button>().onClick.AddListener(bigClicks[i]);
+            selectors[i].transform.SetParent(big.transform, false);
         }
         var items = Add<TowarListLoad>();
         config.TowarListLoad = items;                     // the item list the panel reads
@@ -102,13 +124,19 @@ public static class Scenes
         fights.skipEnem1 = Color.red;                     // a bar's fill tells an enemy from an ally
         fights.skipAllay1 = Color.green;
         Add<Ocean>();
-        Add<SimpleFogOfWar.FogOfWarSystem>();
+        var fog = Add<SimpleFogOfWar.FogOfWarSystem>();   // the fog lies over the whole map, 140 x 70 grid cells
+        fog.transform.position = new Vector3(NewGlobalMap.GridToWrldX(70f), 0f, NewGlobalMap.GridToWrldY(35f));
+        fog.transform.localScale = new Vector3(NewGlobalMap.GLOBAL_SCALE_DOWN.x * 140f, 1f, NewGlobalMap.GLOBAL_SCALE_DOWN.z * 70f);
         var map = Add<NewGlobalMap>();
         map.FractionFlags = Assets<Sprite>(9);            // each faction's flag, shown on its towns' map points
         map.MapSignatures = Objs(4);                      // each map's signature, shown for the loaded map
         map.MySelection.gameObject.AddComponent<SpriteRenderer>(); // the mark of the chosen point
+        map.WayPoints = Parts<SpriteRenderer>(map.transform, 200); // the marks of a way, one a grid step: enough to cross the map
         Add<MapLoader>().SideMaps = Objs(4);              // the side maps shown around maps 0..3
-        Add<Location_Load>();                             // builds the towns and sea places near the ship
+        Add<Location_Load>().prefabNames = Enumerable.Range(0, 102).Select(i => i == 90 ? "StarsTarget" : "Prefab" + i).ToArray(); // builds the towns and
+                                                          // sea places near the ship from their prefabs by number (0..101)
+                                                          // (90: the circle of a place to visit, 100: a ship's spawn point)
+        Resources.Load<ShipSpoun>("LocationsPrefabs/Prefab100"); // the spawn point prefab carries its ShipSpoun
         var controls = Add<NewControlling>();
         controls.Artefact_ICON = Many<Button>(4);         // the four artefact buttons and their backgrounds
         controls.Atefact_BG = Many<Image>(4);
@@ -133,6 +161,13 @@ public static class Scenes
         team.count_case = Many<Text>(5);
         team.GradeButtons = Objs(12);
         team.MoveBtns = Objs(23);
+        team.HealButton.AddComponent<Button>();           // the sick bay's heal button
+        team.gameObject.AddComponent<RectTransform>();    // the panel slides between the ship and the tavern
+        team.team_rest = Many<Image>(4);                  // the tavern: four ranks of recruits, each a count, and three
+        team.count_rest = Many<Text>(4);                  // ranks to hire, each a price; each dragged by its child 0
+        team.team_hire = Many<Image>(3);
+        team.price_hire = Many<Text>(3);
+        foreach (Image i in team.team_rest.Concat(team.team_hire)) Child<Transform>(i.transform, 0);
         var explore = Add<Explore>();
         explore.ExitAreaInited = null;                    // made when a landing begins: none at the start
         explore.TotPowIcons = Assets<Sprite>(9);          // the nine totem powers' icons, shown in the buff bar of the
@@ -147,6 +182,7 @@ public static class Scenes
         Set(settings, "Difficult", Many<Toggle>(3));      // three difficulties, three water qualities
         Set(settings, "WaterQ", Many<Toggle>(3));
         settings.KeyTitle = Many<Text>(44);               // the name of each bound key
+        settings.SettingsWindow.SetActive(false);         // the settings window, closed until opened
         var mobile = Add<Settings_mobile>();
         Options(mobile.Language, System.Enum.GetNames(typeof(GameLanguage))); // one entry a language, in its order
         Options(mobile.WaterQ, "low", "mid", "high");                         // OnLanguageChanged names three of each
@@ -161,24 +197,50 @@ public static class Scenes
         ui.UI_fracBtnChange = Add<EquipSlot_new>();       // the faction button that Awake moves
         Nest(Nest(ui.AvatarVK.transform));                // Start hides the VK avatar's panel, two levels up
         Child<RectTransform>(ui.UI_journBtn.transform, 0); // the journal button's icon, moved when the map shows
+        foreach (GameObject b in new[] { ui.UI_journBtn, ui.UI_SwitchToMap, ui.UI_SwitchToWorld, ui.PauseBt, ui.UI_fracBtnChange.gameObject })
+            b.AddComponent<Button>();                     // the top panel's buttons
         ui.UI_RateMeDialog = Part<RateMeDialog>(ui.transform); // the rate-me dialog, hidden
         ui.UI_RateMeDialog.gameObject.SetActive(false);
         ui.skipTutBtn.AddComponent<Button>();             // the lessons' skip button
         foreach (GameObject w in new[] { ui.UI_conf_equip, ui.UI_conf_skill, ui.UI_slot_predlog, config.BackBtn })
             w.SetActive(false);                           // the ship panel's windows and its back button start closed
+        var equip = Blank(ui.UI_conf_equip.AddComponent<UI_Equip>()); // the equipment window shows the ship's slots: the
+        equip.Slots = new[] { 0, 3, 6, 36 }.Select(i => config.AllSlots_New[i].gameObject).ToArray(); // sails', the 1st cannon's
+        equip.SlotsExtentions = new[] { 1, 2, 4, 5, 7, 8, 37 }.Select(i => config.AllSlots_New[i].gameObject).ToArray(); // and their perks
         Child<Button>(config.BackBtn.transform, 0);       // the back button's own button is its first child
         ui.FF_BuySimple_tovar = Objs(3);                  // an item's price in goods: up to three goods, each an icon and a count
         ui.FF_BuySimple_tovar_icon = Many<Image>(3);
         ui.FF_BuySimple_tovar_text = Many<Text>(3);
+        foreach (GameObject b in new[] { ui.FF_BuySimple, ui.FF_Sell, ui.FF_ToStorage, ui.FF_Equip, ui.FF_Unequip, ui.FF_ThrowAway })
+            b.AddComponent<Button>();                     // an item's actions, each a button
+        ui.FF_Equip.GetComponent<Button>().onClick.AddListener(config.Click_Change_or_Equip); // each calls its handler
+        ui.FF_Unequip.GetComponent<Button>().onClick.AddListener(config.Click_Unequip);
+        ui.FF_ToStorage.GetComponent<Button>().onClick.AddListener(config.Click_To_STORAGE);
+        ui.UI_slot_details_BG.AddComponent<Button>();     // a click or Escape on the item window's background closes it
+        Blank(ui.UI_slot_details_BG.AddComponent<Escape_key>());
+        ui.FF_BuySimple.GetComponent<Button>().onClick.AddListener(config.BUY_DEFAULT); // buy and sell the chosen item
+        ui.FF_Sell.GetComponent<Button>().onClick.AddListener(config.SELL_Selected);
         var hold = Blank(ui.UI_trum_storage_market.AddComponent<Trum_managment_new>()); // the hold window: a category
         hold.Trum_Categories = Many<Image>(8).Select(i => i.gameObject).ToArray(); // button a kind of goods, in the
         hold.Storage_Categories = Many<Image>(8).Select(i => i.gameObject).ToArray(); // hold, the storage and the
         hold.Market_Categories = Many<Image>(11).Select(i => i.gameObject).ToArray(); // market (8: ships, 10: decor)
+        foreach (GameObject b in hold.Trum_Categories.Concat(hold.Storage_Categories).Concat(hold.Market_Categories)
+            .Append(hold.buttonAllToShip).Append(hold.buttonAllToStorage))
+            b.AddComponent<Button>();                     // the categories and "all to the ship/storage" are buttons
+        hold.gameObject.AddComponent<RectTransform>();    // the window slides between the market and the storage
+        for (int i = 0; i < 8; i++)                       // the first eight categories list their kind of goods
+        {
+            int kind = i;
+            hold.Trum_Categories[i].GetComponent<Button>().onClick.AddListener(() => config.Show_TRUMED_TOWAR(kind));
+            hold.Storage_Categories[i].GetComponent<Button>().onClick.AddListener(() => config.Show_STORED_TOWAR(kind));
+            hold.Market_Categories[i].GetComponent<Button>().onClick.AddListener(() => config.Show_MARKET_TOWAR(kind));
+        }
         var repair = Blank(ui.UI_RepairServ.AddComponent<Services_Repair>()); // the town's repair panel: its slider
         repair.RepairVal.maxValue = 100f;                 // is the percent of the damage to mend
         foreach (string say in new[] { "yes", "no" })     // the chat's phrases, a line each: its first child the text and key
             Child<Text>(Child<Transform>(ui.UI_chat_list, ui.UI_chat_list.childCount), 0).gameObject.AddComponent<H_locaHolder>().LocaLink = say;
         ui.UI_Journal.SetActive(false);                   // the journal's panel, closed until called
+        ui.UI_faction_change_mobile.SetActive(false);     // the faction change window, closed until called
         var journal = Add<Journal>();
         journal.Reputation_Percent = Many<Text>(5);       // the five reputations, each a percent and an icon
         journal.ReputationICONS = Many<Button>(5);
@@ -202,18 +264,27 @@ public static class Scenes
         result.MySelf.AddComponent<RectTransform>();      // placed by its anchors, hidden until an event shows it
         result.MySelf.SetActive(false);
         Set(result, "rewards", Parts<RewardInMessageBox>(result.MySelf.transform, 5)); // its reward buttons
-        Add<TaskWindow>();
+        var textLine = new GameObject("ImageAndText");    // a lesson's line of the window: a picture and a text
+        Child<Image>(textLine.transform, 0);
+        Child<RectTransform>(textLine.transform, 1).gameObject.AddComponent<Text>();
+        Set(result, "imageAndTextPrefab", textLine);
+        ui.taskWindow = Part<TaskWindow>(ui.transform);   // the lessons' task panel and their highlight of a button,
+        ui.highlightInterface = Part<HighlightInterface>(ui.transform); // each hidden until a lesson shows it
+        foreach (Component c in new Component[] { ui.taskWindow, ui.highlightInterface }) c.gameObject.SetActive(false);
+        ui.highlightInterface.ButtonHighlight.AddComponent<RectTransform>(); // the highlight shrinks onto its button
         var board = Prefab<QWEST_window>();               // a town's quest board: a window of its own, hidden until
         board.MyWindow = board.gameObject;                // called, that the event window's Start makes the one
         result.callit = board;
         board.qwests_titles = Many<Text>(10);             // ten quests, each a title, a button and its availability
         board.qwests_buttons = Many<Button>(10);
         board.qwests_available = Many<Text>(10);
+        foreach (Button b in board.qwests_buttons) Child<Transform>(b.transform, 3); // the academy hides a lesson's mark, child 3
         board.Fraction_spec_button = Objs(9);             // each faction's own service button
         ui.UI_top_alert = Add<Alert>();                   // the alert over the top panel, cleared when the board closes
         Child<Image>(Child<Transform>(board.ReputatoionBar.transform, 3), 0); // the reputation bar's fill, in its colour
         var weather = Add<WeatherController>();
         Child<Transform>(weather.skyBoxTransform, 0);     // the sky turns, and its first child against it
+        for (int i = 1; i <= 16; i++) Child<MeshRenderer>(weather.starsTransform, i); // 16 stars around point to a place to visit
         Set(weather, "SkyBoxMaterialTextures", Assets<Material>(4)); // the four skies the weather picks from
         foreach (string hours in new[] { "HoursColor_Light", "HoursColor_HAZE", "HoursColor_Fog", "HoursColor_Shadow" })
             Set(weather, hours, new Color[24]);                      // a colour for each hour of the day
@@ -229,14 +300,37 @@ public static class Scenes
         skills.ButtonsPos = Many<RectTransform>(12);      // the twelve skills' buttons, each with a lock shown once
         skills.ButtonsLOCK = Objs(12);                    // the other skill of its pair is learned
         skills.SkillLevelTexts = Many<Text>(4);           // the chosen skill's four levels
+        skills.LearnBtn.AddComponent<Button>().onClick.AddListener(skills.Learn); // learns the chosen skill
         skills.ResetBtn.AddComponent<Button>();           // the reset button, labelled on its first child
         Child<Text>(skills.ResetBtn.transform, 0);
-        Add<PartInShopManager>();                         // town shop shares, paid by the hour
-        Add<OurTownScript>();                             // the player's own town (DLC), asked for in every town
+        var shares = Add<PartInShopManager>();            // town shop shares, paid by the hour: for a town of 1..3 stars,
+        Set(shares, "shopStarValue", new List<int> { 5000, 10000, 20000 }); // a share's price, its pay and the regard
+        Set(shares, "shopStarPayment", new List<int> { 200, 500, 1000 });   // of the town's faction that it needs
+        Set(shares, "minFractionLevel", new List<int> { 0, 20, 40 });
+        Set(shares, "moneyAndFractionLevelPrefab", Prefab<ShopRequirements>()); // the window of what it needs
+        var town = Add<OurTownScript>();                  // the player's own town (DLC), asked for in every town: at each
+        Set(town, "townLocations", Enumerable.Repeat("loc_town_port", 4).ToList()); // level its look (one location here),
+        Set(town, "townGoodsNamesLists", new[] { new[] { "Rum", "Sugar" }, new[] { "Tobacco", "Cannons01" }, new[] { "Cannons02" },
+            new[] { "Sails01" } }.Select(g => new OurTownScript.ListOfGoods { goodsList = g.ToList() }).ToList()); // the goods it sells,
+        Set(town, "questsRequirdForNextLevel", new List<int> { 3, 6, 8 }); // the town's quests done and the money that
+        Set(town, "piastrsForUpgrade", new List<int> { 10000, 25000, 50000 }); // the next level needs,
+        Set(town, "RequirmentsForUpgradeWindow", Prefab<ShopRequirements>()); // and the window that shows them
+        config.TownUpgradeBtn.AddComponent<Button>().onClick.AddListener(town.UpgradeBtnAct); // the town panel's upgrade
+        config.BuyShopPartButton.AddComponent<Button>().onClick.AddListener(shares.OnPurchaseClick); // and share buttons
         Set(mobile, "achievementsWindow", Add<H_Achieves>()); // the achievements window the settings open
         var factories = Add<RecourcesFactoriesManager>();
         Set(factories, "tutorialFactory", Part<ResourcesFactory>(factories.transform)); // academy lessons: prefabs by name
         Set(Resources.Load<TutorialQuest0>("TutorialQuest0"), "sprites", Assets<Sprite>(6)); // the first lesson's pictures
+        Lesson<TutorialQuest1>("AcademySea");             // the academy's lessons 1-5: prefabs carrying their scripts,
+        Lesson<TutorialQuest2>(null);                     // the sea lessons with the sea scene they load
+        Lesson<TutorialQuest3>(null);
+        Lesson<TutorialQuest4>("AcademySea");
+        Lesson<TutorialQuest5>(null);
+        Lesson<TutorialQuest8>("AcademySea");             // lessons 8 and 10; lesson 9: a prefab a phase
+        Lesson<TutorialQuest10>(null);
+        foreach (TutorialQuest9.QuestPhase phase in new[] { TutorialQuest9.QuestPhase.ShowLowOffer, TutorialQuest9.QuestPhase.WaitForPlayerBuyGoods,
+            TutorialQuest9.QuestPhase.ShowHighOffer, TutorialQuest9.QuestPhase.WaitForPlayerSellGoods })
+            Resources.Load<TutorialQuest9>("TutorialQuest9_" + phase).questPhase = phase;
         Add<GUIWindowsController>();
         var speed = Add<ButtonSpeedUpDown>();             // the speed button: pressed, the sea runs twice as fast, or back
         speed.gameObject.AddComponent<Button>().onClick.AddListener(() => speed.SetSlowMo_nonstatc(2f));
@@ -251,6 +345,14 @@ public static class Scenes
         var prefabs = new GameObject("Prefabs").transform; // prefabs whose copies wake: kept under an inactive holder
         prefabs.gameObject.SetActive(false);
         core._Telegraph = Broadside(prefabs).gameObject;  // the telegraph given to each other ship
+        core.Pref_PickUp = new GameObject[3];             // loot afloat: piastres, then goods in two looks; each with
+        for (int i = 0; i < 3; i++)                       // three sparkles and a mesh
+        {
+            PickUp pickUp = Part<PickUp>(prefabs);
+            Set(pickUp, "particleSystems", Parts<ParticleSystem>(pickUp.transform, 3));
+            Set(pickUp, "meshes", Parts<MeshRenderer>(pickUp.transform, 1));
+            core.Pref_PickUp[i] = pickUp.gameObject;
+        }
         map.CONT_33 = Tile(prefabs);                      // the map's land tiles, laid around the ship at sea
         map.CONT_44 = Tile(prefabs);
         map.CONT_52 = Tile(prefabs);
@@ -276,6 +378,8 @@ public static class Scenes
         input.Gamepad_Cursor.AddComponent<Image>();       // the pad cursor: an image over an image
         Child<Image>(input.Gamepad_Cursor.transform, 0);
         input.Gamepad_Title = Many<Text>(24);             // the name of each pad button's action
+        input.LinkCentralPanel = Objs(186).Select(g => g.transform).ToArray(); // the pad's stops on the ship panel
+        input.LinkTowDescribe = Objs(4).Select(g => g.transform).ToArray();    // and on an item's description
         foreach (Text t in input.Gamepad_Title) Nest(t.transform).gameObject.AddComponent<Button>(); // each on its button
         Blank(core.gameObject.AddComponent<H_Core>());
         var network = Add<H_Network>();                   // after H_core: its Start shows the settings H_Core loads
@@ -296,6 +400,10 @@ public static class Scenes
             Part<ParticleSystem>(main.transform).transform.SetAsFirstSibling();
         Blank(main.gameObject.AddComponent<Auto_camera>()).MainCamera = main;
         settings.mainCam = main;                          // the settings' camera, turned back to the ship on a reset
+        H_camera mapCam = Cam("H_Camera_Map");            // the map camera, high over the map and looking down on it
+        mapCam.transform.position = new Vector3(0f, 2f, 0f);
+        mapCam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+        mapCam.Pan_As_Align_To_Object = mapCam.Rot_As_Fallow_object = null; // the map pans it over the ship; it follows nothing
         for (int rank = 1; rank <= 2; rank++) BuildShip(rank); // the ships a player sails: the first, and the next one bought
         // As in Unity, every field is set before the first Awake: the objects wake in the order their scripts rely on.
         foreach (GameObject go in built) go.SetActive(true);
@@ -377,6 +485,10 @@ public static class Scenes
             s.MyPerkLink_3 = -1;
         }
     }
+
+    // an academy lesson's prefab (Resources, by its script's name) and the additive scene it loads, if any
+    static void Lesson<T>(string scene) where T : AbstractQuest =>
+        Set(Resources.Load<T>(typeof(T).Name), "additionalScene", scene);
 
     // a private field that the editor sets
     static void Set(object o, string field, object v) =>

@@ -1,0 +1,156 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// Job: the academy's lessons 1-5, each taken from the quest board of the academy town (Town_Academy and t_quest_1..5
+// of the events data: each lesson's offer, then its prefab, which the event waits on, then its pay).
+public class AcademyTests
+{
+    static NewEvent Event(string id) => Events.Singletone.NewEventsList.Find(e => e.ID == id);
+    static Button ConfigButton(int i) => ConfigPanel.Singleton.buttonsCONFIG[i].GetComponent<Button>();
+    static GameObject Highlight => NEW_UI_aditional.singletne.highlightInterface.ButtonHighlight;
+    static string Task => NEW_UI_aditional.singletne.taskWindow.GetComponentInChildren<Text>(true).text;
+    static M_Event_ResultWin Window => M_Event_ResultWin.singletone;
+
+    // In the academy, with the lesson before done: the board's lesson n, its offer accepted.
+    static void TakeLesson(int n)
+    {
+        GameScene.Start();
+        var academy = new GameObject("Town_Academy").AddComponent<TownDetector>(); // the ship reaches the academy
+        academy.eventLink = Event("Town_Academy");
+        academy.Enter_TOWN();
+        StandIn.Frames(2);
+        if (n > 1) QWEST_window.GetQuestCMD(Event("t_quest_" + (n - 1))).param_int_save.Set(1); // as its pay leaves it
+        QWEST_window board = QWEST_window.singletone;
+        board.CallWindow();
+        Assert.True(board.qwests_buttons[n - 1].interactable);
+        board.Run_QWEST(n - 1);
+        Assert.Equal("t_quest_" + n + "_offer", Window.mainText.text);
+        Click(Window.Accept);
+    }
+
+    static void Click(Button b)
+    {
+        b.onClick.Invoke();
+        StandIn.Frames(2);
+    }
+
+    // A click on an offer of the list: its own handler, then the listeners the lesson added to its button.
+    static void Offer(int i)
+    {
+        Transform offer = ConfigPanel.Singleton.ItemsPredlog_LIST.GetChild(i);
+        offer.GetComponent<PredlogItem>().ClickOnMe();
+        Click(offer.GetComponent<Button>());
+    }
+
+    static void CloseOffers() =>
+        Click(ConfigPanel.Singleton.ItemsPredlog_LIST.parent.parent.Find("COSE UNCLICK PC").GetChild(0).GetComponent<Button>());
+
+    [Fact]
+    public void Lesson1SailingOpensAtSeaAndAsksToTurnTheShipByTheWind()
+    {
+        if (FreshGame.Outside(this)) return;
+        TakeLesson(1);
+        StandIn.Frames(100);                              // the black screen, then the lesson's sea
+        Assert.True(SceneManager.GetSceneByName("AcademySea").isLoaded);
+        Assert.Equal(12f, SavesManager.Profile.map.time); // by day
+        Ship ship = T_Core.MyShip;
+        Assert.Equal(Vector3.zero, ship.transform.position);
+        Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(ship.Ship_RotationCurr360, ship.GetWindDirection())), 145f, 160f);
+        Assert.Equal("t_quest_1_wind_marker", Window.mainText.text);
+        Click(Window.Accept);
+        Assert.Equal("t_quest_1_wind_task", Task);
+        Assert.False(NewControlling.isDisabledShipRotation); // only the rudder is free
+        Assert.True(NewControlling.isDisabledShipSails && SaveLoadUtils.isDisabledSave);
+        Assert.False(ConfigButton(6).interactable);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void Lesson2CrewPointsAtTheTeamThenTheTavernOnAPracticeCrew()
+    {
+        if (FreshGame.Outside(this)) return;
+        TakeLesson(2);
+        Assert.Equal(ConfigButton(4).transform.position, Highlight.transform.position);
+        Assert.True(ConfigButton(4).interactable);        // the team button alone
+        Assert.False(ConfigButton(6).interactable);
+        Click(ConfigButton(4));
+        Assert.True(NEW_UI_aditional.singletne.UI_conf_team.activeSelf);
+        Assert.NotSame(SavesManager.Profile, ConfigPanel.Singleton.Profile); // the lesson's own crew
+        Assert.Equal("t_quest_2_recruit", Window.mainText.text);
+        Click(Window.Accept);
+        Assert.Equal("t_quest_2_recruit_task", Task);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void Lesson3HoldBuysCannonballsWithTheLessonsOwnMoney()
+    {
+        if (FreshGame.Outside(this)) return;
+        TakeLesson(3);
+        int piastres = SavesManager.Profile.piastresAmount.Get();
+        Click(ConfigButton(6));
+        Assert.True(NEW_UI_aditional.singletne.UI_trum_storage_market.activeSelf);
+        Button cannonballs = Trum_managment_new.singletone.Market_Categories[7].GetComponent<Button>();
+        Assert.Equal(cannonballs.transform.position, Highlight.transform.position);
+        Click(cannonballs);
+        Offer(1);
+        NEW_UI_aditional.singletne.FF_ProgressbarSlider.value = 10;
+        StandIn.Frames(2);
+        Click(NEW_UI_aditional.singletne.FF_BuySimple.GetComponent<Button>());
+        SaveDataProfile practice = ConfigPanel.Singleton.Profile;
+        Assert.Equal(10, practice.GetTowarCountUNIVERSAL(TowarListLoad.singletone.GetTypeByID("AmmoB02")));
+        Assert.Equal(5000 - 10 * 2, practice.piastresAmount.Get()); // its 5000, at 2 a ball
+        Assert.Equal(piastres, SavesManager.Profile.piastresAmount.Get());
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void Lesson4AmmunitionBringsAPirateAndStocksTheHold()
+    {
+        if (FreshGame.Outside(this)) return;
+        TakeLesson(4);
+        StandIn.Frames(100);
+        Assert.True(SceneManager.GetSceneByName("AcademySea").isLoaded);
+        Ship pirate = Object.FindObjectsOfType<Ship>().Single(s => !s.is_Me);
+        Assert.InRange((pirate.transform.position - T_Core.MyShip.transform.position).magnitude, 5.9f, 6.1f);
+        Assert.Equal(Mathf.RoundToInt(pirate.Max_HP_parus.Get() * 0.2f), pirate.parus_HP.Get());
+        foreach (string ammo in new[] { "AmmoB02", "AmmoS02", "AmmoK02" })
+            Assert.Equal(100, SavesManager.Profile.GetTowarCountUNIVERSAL(TowarListLoad.singletone.GetTypeByID(ammo)));
+        Assert.True(Ship.isLockedMyShipHP && Ship.isDisabledEnemyFiring);
+        Assert.Equal("t_quest_4_shrapnel", Window.mainText.text);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void Lesson5EquipFitsACannonAndItsUpgradeThenPaysAndEnds()
+    {
+        if (FreshGame.Outside(this)) return;
+        TakeLesson(5);
+        SaveDataProfile p = SavesManager.Profile;
+        int piastres = p.piastresAmount.Get();
+        Assert.Equal(ConfigButton(5).transform.position, Highlight.transform.position);
+        Assert.False(ConfigButton(4).interactable);
+        Click(ConfigButton(5));
+        Assert.True(NEW_UI_aditional.singletne.UI_conf_equip.activeSelf);
+        Button equip = NEW_UI_aditional.singletne.FF_Equip.GetComponent<Button>();
+        foreach (int slot in new[] { 36, 37 })            // the cannon, then its upgrade
+        {
+            Click(ConfigPanel.Singleton.AllSlots_New[slot].GetComponent<Button>());
+            Offer(1);
+            Assert.Equal(equip.transform.position, Highlight.transform.position);
+            Click(equip);
+            CloseOffers();
+            if (slot == 36) Click(Window.Accept);         // the upgrade's note
+        }
+        Assert.Equal(-1, p.allSlotsEqIndx[36].Get());     // fitted on the lesson's ship, not the player's
+        Click(Window.Accept);                             // the pay
+        Assert.Equal(piastres + 500, p.piastresAmount.Get());
+        Assert.Null(Object.FindObjectOfType<TutorialQuest5>());
+        Assert.True(QWEST_window.IsTutorialQuestIsAvailable(Event("t_quest_5")));
+        Assert.False(SaveLoadUtils.isDisabledSave);
+        Assert.Empty(GameScene.Exceptions);
+    }
+}
