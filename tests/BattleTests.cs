@@ -33,7 +33,8 @@ public class BattleTests
         Assert.False(Events.Singletone.FightBAR[0].activeSelf);
         Assert.Equal(250 / 7 + 450 / 7, SavesManager.Statictics.canonballsShoot.Get()); // a heavy ball for 7 hull points
         Assert.Equal(2, SavesManager.Statictics.kills.Get());
-        Assert.Equal(50 + 2 * 8, NewControlling.singletone.CurrentMorale);
+        Assert.Equal(50 + 2 * 8 - 6, NewControlling.singletone.CurrentMorale); // less the crew lost to the damage:
+                                                             // a new game's two gunners and two sailors, 1 or 2 each
         Assert.Equal(400 - 2 * (120 - 3), Me.case_HP.Get());  // 30% of the hull a ship, less the plating's armour
         Assert.Equal(300 - 2 * 66, Me.parus_HP.Get());
         SeaTimeTests.Hours(1);
@@ -146,7 +147,7 @@ public class BattleTests
         Assert.Equal(1, SavesManager.Statictics.lose.Get());
         Assert.Equal(0, Count("Tobacco"));                   // lost in full when beaten
         Assert.Equal(6, Count("Rum"));                       // the goods lost only on a premium defeat stay
-        Assert.Equal(100 - 28, NewControlling.singletone.CurrentMorale);
+        Assert.Equal(100 - 28 - 3, NewControlling.singletone.CurrentMorale); // and its two gunners lost, 1 and 2
         Assert.True(NewGlobalMap.MapShowed);
         Assert.Equal(port, point.position);
         Assert.Empty(GameScene.Exceptions);

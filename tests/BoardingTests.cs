@@ -46,7 +46,7 @@ public class BoardingTests
         Assert.Equal(xp + enemy.ParamsLink.XP_and_POP, Count("Xp_point"));
 
         Controls.AfterBoarTrophyShip();
-        Assert.Equal(1, Count("ShipL1"));                 // the ship list's hull 1
+        Assert.Equal(1 + 1, Count("ShipL1"));             // the ship list's hull 1, beside a new game's
         Assert.Equal(0, enemy.team_HP.Get());
         Assert.False(Controls.BoardingResult.activeSelf);
 

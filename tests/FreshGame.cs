@@ -36,13 +36,11 @@ class FreshGame : AssemblyLoadContext
         }
         catch (TargetInvocationException e)
         {
-            ExceptionDispatchInfoThrow(e.InnerException);
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
         }
         finally
         {
             context.Unload();
         }
     }
-
-    static void ExceptionDispatchInfoThrow(Exception e) => System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
 }

@@ -1,19 +1,18 @@
 using System;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // Jobs: time passing on the world map (the hour and day tick) and the crew's morale with its rum.
 public class SeaTimeTests
 {
-    // A new game as the player leaves the menu: the academy declined, the first ship and the given goods fitted,
-    // Play opens the world map; the clock stands at half past midnight of day 1.
+    // A new game as the player leaves the menu: the academy declined, the given goods fitted beside the first ship
+    // and the crew of a new game (eight), Play opens the world map; the clock stands at half past midnight of day 1.
     internal static SaveDataProfile OnTheMap(params string[] fittings)
     {
         GameScene.Start();
         SaveDataProfile p = SavesManager.Profile;
         p.tutorialAsked = true;
-        foreach (string id in new[] { "ShipL1" }.Concat(fittings)) Fit(id);
+        foreach (string id in fittings) Fit(id);
         GameObject.Find("H_Menu").SendMessage("MM_Play");
         StandIn.Frames(30);
         NewGlobalMap.DayProcAdd(0.5f, true);
@@ -22,12 +21,19 @@ public class SeaTimeTests
 
     internal static int Item(string id) => TowarListLoad.singletone.GetTypeByID(id);
 
-    // Puts a good into a ship slot (a ship into the ship's own), as the equip screen leaves it, and counts the ship again.
+    // Gunners join the crew, counted as the tavern counts them after hiring.
+    static void Hire(int count)
+    {
+        SavesManager.Profile.AddTovarUNIVERSAL(Item("TC_1"), count);
+        Team_managment_new.singletone.Refresh();
+    }
+
+    // Puts a good into a free ship slot, as the equip screen leaves it, and counts the ship again.
     static void Fit(string id)
     {
         SaveDataProfile p = SavesManager.Profile;
         p.AddTovarUNIVERSAL(Item(id));
-        int slot = id.StartsWith("Ship") ? 59 : Array.FindIndex(p.allSlotsEqIndx, s => s.Get() < 0);
+        int slot = Array.FindIndex(p.allSlotsEqIndx, s => s.Get() < 0);
         p.allSlotsEqIndx[slot] = Array.FindIndex(p.itemProduct, x => x == Item(id));
         ConfigPanel.CalculateShipParametrs(true, true);
     }
@@ -47,7 +53,7 @@ public class SeaTimeTests
     {
         if (FreshGame.Outside(this)) return;
         SaveDataProfile p = OnTheMap("Artef_weak_5");
-        p.AddTovarUNIVERSAL(Item("TC_1"), 10);             // ten gunners hired
+        Hire(2);                                             // ten sailors with a new game's eight
         p.depositAmount = 1000;
 
         Hours(7 * 24);
@@ -81,7 +87,7 @@ public class SeaTimeTests
     {
         if (FreshGame.Outside(this)) return;
         SaveDataProfile p = OnTheMap();
-        p.AddTovarUNIVERSAL(Item("TC_1"), 10);
+        Hire(2);
 
         NewControlling.singletone.ChangeMorale(0, -50, 0);
         Hours(24);
@@ -125,7 +131,7 @@ public class SeaTimeTests
     {
         if (FreshGame.Outside(this)) return;
         SaveDataProfile p = OnTheMap();
-        p.AddTovarUNIVERSAL(Item("TC_1"), 12);
+        Hire(4);                                             // twelve sailors
         p.AddTovarUNIVERSAL(Item("Rum"), 5);
         NewControlling.singletone.ChangeMorale(0, -70, 0);
 
@@ -142,7 +148,7 @@ public class SeaTimeTests
     {
         if (FreshGame.Outside(this)) return;
         SaveDataProfile p = OnTheMap();
-        p.AddTovarUNIVERSAL(Item("TC_1"), 12);
+        Hire(4);
         p.AddTovarUNIVERSAL(Item("Rum"), 2);
 
         NewControlling.singletone.DringRum();

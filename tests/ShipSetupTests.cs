@@ -52,7 +52,7 @@ public class ShipSetupTests
         Assert.Equal((10, 9, 20, 31), (ConfigPanel.__Speed, ConfigPanel.__Maneur, ConfigPanel.__TeamMAX, ConfigPanel.__TrumExtension));
         Assert.Equal((3, 9, 3, 15), (ConfigPanel.__CanonsShootCount, ConfigPanel.__ReloadSpeed, ConfigPanel.__distance_addon, ConfigPanel.__ShootZone_Precis));
         Ship ship = T_Core.MyShip;
-        Assert.Equal((400, 350, 20 + 50 + 4 * 5), (ship.Max_HP_case.Get(), ship.Max_HP_parus.Get(), ship.Max_HP_team.Get()));
+        Assert.Equal((400, 350, 20 + 50 + 4 * 5 + 125), (ship.Max_HP_case.Get(), ship.Max_HP_parus.Get(), ship.Max_HP_team.Get())); // 125: a new game's crew
         Assert.Empty(GameScene.Exceptions);
     }
 
@@ -77,8 +77,8 @@ public class ShipSetupTests
         Panel.CallEquipment();
         Equip(59, "ShipL1");
         Give("Rum", 20);
-        Assert.Equal(1.1f - 20f / 31f * 0.3f, ConfigPanel.GRUZOPODJOMmul, 4);
-        Give("Rum", 12);
+        Assert.Equal(1.1f - 22.5f / 31f * 0.3f, ConfigPanel.GRUZOPODJOMmul, 4); // and a new game's cannons, 2.5
+        Give("Rum", 9);
         Assert.Equal(0f, ConfigPanel.GRUZOPODJOMmul);
         Assert.Empty(GameScene.Exceptions);
     }
@@ -91,7 +91,7 @@ public class ShipSetupTests
         Panel.CallEquipment();
         Equip(59, "ShipL1");
         Equip(51, "Off_P_1");
-        Assert.Equal(0.01f + 0.99f / 20 * 10, ConfigPanel.Efective_Parus, 4);
+        Assert.Equal(0.01f + 0.99f / 20 * (10 + 6), ConfigPanel.Efective_Parus, 4); // 6: a new game's sailors
         Give("TP_5", 5);
         Equip(0, "Sails01");
         Assert.Equal(1.2f, ConfigPanel.Efective_Parus);
@@ -131,7 +131,7 @@ public class ShipSetupTests
         Skills.SelectSkill(9);
         Skills.Learn();
         Assert.Equal((1, 0), ((int)Profile.skills.sailsSpeed, Profile.GetTowarCountUNIVERSAL(points)));
-        Assert.Equal(1, ConfigPanel.__Speed);
+        Assert.Equal(8 + 1, ConfigPanel.__Speed);    // a new game's ship, 8
         Assert.Empty(GameScene.Exceptions);
     }
 
@@ -158,7 +158,7 @@ public class ShipSetupTests
         H_Message.singletone.Act_Btn_1();
         Assert.Equal(0, (int)Profile.skills.sailsSpeed);
         Assert.Equal(1 + 4 - 2, Profile.GetTowarCountUNIVERSAL(TowarListLoad.Skill_pointTowar._SysIndex));
-        Assert.Equal(0, ConfigPanel.__Speed);
+        Assert.Equal(8, ConfigPanel.__Speed);
         Assert.Empty(GameScene.Exceptions);
     }
 

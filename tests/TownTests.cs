@@ -9,13 +9,14 @@ public class TownTests
     static int Id(string id) => TowarListLoad.singletone.GetTypeByID(id);
     static int Count(string id, int where = 0) => SavesManager.Profile.GetTowarCountUNIVERSAL(Id(id), where);
 
-    // The game scene with a captain as a save holds one: the first ship, a crew of 16, money and wages owed.
+    // The game scene with a captain as a save holds one: a new game's ship and cannons, a crew of 16 in place of
+    // a new game's, money and wages owed.
     static SaveDataProfile Captain(int piastres, int teamPay = 0)
     {
         GameScene.Start();
         SaveDataProfile p = SavesManager.Profile;
-        p.AddTovarUNIVERSAL(Id("ShipL1"), 1, 0, true);
-        p.allSlotsEqIndx[59].Set(System.Array.FindIndex(p.itemProduct, i => (int)i == Id("ShipL1")));
+        foreach (string id in new[] { "TA_1", "TA_2", "TA_5", "TP_1", "TP_5", "TC_1", "TC_5" })
+            p.DecTowarUNIVERSAL(Id(id), Count(id));
         p.AddTovarUNIVERSAL(Id("TC_1"), 8);
         p.AddTovarUNIVERSAL(Id("TP_1"), 8);
         p.piastresAmount = new int_z(piastres);
@@ -105,7 +106,7 @@ public class TownTests
         panel.BUY_DEFAULT(10);                             // 10 x 20
         Assert.Equal(800, p.piastresAmount.Get());
         Assert.Equal(10, Count("Rum"));
-        Assert.Equal(1000, ConfigPanel.__Mass);
+        Assert.Equal(1000 + 250, ConfigPanel.__Mass);      // and the cannons
 
         panel.Show_TRUMED_TOWAR(AWE_global.SlotType.NONE); // the hold's goods
         Pick("Rum");
@@ -120,7 +121,7 @@ public class TownTests
         panel.Click_To_TRUM(3);
         Assert.Equal(7, Count("Rum"));
         Assert.Equal(1, Count("Rum", 1));
-        Assert.Equal(700, ConfigPanel.__Mass);
+        Assert.Equal(700 + 250, ConfigPanel.__Mass);
         Assert.Empty(GameScene.Exceptions);
     }
 

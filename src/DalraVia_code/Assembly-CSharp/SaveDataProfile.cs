@@ -169,6 +169,8 @@ public class SaveDataProfile : SaveDataBase
 	// Equipment slots (ConfigPanel.AllSlots_New); 59 is the ship.
 	private const int EQUIP_SLOTS_COUNT = 64;
 
+	private const int SHIP_SLOT = 59;
+
 	// Hull and sails HP per ship case (Ship.CaseIndex - 1).
 	private const int SHIPS_COUNT = 20;
 
@@ -263,6 +265,7 @@ public class SaveDataProfile : SaveDataBase
 	public override void CheckValues()
 	{
 		base.CheckValues();
+		bool isNew = itemProduct == null;
 		itemCount = CheckArray(itemCount, ITEMS_COUNT, 0);
 		itemProduct = CheckArray(itemProduct, ITEMS_COUNT, -1);
 		itemWhere = CheckArray(itemWhere, ITEMS_COUNT, 0);
@@ -277,6 +280,27 @@ public class SaveDataProfile : SaveDataBase
 		fractions.CheckValues();
 		town.CheckValues();
 		achievements.CheckValues();
+		if (isNew && (UnityEngine.Object)TowarListLoad.singletone != (UnityEngine.Object)null)
+		{
+			AddStarterKit();
+		}
+	}
+
+	// What a new profile holds, as the academy lessons find it: the crew that TutorialQuest2 takes away, the cannons
+	// that TutorialQuest5 swaps for Cannons02, and the ship that TutorialQuest0 equips in slot 59.
+	private void AddStarterKit()
+	{
+		AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_P1._SysIndex);
+		AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_A1._SysIndex);
+		AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_C1._SysIndex);
+		AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_A2._SysIndex);
+		AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_P5._SysIndex);
+		AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_A5._SysIndex, 2);
+		AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_C5._SysIndex);
+		AddTovarUNIVERSAL(TowarListLoad.singletone.GetTypeByID("Cannons01"));
+		int ship = TowarListLoad.singletone.GetTypeByID("ShipL1");
+		AddTovarUNIVERSAL(ship);
+		allSlotsEqIndx[SHIP_SLOT].Set(FindSlot(ship, 0));
 	}
 
 	// Adds count of the good to the place (0: the ship's hold, else a town storage's SaveIndex); a negative count removes.
