@@ -150,6 +150,7 @@ public static class Scenes
         Child<Transform>(controls.Arrow1_area.transform, 0); // the touch arrows: each turns its first child on or off
         Child<Transform>(controls.Arrow2_area.transform, 0);
         Child<Image>(Child<Transform>(controls.Morale.transform, 0), 0); // the morale bar's fill, coloured by morale
+        controls.Morale.maxValue = 100f;                  // morale runs 0..100
         var team = Add<Team_managment_new>();             // the crew panel, refreshed with the morale: five ranks
         team.team_wund = Many<Image>(5);                  // of each kind of crew, each with its count, and buttons
         team.team_paru = Crew();

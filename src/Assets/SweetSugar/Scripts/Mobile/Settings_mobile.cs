@@ -291,6 +291,6 @@ public class Settings_mobile : BaseWindow
 
 	public void OnDifficultyChanged()
 	{
-		H_Settings.singletone.SetDifficulty(Difficulty.value);
+		H_Settings.singletone.SetDifficulty(difficultyParam[Difficulty.value]);
 	}
 }
