@@ -341,11 +341,18 @@ public static class Scenes
         core.TowarLootLoad = loot;                        // enemy ship lists take their loot from it
         core.Ship_Cases_Mtrl = Assets<Material>(3);       // hull paints: a new ship takes paint 2
         core.Ship_Deck_Mtrl = Assets<Material>(3);        // deck paints, the same
-        core.Hit = Assets<AudioClip>(3);                  // the sounds of cannon hits
+        core.Hit = Assets<AudioClip>(5);                  // the sounds of cannon hits
+        core.Shooting = Assets<AudioClip>(4);             // of a broadside fired, the crew's shouts, the sails set
+        core.TeamScreem = Assets<AudioClip>(5);           // and of a ball falling into the water
+        core.DeployingSails = Assets<AudioClip>(1);
+        core.WaterSplashes = Assets<AudioClip>(2);
         core.BigExplose = Assets<AudioClip>(2);           // and of a ship blowing up
         var prefabs = new GameObject("Prefabs").transform; // prefabs whose copies wake: kept under an inactive holder
         prefabs.gameObject.SetActive(false);
         core._Telegraph = Broadside(prefabs).gameObject;  // the telegraph given to each other ship
+        core.AllSnarTypeList = new[] { Prefab<CanonBall>().gameObject }; // the cannonball shot, by the balls' type 0
+        Add<Light>("H_light");                            // the flash of a shot, copied for each light put at sea
+        Add<H_light>("Lights");
         core.Pref_PickUp = new GameObject[3];             // loot afloat: piastres, then goods in two looks; each with
         for (int i = 0; i < 3; i++)                       // three sparkles and a mesh
         {
@@ -365,6 +372,7 @@ public static class Scenes
             Child<Image>(Child<Transform>(Child<Slider>(core.Marker.transform, i).transform, 0), 0);
         Child<Text>(core.Marker.transform, 8);            // and its label
         Child<Image>(core.Marker.transform, 4).gameObject.SetActive(false); // the aim mark, shown while aimed at
+        Child<TextMesh>(core.Marker.transform.GetChild(4), 1); // with the aim's precision written under it
         core.Ship_Flags_Mtrl = Assets<Material>(2);       // the flag sheets, 8x4 and 4x8 flags
         core.Pref_Artefacts = Objs(16);                   // the look of each of the 16 artefacts on a deck
         core.AllLandingFX = Assets<AudioClip>(22);        // the landing sounds: chests, totems ...
@@ -423,8 +431,9 @@ public static class Scenes
         ship.gameObject.AddComponent<Rigidbody>();
         ship.boardingCollider = Part<PolygonCollider>(ship.transform);
         ship.DestructibleHolder = null;                   // a tower's ruins: a ship has none
-        ship.Telegraph_LEFT = Broadside(ship.transform);  // its two broadsides' telegraphs
-        ship.Telegraph_RIGHT = Broadside(ship.transform);
+        ship.Telegraph_LEFT = Line(ship.transform);       // its two broadsides' telegraphs, lines as the player aims
+        ship.Telegraph_RIGHT = Line(ship.transform);
+        Parts<MeshRenderer>(ship.MyShootTargets, 2);      // the points on it that a hitting ball flies to
         ship.MapFP.gameObject.AddComponent<MeshRenderer>(); // the small map seen in first person
         ship.Compass = Parts<TextMesh>(ship.transform, 4);  // the four compass points around it
         ship.Officers1 = Part<PFX_Officers>(ship.transform); // the officers drawn as particles
@@ -517,6 +526,16 @@ public static class Scenes
         Telegraph t = Part<Telegraph>(ship);
         t.Cone = true;
         foreach (GameObject g in new[] { t.Wide, t.Mid, t.Thin }) g.AddComponent<MeshRenderer>();
+        return t;
+    }
+
+    // a player ship's broadside telegraph: a line drawn by its own mesh and the sprite under it
+    static Telegraph Line(Transform ship)
+    {
+        Telegraph t = Part<Telegraph>(ship);
+        t.Linear = true;
+        t.gameObject.AddComponent<MeshRenderer>();
+        t.Circle.AddComponent<SpriteRenderer>();
         return t;
     }
 

@@ -1,0 +1,116 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs: the player's ship control buttons at sea (sails, rudder, spyglass, ammunition) and the broadside shot.
+public class ShipControlTests
+{
+    static Ship Me => T_Core.MyShip;
+    static NewControlling Controls => NewControlling.singletone;
+    static int Balls => SavesManager.Profile.GetTowarCountUNIVERSAL(SeaTimeTests.Item("AmmoB02"));
+
+    // At sea against the pirate patrol, the first cannons fitted and heavy balls in the hold. Sailing needs physics:
+    // a pirate is put where the approach would have brought it, close off the right broadside.
+    static Ship AlongsideAPirate(int balls)
+    {
+        SaveDataProfile p = SeaTimeTests.OnTheMap("Cannons01");
+        if (balls > 0) p.AddTovarUNIVERSAL(SeaTimeTests.Item("AmmoB02"), balls);
+        SeaTimeTests.Hours(1);
+        Events.Singletone.FightBarAct(0);
+        StandIn.Frames(60);
+        Ship enemy = Ship.ShipsArray.First(s => s != Me);
+        enemy.transform.position = Me.Telegraph_RIGHT.transform.position + Me.Telegraph_RIGHT.transform.forward * 0.5f;
+        return enemy;
+    }
+
+    [Fact]
+    public void SailsRudderSpyglassAndAmmunitionButtons()
+    {
+        if (FreshGame.Outside(this)) return;
+        AlongsideAPirate(20);
+
+        Controls.Toggle_Speed();                             // full sail, as the sea starts, to none
+        Assert.Equal(0f, Me.Ship_TargetSpeed);
+        Controls.Toggle_Speed();
+        Assert.Equal(0.5f, Me.Ship_TargetSpeed);
+        Controls.Toggle_Speed();
+        Assert.Equal(1f, Me.Ship_TargetSpeed);
+
+        float step = 2f * Time.deltaTime;                    // the wheel turns two lengths a second
+        Controls.Rot_LEFT();
+        Assert.Equal(-step, Me.Ship_RotationChange, 4);
+        Controls.Rot_STOP();
+        Assert.Equal(0f, Me.Ship_RotationChange, 4);
+        Controls.Rot_RIGHT();
+        Assert.Equal(step, Me.Ship_RotationChange, 4);
+        Controls.Toggle_Speed_Stop();
+        Assert.Equal(0f, Me.Ship_TargetSpeed);
+        Assert.Equal(0f, Me.Ship_RotationChange);
+
+        Controls.Zoom_Btn_Act();
+        Assert.True(NewControlling.zoom);
+
+        Controls.OpenList();                                 // the hold's balls offered; the heavy ones chosen
+        Controls.SelectAmunitionSlot(0);
+        Assert.Equal("AmmoB02", NewControlling.SelectedAmunition._ID);
+        Assert.Equal(2f, Me.Telegraph_RIGHT.Radius);         // the cannons' reach with the balls'
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void ABroadsideSpendsItsBallsCountsThemAndReloads()
+    {
+        if (FreshGame.Outside(this)) return;
+        Ship enemy = AlongsideAPirate(20);
+        SavesManager.Instance.Settings.cinematicCameraDuration = 0; // the broadside's cinematic views off, as set
+        Controls.OpenList();
+        Controls.SelectAmunitionSlot(0);
+        StandIn.Frames(1700);                                // a slow reload with a small crew, then aimed
+
+        Controls.Manual_Shoot();
+        Assert.Equal(2, SavesManager.Statictics.canonballsShoot.Get()); // a ball a cannon of the first pair
+        Assert.Equal(0f, Me.AUTO_reload_right);              // reloading again
+        Assert.Equal(20, Balls);                             // the balls leave the hold as the guns fire
+        StandIn.Frames(120);
+        Assert.Equal(20 - 2, Balls);
+        Assert.Equal(0, (250 - enemy.case_HP.Get()) % 10);   // each ball that hit took 10 from the hull
+        Controls.Manual_Shoot();                             // not reloaded: no shot
+        Assert.Equal(2, SavesManager.Statictics.canonballsShoot.Get());
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void AHittingBallDamagesItsTargetWhenItArrives()
+    {
+        if (FreshGame.Outside(this)) return;
+        Ship enemy = AlongsideAPirate(0);
+        // A ball of a volley whose precision roll hit (FillCanonBalls): it flies by itself and its own Update hits.
+        CanonBall ball = Object.Instantiate(T_Core.MySelf.AllSnarTypeList[0], Me.transform.position, Quaternion.identity).GetComponent<CanonBall>();
+        ball.Owner = Me;
+        ball.CanonTovar = TowarListLoad.singletone.Tovars[SeaTimeTests.Item("AmmoB02")];
+        ball.FlyTo = enemy.MyShootTargets.GetChild(0);
+        ball.target = enemy.gameObject;
+        ball.targetAsShip = enemy;
+        ball.gameObject.SetActive(true);
+
+        StandIn.Frames(60);
+        Assert.Equal(250 - 10, enemy.case_HP.Get());
+        Assert.Same(Me, enemy.lastHitedBy);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void WithNoBallsInTheHoldTheCannonsStaySilent()
+    {
+        if (FreshGame.Outside(this)) return;
+        AlongsideAPirate(0);
+        Controls.SetAmunitionIfEmpty();
+        Assert.Null(NewControlling.SelectedAmunition);
+        StandIn.Frames(1700);
+
+        Controls.Manual_Shoot();
+        Assert.Equal(0, SavesManager.Statictics.canonballsShoot.Get());
+        Assert.True(Me.AUTO_reload_right > 20f);             // still loaded
+        Assert.Empty(GameScene.Exceptions);
+    }
+}
