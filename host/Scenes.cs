@@ -289,7 +289,7 @@ public static class Scenes
         Set(weather, "SkyBoxMaterialTextures", Assets<Material>(4)); // the four skies the weather picks from
         foreach (string hours in new[] { "HoursColor_Light", "HoursColor_HAZE", "HoursColor_Fog", "HoursColor_Shadow" })
             Set(weather, hours, new Color[24]);                      // a colour for each hour of the day
-        Add<H_Sound_Music>();
+        Add<H_Sound_Music>().AllTracks = Many<AudioSource>(20); // the music, one source a track: the sea's, the map's, towns', lands' (0..19)
         Set(Add<WaterWeatherController>(), "comunityWeather", Prefab<ComunityOceanWeather>()); // the sea's weather
         var message = Add<H_Message>();
         message.Btns = Many<Button>(3);                   // its three buttons, each labelled on its first child
@@ -429,6 +429,7 @@ public static class Scenes
         Part<Transform>(model);
         ship.gameObject.AddComponent<CapsuleCollider>();  // its hull and body, and the deck the boarders walk
         ship.gameObject.AddComponent<Rigidbody>();
+        ship.gameObject.AddComponent<AudioSource>();      // a fire aboard crackles on the ship itself
         ship.boardingCollider = Part<PolygonCollider>(ship.transform);
         ship.DestructibleHolder = null;                   // a tower's ruins: a ship has none
         ship.Telegraph_LEFT = Line(ship.transform);       // its two broadsides' telegraphs, lines as the player aims
@@ -444,6 +445,12 @@ public static class Scenes
         ship.ArtefactsLimit = 1;                          // and one artefact on board, at its place
         Parts<MeshRenderer>(ship.ArtefactPlacingGO, 1);
         ship.ArtefactGO = new GameObject[4];              // the artefacts put on it, one a slot
+        ship.LeftRightDamageCamera = Parts<Camera>(ship.transform, 8); // the broadside's cinematic views, four a side:
+        foreach (Camera view in ship.LeftRightDamageCamera) // game cameras, heard when current, following nothing of their
+        {                                                 // own, no stereo eyes (made at run time): no blanks in them
+            view.gameObject.AddComponent<AudioListener>();
+            view.gameObject.AddComponent<H_camera>();
+        }
     }
 
     static readonly List<GameObject> built = new List<GameObject>();

@@ -12,6 +12,7 @@ static class GameScene
     public static void Prepare(bool keepSaves = false)
     {
         StandIn.Reset();
+        Random.InitState(1);                              // the same rolls every run
         Application.logMessageReceived += (condition, stack, type) =>
         {
             if (type == LogType.Exception) Exceptions.Add(condition + "\n" + stack);

@@ -11,7 +11,7 @@ public class ShipControlTests
 
     // At sea against the pirate patrol, the first cannons fitted and heavy balls in the hold. Sailing needs physics:
     // a pirate is put where the approach would have brought it, close off the right broadside.
-    static Ship AlongsideAPirate(int balls)
+    internal static Ship AlongsideAPirate(int balls)
     {
         SaveDataProfile p = SeaTimeTests.OnTheMap("Cannons01");
         if (balls > 0) p.AddTovarUNIVERSAL(SeaTimeTests.Item("AmmoB02"), balls);
@@ -62,7 +62,6 @@ public class ShipControlTests
     {
         if (FreshGame.Outside(this)) return;
         Ship enemy = AlongsideAPirate(20);
-        SavesManager.Instance.Settings.cinematicCameraDuration = 0; // the broadside's cinematic views off, as set
         Controls.OpenList();
         Controls.SelectAmunitionSlot(0);
         StandIn.Frames(1700);                                // a slow reload with a small crew, then aimed
