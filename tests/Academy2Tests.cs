@@ -7,17 +7,8 @@ using Xunit;
 // dear) and 10 (captain's skills), each taken from the academy's quest board (Town_Academy of the events data).
 public class Academy2Tests
 {
-    static NewEvent Event(string id) => Events.Singletone.NewEventsList.Find(e => e.ID == id);
-
-    // The ship reaches a town: the detector that the map puts on the town's location lets it in.
-    static void Enter(string id)
-    {
-        var detector = new GameObject(id).AddComponent<TownDetector>();
-        detector.eventLink = Event(id);
-        detector.transform.position = T_Core.MyShip.transform.position;
-        detector.Enter_TOWN();
-        StandIn.Frames(2);
-    }
+    static NewEvent Event(string id) => GameScene.Event(id);
+    static void Enter(string id) => GameScene.EnterTown(id);
 
     // In the academy, the lesson before done: lesson n taken from the board. In play, out at sea with the first ship,
     // or at the game scene's start as the board's own tests (lesson 10 lends the panels a profile without a ship: in

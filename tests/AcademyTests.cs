@@ -8,7 +8,7 @@ using Xunit;
 // of the events data: each lesson's offer, then its prefab, which the event waits on, then its pay).
 public class AcademyTests
 {
-    static NewEvent Event(string id) => Events.Singletone.NewEventsList.Find(e => e.ID == id);
+    static NewEvent Event(string id) => GameScene.Event(id);
     static Button ConfigButton(int i) => ConfigPanel.Singleton.buttonsCONFIG[i].GetComponent<Button>();
     static GameObject Highlight => NEW_UI_aditional.singletne.highlightInterface.ButtonHighlight;
     static string Task => NEW_UI_aditional.singletne.taskWindow.GetComponentInChildren<Text>(true).text;
@@ -18,10 +18,7 @@ public class AcademyTests
     static void TakeLesson(int n)
     {
         GameScene.Start();
-        var academy = new GameObject("Town_Academy").AddComponent<TownDetector>(); // the ship reaches the academy
-        academy.eventLink = Event("Town_Academy");
-        academy.Enter_TOWN();
-        StandIn.Frames(2);
+        GameScene.EnterTown("Town_Academy");
         if (n > 1) QWEST_window.GetQuestCMD(Event("t_quest_" + (n - 1))).param_int_save.Set(1); // as its pay leaves it
         QWEST_window board = QWEST_window.singletone;
         board.CallWindow();

@@ -28,4 +28,18 @@ static class GameScene
         SceneManager.LoadScene(1);
         StandIn.Frames(5);
     }
+
+    // A scenario event of the events data, by its ID.
+    public static NewEvent Event(string id) => Events.Singletone.NewEventsList.Find(e => e.ID == id);
+
+    // The ship reaches a town of the events data: the detector that the map puts on its location lets it in.
+    public static TownDetector EnterTown(string id)
+    {
+        var detector = new GameObject(id).AddComponent<TownDetector>();
+        detector.eventLink = Event(id);
+        detector.transform.position = T_Core.MyShip.transform.position;
+        detector.Enter_TOWN();
+        StandIn.Frames(2);
+        return detector;
+    }
 }

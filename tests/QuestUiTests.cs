@@ -7,18 +7,8 @@ using Xunit;
 // Town_Fort (faction 2) pays 300 for carrying a letter to Town_Port, where it pays 500 and an achievement.
 public class QuestUiTests
 {
-    static NewEvent Event(string id) => Events.Singletone.NewEventsList.Find(e => e.ID == id);
-
-    // The ship reaches a town: the detector that the map puts on the town's location lets it in.
-    static TownDetector Enter(string id)
-    {
-        var detector = new GameObject(id).AddComponent<TownDetector>();
-        detector.eventLink = Event(id);
-        detector.transform.position = T_Core.MyShip.transform.position;
-        detector.Enter_TOWN();
-        StandIn.Frames(2);
-        return detector;
-    }
+    static NewEvent Event(string id) => GameScene.Event(id);
+    static TownDetector Enter(string id) => GameScene.EnterTown(id);
 
     // In the fort: the board's first quest, its offer window shown.
     static TownDetector OfferFirstQuest()

@@ -26,15 +26,7 @@ public class TownTests
         return p;
     }
 
-    // The ship reaches the port: the detector that the map puts on the town's location lets it in (its check of the
-    // ship's distance needs the sea shown, past the menu).
-    static void EnterPort()
-    {
-        var detector = new GameObject("loc_town_port").AddComponent<TownDetector>();
-        detector.eventLink = Events.Singletone.NewEventsList.Find(e => e.ID == "Town_Port");
-        detector.eventLinkEXE = 0;
-        detector.Enter_TOWN();
-    }
+    static void EnterPort() => GameScene.EnterTown("Town_Port");
 
     // Clicks the listed offer of this good, as the player picks it in the open list.
     static void Pick(string id)

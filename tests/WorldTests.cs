@@ -129,14 +129,7 @@ public class WorldTests
         Assert.Empty(GameScene.Exceptions);
     }
 
-    // The ship reaches a town of the events data: the detector that the map puts on its location lets it in.
-    static void Enter(string town)
-    {
-        var detector = new GameObject(town).AddComponent<TownDetector>();
-        detector.eventLink = Events.Singletone.NewEventsList.Find(e => e.ID == town);
-        detector.eventLinkEXE = 0;
-        detector.Enter_TOWN();
-    }
+    static void Enter(string town) => GameScene.EnterTown(town);
 
     // The DLC bought: the purchase marks the profile, and the next save takes the mark into the game (the game saves
     // once a second at most).
