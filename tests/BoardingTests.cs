@@ -147,13 +147,8 @@ public class BoardingTests
     // Equips an item from the hold in a ship slot as the player does in the ship panel.
     static void EquipInSlot(int slot, string id)
     {
-        ConfigPanel panel = ConfigPanel.Singleton;
-        SavesManager.Profile.AddTovarUNIVERSAL(TowarListLoad.singletone.GetTypeByID(id), 1, 0, false, true);
-        panel.CallEquipment();
-        panel.AllSlots_New[slot].ClickME();
-        Transform list = panel.ItemsPredlog_LIST;
-        list.GetChild(list.childCount - 1).GetComponent<PredlogItem>().ClickOnMe();
-        panel.Click_Change_or_Equip();
+        ConfigPanel.Singleton.CallEquipment();
+        ShipSetupTests.Equip(slot, id);
     }
 
     [Fact]

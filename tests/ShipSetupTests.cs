@@ -13,7 +13,7 @@ public class ShipSetupTests
         Profile.AddTovarUNIVERSAL(TowarListLoad.singletone.GetTypeByID(id), count, 0, false, true);
 
     // Gives an item, opens a ship slot's list, picks the last item offered (the one given) and equips it, as the player clicks.
-    static void Equip(int slot, string id)
+    internal static void Equip(int slot, string id)
     {
         Give(id);
         Panel.AllSlots_New[slot].ClickME();

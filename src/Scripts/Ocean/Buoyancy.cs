@@ -5,17 +5,11 @@ public class Buoyancy : MonoBehaviour
 {
 	public bool correction_enabled;
 
-	private bool sinking;
-
-	private BuoyancyDescriptor descriptor;
-
 	public void LoadFromDescriptor(BuoyancyDescriptor desc)
 	{
-		descriptor = desc;
 	}
 
 	public void Sink(bool sink)
 	{
-		sinking = sink;
 	}
 }
