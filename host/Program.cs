@@ -1,8 +1,9 @@
 // The start: a console program that does the Unity player's part. It registers the game's two scenes, loads scene 0
 // and runs the frame loop, turning typed lines into host input:
-//   frames N | send OBJECT METHOD [ARG] | click OBJECT | key KEYCODE | quit      (end of input quits)
+//   frames N | send OBJECT METHOD [ARG] | click OBJECT [N] | key KEYCODE | mouse X Y | quit      (end of input quits)
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -28,10 +29,13 @@ static class Program
                     Find(w[1])?.SendMessage(w[2], w.Length > 3 ? Arg(w[3]) : null);
                     break;
                 case "click":
-                    Find(w[1])?.GetComponent<Button>().onClick.Invoke();
+                    Find(w[1], w.Length > 2 ? int.Parse(w[2]) : 0)?.GetComponent<Button>().onClick.Invoke();
                     break;
                 case "key":
                     StandIn.Press((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
+                    break;
+                case "mouse":
+                    StandIn.MousePosition = new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), 0f);
                     break;
                 case "quit":
                     Application.Quit();
@@ -44,9 +48,10 @@ static class Program
         Application.Quit();
     }
 
-    static GameObject Find(string name)
+    // the active object of that name, or the Nth (from 0) of those, in the order they were made
+    static GameObject Find(string name, int n = 0)
     {
-        GameObject go = GameObject.Find(name);
+        GameObject go = n == 0 ? GameObject.Find(name) : UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == name).ElementAtOrDefault(n);
         if (go == null) Console.WriteLine("no object named " + name);
         return go;
     }

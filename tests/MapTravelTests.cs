@@ -102,6 +102,11 @@ public class MapTravelTests
     {
         if (FreshGame.Outside(this)) return;
         OnTheMap();
+        foreach (NewEvent e in Events.Singletone.NewEventsList.Where(e => e.SCR[0].type == CommandTypes.Town))
+        {                                                    // each town's point lies where a click reaches, on water
+            Vector3 at = e.SCR[0].visualComponent.transform.position;
+            Assert.True(Mathf.Abs(at.x) < 2.2044f && Mathf.Abs(at.z) < 1.066f && Land(at) == 0, e.ID);
+        }
         NewEvent port = Events.Singletone.NewEventsList.Find(e => e.ID == "Town_Port");
         Assert.Equal(0f, SimpleFogOfWar.FogOfWarSystem.Instance.CalculateOpennedPercentage());
         Click(port.SCR[0].visualComponent.transform.position);

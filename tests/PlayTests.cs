@@ -85,6 +85,8 @@ public class PlayTests
         Assert.False(H_Core.Pause);
         Assert.False(SaveLoadUtils.isDisabledSave);
         Assert.False(NewControlling.isDisabledShipRotation);
+        Assert.Equal(400, T_Core.MyShip.case_HP.Get());   // reloaded whole: the first ship's hull and sails, no more
+        Assert.Equal(300, T_Core.MyShip.parus_HP.Get());
         Assert.Empty(GameScene.Exceptions);
     }
 

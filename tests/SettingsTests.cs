@@ -102,6 +102,7 @@ public class SettingsTests
         string oldSettings = SaveLoadUtils.GetPersistentFilePath("nw_settings.save");
         File.WriteAllLines(oldSettings, old);
         File.WriteAllText(SaveLoadUtils.GetPersistentFilePath("nw_p1.save"), "chptd1\n");   // the DLC bought
+        File.WriteAllText(SaveLoadUtils.GetPersistentFilePath("nw_save0.save"), "1.5\n2.5\n0\n"); // the respawn point, cut short
         GameScene.Start(keepSaves: true);
 
         Assert.False(File.Exists(oldSettings));
@@ -112,6 +113,7 @@ public class SettingsTests
         SavesManager.Instance.LoadProfile();
         Assert.Equal("Drake", SavesManager.Profile.playerName);
         Assert.Equal(1, SavesManager.Profile.purchases.dlc_unlock.Get());
+        Assert.Equal((1.5f, 2.5f), (SavesManager.Profile.respawnPosX, SavesManager.Profile.respawnPosY));
         Assert.Empty(GameScene.Exceptions);
     }
 

@@ -83,7 +83,7 @@ public static class OldCloudSaves
 		index = 0;
 		string[] array = cloudDataSplit.Split('/');
 		profile.respawnPosX = float.Parse(GetDataFromStringArr(array).Replace(H_Core.rep_it, H_Core.rep_on));
-		profile.respawnPosX = float.Parse(GetDataFromStringArr(array).Replace(H_Core.rep_it, H_Core.rep_on));
+		profile.respawnPosY = float.Parse(GetDataFromStringArr(array).Replace(H_Core.rep_it, H_Core.rep_on));
 		profile.respawnMap = int.Parse(GetDataFromStringArr(array));
 		profile.skills.repairValue = int.Parse(GetDataFromStringArr(array));
 		profile.skills.repairLimit = int.Parse(GetDataFromStringArr(array));

@@ -446,6 +446,8 @@ public class SaveLoadUtils
         if (!SavesManager.Profile.isLegendsFixed)
             RecountAllCompletedLegends();
 
+        T_Core.MyShip.case_HP = SavesManager.Profile.shipCaseHP[T_Core.MyShip.CaseIndex - 1];
+        T_Core.MyShip.parus_HP = SavesManager.Profile.shipSailsHP[T_Core.MyShip.CaseIndex - 1];
         ConfigPanel.CalculateShipParametrs(true, true);
         if (SavesManager.Profile.playerName.Length < 3 && !H_Core.Main_Gameplay)
         {
@@ -457,8 +459,6 @@ public class SaveLoadUtils
         H_UI_Resizer.singletone.CallFixedUpdate();
         SavesManager.Profile.RefreshPiastresView();
         ConfigPanel.Singleton.RefreshXpPointsView();
-        T_Core.MyShip.case_HP = SavesManager.Profile.shipCaseHP[T_Core.MyShip.CaseIndex - 1];
-        T_Core.MyShip.parus_HP = SavesManager.Profile.shipSailsHP[T_Core.MyShip.CaseIndex - 1];
         int num = (int)SavesManager.Profile.map.time;
         NewGlobalMap.singletone.Timer.text = num.ToString("0") + ":00";
     }
@@ -837,7 +837,7 @@ public class SaveLoadUtils
 
         profile.tutorialFinished = true;
         profile.respawnPosX = float.Parse(streamReader.ReadLine().Replace(H_Core.rep_it, H_Core.rep_on));
-        profile.respawnPosX = float.Parse(streamReader.ReadLine().Replace(H_Core.rep_it, H_Core.rep_on));
+        profile.respawnPosY = float.Parse(streamReader.ReadLine().Replace(H_Core.rep_it, H_Core.rep_on));
         profile.respawnMap = int.Parse(streamReader.ReadLine());
         profile.skills.repairValue = (int_z)save.LoadOldSave(streamReader);
         profile.skills.repairLimit = (int_z)save.LoadOldSave(streamReader);
