@@ -26,6 +26,8 @@ public static class Scenes
     public static void BuildGame()
     {
         new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>(); // H_input asks it every frame
+        var prefabs = new GameObject("Prefabs").transform; // prefabs whose copies wake: kept under an inactive holder
+        prefabs.gameObject.SetActive(false);
         Add<SavesManager>();
         Add<H_math>();                                    // fills its table of sines by whole degrees on Awake
         var config = Add<ConfigPanel>();
@@ -48,9 +50,9 @@ public static class Scenes
         Slots(config.AllSlots_New, AWE_global.SlotType.Officer_Parus, 51); // three main slots with two perk slots each;
         Slots(config.AllSlots_New, AWE_global.SlotType.SHIP, 59);          // the sails officer; the ship itself
         foreach (int m in new[] { 24, 27, 30, 33 }) Slots(config.AllSlots_New, AWE_global.SlotType.Artefact, m, m + 1, m + 2); // artefacts
-        var offer = Prefab<PredlogItem>();                // an item offered for a slot: its icon (child 0) and count (child 1)
-        offer.gameObject.AddComponent<RectTransform>();
-        offer.gameObject.AddComponent<Button>();          // an offer is a button
+        var offer = Part<PredlogItem>(prefabs);           // an item offered for a slot: its icon (child 0) and count (child 1)
+        offer.gameObject.AddComponent<RectTransform>();   // an offer is a button that chooses it
+        UnityEditor.Events.UnityEventTools.AddPersistentListener(offer.gameObject.AddComponent<Button>().onClick, offer.ClickOnMe);
         Child<Image>(offer.transform, 0);
         Child<Text>(offer.transform, 1);
         config.ItemPredlogPrefab = offer.gameObject;
@@ -62,8 +64,13 @@ public static class Scenes
         Button close = Child<Button>(Part<Transform>(offers), 0); // and its close area, a button on child 0
         close.transform.parent.name = "COSE UNCLICK PC";
         close.onClick.AddListener(config.HideEquipmentDialog);
-        config.buttonsCONFIG = Objs(7);                   // the panel's seven window buttons
-        foreach (GameObject b in config.buttonsCONFIG) b.AddComponent<Button>(); // the 2nd opens the captain's skills
+        config.buttonsCONFIG = Objs(7);                   // the panel's seven window buttons, shown, named by their place
+        for (int i = 0; i < 7; i++)
+        {
+            config.buttonsCONFIG[i].AddComponent<Button>();
+            config.buttonsCONFIG[i].name = "buttonsCONFIG" + i;
+            config.buttonsCONFIG[i].SetActive(true);
+        }                                                 // the 2nd opens the captain's skills
         config.buttonsCONFIG[1].GetComponent<Button>().onClick.AddListener(config.CallHeroXP);
         config.buttonsCONFIG[4].GetComponent<Button>().onClick.AddListener(config.Call_TeamWindow); // the 5th the team,
         config.buttonsCONFIG[5].GetComponent<Button>().onClick.AddListener(config.CallEquipment);   // the 6th the equipment,
@@ -162,6 +169,10 @@ public static class Scenes
         team.count_case = Many<Text>(5);
         team.GradeButtons = Objs(12);
         team.MoveBtns = Objs(23);
+        var fly = Part<flyAnim>(prefabs);                 // a crewman flying from one place to another: an image that fades
+        fly.gameObject.AddComponent<RectTransform>();
+        fly.Myself = fly.gameObject.AddComponent<Image>();
+        team.FlyPrefab = fly.gameObject;
         team.HealButton.AddComponent<Button>();           // the sick bay's heal button
         team.gameObject.AddComponent<RectTransform>();    // the panel slides between the ship and the tavern
         team.team_rest = Many<Image>(4);                  // the tavern: four ranks of recruits, each a count, and three
@@ -212,11 +223,12 @@ public static class Scenes
         ui.FF_BuySimple_tovar = Objs(3);                  // an item's price in goods: up to three goods, each an icon and a count
         ui.FF_BuySimple_tovar_icon = Many<Image>(3);
         ui.FF_BuySimple_tovar_text = Many<Text>(3);
-        foreach (GameObject b in new[] { ui.FF_BuySimple, ui.FF_Sell, ui.FF_ToStorage, ui.FF_Equip, ui.FF_Unequip, ui.FF_ThrowAway })
+        foreach (GameObject b in new[] { ui.FF_BuySimple, ui.FF_Sell, ui.FF_ToStorage, ui.FF_ToShip, ui.FF_Equip, ui.FF_Unequip, ui.FF_ThrowAway })
             b.AddComponent<Button>();                     // an item's actions, each a button
         ui.FF_Equip.GetComponent<Button>().onClick.AddListener(config.Click_Change_or_Equip); // each calls its handler
         ui.FF_Unequip.GetComponent<Button>().onClick.AddListener(config.Click_Unequip);
         ui.FF_ToStorage.GetComponent<Button>().onClick.AddListener(config.Click_To_STORAGE);
+        ui.FF_ToShip.GetComponent<Button>().onClick.AddListener(config.Click_To_TRUM);
         ui.UI_slot_details_BG.AddComponent<Button>();     // a click or Escape on the item window's background closes it
         Blank(ui.UI_slot_details_BG.AddComponent<Escape_key>());
         ui.FF_BuySimple.GetComponent<Button>().onClick.AddListener(config.BUY_DEFAULT); // buy and sell the chosen item
@@ -280,6 +292,13 @@ public static class Scenes
         board.qwests_buttons = Many<Button>(10);
         board.qwests_available = Many<Text>(10);
         foreach (Button b in board.qwests_buttons) Child<Transform>(b.transform, 3); // the academy hides a lesson's mark, child 3
+        for (int i = 0; i < 10; i++)                      // each takes its quest
+        {
+            int n = i;
+            board.qwests_buttons[i].onClick.AddListener(() => board.Run_QWEST(n));
+            board.qwests_buttons[i].name = "qwests_buttons" + i;
+        }
+        config.buttonsCONFIG[2].GetComponent<Button>().onClick.AddListener(board.CallWindow); // the panel's 3rd button opens it
         board.Fraction_spec_button = Objs(9);             // each faction's own service button
         ui.UI_top_alert = Add<Alert>();                   // the alert over the top panel, cleared when the board closes
         Child<Image>(Child<Transform>(board.ReputatoionBar.transform, 3), 0); // the reputation bar's fill, in its colour
@@ -347,8 +366,6 @@ public static class Scenes
         core.DeployingSails = Assets<AudioClip>(1);
         core.WaterSplashes = Assets<AudioClip>(2);
         core.BigExplose = Assets<AudioClip>(2);           // and of a ship blowing up
-        var prefabs = new GameObject("Prefabs").transform; // prefabs whose copies wake: kept under an inactive holder
-        prefabs.gameObject.SetActive(false);
         core._Telegraph = Broadside(prefabs).gameObject;  // the telegraph given to each other ship
         core.AllSnarTypeList = new[] { Prefab<CanonBall>().gameObject }; // the cannonball shot, by the balls' type 0
         Add<Light>("H_light");                            // the flash of a shot, copied for each light put at sea
@@ -515,7 +532,11 @@ public static class Scenes
     static Image[] Crew()
     {
         Image[] a = Many<Image>(5);
-        foreach (Image i in a) Blank(i.gameObject.AddComponent<Dragable>());
+        foreach (Image i in a)
+        {
+            i.gameObject.AddComponent<RectTransform>();   // sized as a crewman flies from it
+            Blank(i.gameObject.AddComponent<Dragable>());
+        }
         return a;
     }
 

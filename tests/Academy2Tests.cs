@@ -25,9 +25,9 @@ public class Academy2Tests
         if (Event("t_quest_" + (n - 1)) is NewEvent before) QWEST_window.GetQuestCMD(before).param_int_save.Set(1);
         Enter("Town_Academy");
         QWEST_window board = QWEST_window.singletone;
-        board.CallWindow();
+        ConfigPanel.Singleton.buttonsCONFIG[2].GetComponent<Button>().onClick.Invoke(); // the panel's quest board button
         Assert.True(board.qwests_buttons[n - 1].interactable);
-        board.Run_QWEST(n - 1);
+        board.qwests_buttons[n - 1].onClick.Invoke();
         StandIn.Frame();
     }
 
@@ -69,6 +69,10 @@ public class Academy2Tests
         Assert.True(Ship.isDisabledEnemyFiring);
         Assert.True(NewControlling.isDisabledShooting);
         Assert.False(NEW_UI_aditional.singletne.PauseBt.GetComponent<Button>().interactable);
+        for (int i = 0; i < 100 && !M_Event_ResultWin.singletone.MySelf.activeSelf; i++) StandIn.Frame();
+        Tovar artefact = T_Core.MyShip.ArtefactTovar[0];      // the lesson's artefact, fitted as it is given, to be used
+        Assert.Equal("Artef_weak_5", artefact._ID);         // on a pirate that one blow sinks
+        Assert.Equal(Mathf.RoundToInt(artefact._damage_case), pirate.case_HP.Get());
         Assert.Empty(GameScene.Exceptions);
     }
 

@@ -32,7 +32,7 @@ public class SeaTimeTests
     static void Fit(string id)
     {
         SaveDataProfile p = SavesManager.Profile;
-        p.AddTovarUNIVERSAL(Item(id));
+        p.AddTovarUNIVERSAL(Item(id), 1, 0, false);
         int slot = Array.FindIndex(p.allSlotsEqIndx, s => s.Get() < 0);
         p.allSlotsEqIndx[slot] = Array.FindIndex(p.itemProduct, x => x == Item(id));
         ConfigPanel.CalculateShipParametrs(true, true);

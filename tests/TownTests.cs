@@ -54,7 +54,7 @@ public class TownTests
             && Events.InTown_serv_market && Events.InTown_serv_tabern);
         Assert.Equal(1f, Events.InTown_serv_OFFER);
         Assert.Equal(1, Events.InTown_SAVEINDEX);
-        Assert.Equal(new[] { "Rum", "Sugar", "Tobacco", "Cannons01", "Sails01", "ShipL1", "ShipL2", "TC_1", "TP_1", "TA_1", "AmmoB02" },
+        Assert.Equal(new[] { "Rum", "Sugar", "Tobacco", "Cannons01", "Cannons02", "Sails01", "Off_P_1", "ShipL1", "ShipL2", "TC_1", "TP_1", "TA_1", "AmmoB02" },
             Events.InTown_sale_list.Select(t => t._ID));    // the town's goods but the DLC ship, then those always in stock
         Assert.Equal(1, Count("iwasHere", 1));              // the visit is kept in the town's storage
         Assert.Equal("Town_Port", p.lastVisitedTown);

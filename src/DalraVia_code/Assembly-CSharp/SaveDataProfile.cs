@@ -304,8 +304,9 @@ public class SaveDataProfile : SaveDataBase
 	}
 
 	// Adds count of the good to the place (0: the ship's hold, else a town storage's SaveIndex); a negative count removes.
-	// A good lies in one slot per place. False when no slot is free.
-	public bool AddTovarUNIVERSAL(int tovarIndex, int count = 1, int where = 0, bool autoIndex = false, bool need_recount = false)
+	// A good lies in one slot per place. False when no slot is free. With autoIndex, a new artefact in the hold takes a free
+	// artefact slot of the ship (TutorialQuest8 uses it at once); other goods wait to be fitted (TutorialQuest2, 5).
+	public bool AddTovarUNIVERSAL(int tovarIndex, int count = 1, int where = 0, bool autoIndex = true, bool need_recount = false)
 	{
 		if (count < 0)
 		{
@@ -323,6 +324,10 @@ public class SaveDataProfile : SaveDataBase
 			itemCount[slot] = 0;
 		}
 		itemCount[slot] += count;
+		if (autoIndex && where == 0 && !IsEquipped(slot))
+		{
+			FitArtefact(tovarIndex, slot);
+		}
 		if (need_recount)
 		{
 			ConfigPanel.CalculateShipParametrs();
@@ -467,6 +472,30 @@ public class SaveDataProfile : SaveDataBase
 			}
 		}
 		return free;
+	}
+
+	// The first free artefact slot of those the ship has, as ConfigPanel.CalculateShipParametrs counts them.
+	private void FitArtefact(int tovarIndex, int slot)
+	{
+		ConfigPanel panel = ConfigPanel.Singleton;
+		if (panel == null || T_Core.MyShip == null || panel.TowarListLoad.Tovars[tovarIndex]._Type != AWE_global.SlotType.Artefact)
+		{
+			return;
+		}
+		int counter = 0;
+		for (int i = 0; i < panel.AllSlots_New.Length && counter < T_Core.MyShip.ArtefactsLimit; i++)
+		{
+			EquipSlot_new s = panel.AllSlots_New[i];
+			if (s.Visible && s.Auto_InedxNumber == s.MyMainLink && s.EquipType == AWE_global.SlotType.Artefact)
+			{
+				if (allSlotsEqIndx[i] < 0)
+				{
+					allSlotsEqIndx[i].Set(slot);
+					return;
+				}
+				counter++;
+			}
+		}
 	}
 
 	private bool IsEquipped(int slot)

@@ -16,6 +16,21 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() => listeners.Clear();
 
+        // Listeners set in the editor are part of the event: a copied event keeps them, pointed at the copy's objects.
+        [Serializable]
+        internal class PersistentCall
+        {
+            public Object target;
+            public System.Reflection.MethodInfo method;
+        }
+        internal List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
+        internal void InvokePersistent()
+        {
+            foreach (var c in persistentCalls.ToArray())
+                if (c.target != null) c.method.Invoke(c.target, null);
+        }
+
         // Listeners added or removed while invoking take effect from the next Invoke, as in Unity.
         internal Delegate[] Snapshot() => listeners.ToArray();
     }
@@ -27,6 +42,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke()
         {
+            InvokePersistent();
             foreach (var d in Snapshot()) ((UnityAction)d)();
         }
     }
@@ -40,5 +56,15 @@ namespace UnityEngine.Events
         {
             foreach (var d in Snapshot()) ((UnityAction<T0>)d)(arg0);
         }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    // The editor's part, which the host plays when it builds a scene: a listener set on an event as the inspector sets it.
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call) =>
+            unityEvent.persistentCalls.Add(new UnityEngine.Events.UnityEventBase.PersistentCall { target = (UnityEngine.Object)call.Target, method = call.Method });
     }
 }
