@@ -132,7 +132,23 @@ public static class Scenes
         map.MapSignatures = Objs(4);                      // each map's signature, shown for the loaded map
         map.MySelection.gameObject.AddComponent<SpriteRenderer>(); // the mark of the chosen point
         map.WayPoints = Parts<SpriteRenderer>(map.transform, 200); // the marks of a way, one a grid step: enough to cross the map
-        Add<MapLoader>().SideMaps = Objs(4);              // the side maps shown around maps 0..3
+        var loader = Add<MapLoader>();
+        loader.SideMaps = Objs(4);                        // the side maps shown around maps 0..3
+        var dlcMaps = new GameObject("DLCMaps").transform; // map 3's prefab (DLC), kept under an inactive holder: its copy
+        dlcMaps.gameObject.SetActive(false);              // wakes and follows the ship by chunks of 50
+        MapController dlcMap = Part<MapController>(dlcMaps);
+        var chunks = Part<ChunksController>(dlcMap.transform);
+        chunks.chunkSize = 50;
+        Set(chunks, "followShip", true);
+        Set(dlcMap, "chunksController", chunks);
+        foreach (Vector2 cell in new[] { new Vector2(125.5f, 32f), new Vector2(102f, 46.5f), new Vector2(62.5f, 22f) })
+        {                                                 // its islands over map 3's land, shown within 200 of the ship
+            Island island = Part<Island>(dlcMap.transform);
+            island.transform.localPosition = new Vector3(NewGlobalMap.GridToWrldX(cell.x), 0f, NewGlobalMap.GridToWrldY(cell.y)) * NewGlobalMap.SCALE_COORD;
+            island.highLoadingRadius = island.showingRadius = 200f;
+            Set(island, "islandResourceID", "Island" + (dlcMap.transform.childCount - 1));
+        }
+        loader.DLCMapController = dlcMap.gameObject;
         Add<Location_Load>().prefabNames = Enumerable.Range(0, 102).Select(i => i == 90 ? "StarsTarget" : "Prefab" + i).ToArray(); // builds the towns and
                                                           // sea places near the ship from their prefabs by number (0..101)
                                                           // (90: the circle of a place to visit, 100: a ship's spawn point)
@@ -321,7 +337,10 @@ public static class Scenes
         Set(mobile, "achievementsWindow", Add<H_Achieves>()); // the achievements window the settings open
         var factories = Add<RecourcesFactoriesManager>();
         Set(factories, "tutorialFactory", Part<ResourcesFactory>(factories.transform)); // academy lessons: prefabs by name
+        Set(factories, "dlcIslandsFactory", Part<ResourcesFactory>(factories.transform)); // map 3's islands (DLC) by name,
+        Set(factories, "dlcResourceFactory", Part<ResourcesFactory>(factories.transform)); // and its other prefabs
         Set(Resources.Load<TutorialQuest0>("TutorialQuest0"), "sprites", Assets<Sprite>(6)); // the first lesson's pictures
+        Lesson<TutorialQuest1_rail>(null);                // the lesson that leads to the academy's quest board
         Lesson<TutorialQuest1>("AcademySea");             // the academy's lessons 1-5: prefabs carrying their scripts,
         Lesson<TutorialQuest2>(null);                     // the sea lessons with the sea scene they load
         Lesson<TutorialQuest3>(null);

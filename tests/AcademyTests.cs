@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // Job: the academy's lessons 1-5, each taken from the quest board of the academy town (Town_Academy and t_quest_1..5
-// of the events data: each lesson's offer, then its prefab, which the event waits on, then its pay).
+// of the events data: each lesson's offer, then its prefab, which the event waits on, then its pay), and lesson 1_rail.
 public class AcademyTests
 {
     static NewEvent Event(string id) => GameScene.Event(id);
@@ -44,6 +44,28 @@ public class AcademyTests
 
     static void CloseOffers() =>
         Click(ConfigPanel.Singleton.ItemsPredlog_LIST.parent.parent.Find("COSE UNCLICK PC").GetChild(0).GetComponent<Button>());
+
+    // Lesson 1_rail, started by its event: it leads to the quest button, then to the board's first lesson, then lets go.
+    [Fact]
+    public void RailLessonLeadsToTheQuestBoardsFirstLesson()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        GameScene.EnterTown("Town_Academy");
+        Events.Singletone.EnableQuest("t_quest_1_rail");
+        StandIn.Frames(2);
+        Assert.NotNull(Object.FindObjectOfType<TutorialQuest1_rail>());
+        Assert.True(Highlight.activeSelf);
+        Assert.True(ConfigButton(2).interactable);        // the quest button alone
+        Assert.False(ConfigButton(4).interactable);
+        Click(ConfigButton(2));
+        Assert.False(ConfigButton(2).interactable);
+        Click(QWEST_window.singletone.qwests_buttons[0]);
+        Assert.Null(Object.FindObjectOfType<TutorialQuest1_rail>());
+        Assert.False(Highlight.activeSelf);
+        Assert.True(ConfigButton(4).interactable);
+        Assert.Empty(GameScene.Exceptions);
+    }
 
     [Fact]
     public void Lesson1SailingOpensAtSeaAndAsksToTurnTheShipByTheWind()

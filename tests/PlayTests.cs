@@ -107,6 +107,19 @@ public class PlayTests
         var way = NewGlobalMap.singletone.FindPath(75, 26, 86, 26);
         Assert.True(way.Count > 11);                      // longer than straight across
         Assert.All(way, p => Assert.Equal(0, NewGlobalMap.grid[NewGlobalMap.RealWrldToGridX(p.x), NewGlobalMap.RealWrldToGridY(p.z)]));
+
+        foreach ((int map, int x, int y) in new[] { (1, 12, 23), (2, 96, 4) }) // maps 1 and 2: an island 4 wide at x, y
+        {
+            MapLoader.singletone.LOAD_MAP(map);
+            Assert.Equal(map, SavesManager.Profile.map.currentMapNumber);
+            Assert.Equal(0, NewGlobalMap.grid[80, 26]);   // map 0's island is gone
+            Assert.Equal(1, NewGlobalMap.grid[x, y]);
+            Assert.Equal(32, NewGlobalMap.mesh.mesh.Length); // the sea's bounds and three islands
+            Assert.Equal("Map-" + map, MapLoader.singletone.MapBG.sprite.name);
+            Assert.True(NewGlobalMap.singletone.MapSignatures[map].activeSelf);
+            way = NewGlobalMap.singletone.FindPath(x - 4, y, x + 8, y); // across it: around it, over the water
+            Assert.All(way, p => Assert.Equal(0, NewGlobalMap.grid[NewGlobalMap.RealWrldToGridX(p.x), NewGlobalMap.RealWrldToGridY(p.z)]));
+        }
         Assert.Empty(GameScene.Exceptions);
     }
 

@@ -30,6 +30,8 @@ public class StartTests
         Assert.Empty(GameScene.Exceptions);
         Assert.NotNull(T_Core.MyShip);
         Assert.NotEmpty(Events.Singletone.NewEventsList);
+        foreach (NewEvent e in Events.Singletone.NewEventsList)     // each map point shows an icon of its kind
+            if (e.SCR[0].visualComponent != null) Assert.NotNull(e.SCR[0].visualComponent.GetComponent<SpriteRenderer>().sprite);
         Assert.Equal(1, SavesManager.Profile.analitics.sessionNumber);
         H_Core.GLOBAL_SAVE(true, true, true, true);
 

@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // Jobs: entering a town (its services, sale list and the crew's unpaid wages), the market and the storage, the repair
-// yard and the tavern, each in the port of the events data (Town_Port: all services, offer 100%, storage 1).
+// yard and the tavern, each in the port of the events data (Town_Port: all services, offer 100%, storage 1); an
+// artefact on sale in Town_Fort.
 public class TownTests
 {
     static int Id(string id) => TowarListLoad.singletone.GetTypeByID(id);
@@ -114,6 +115,22 @@ public class TownTests
         Assert.Equal(7, Count("Rum"));
         Assert.Equal(1, Count("Rum", 1));
         Assert.Equal(700 + 250, ConfigPanel.__Mass);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void TheFortSellsAnArtefact()
+    {
+        if (FreshGame.Outside(this)) return;
+        SaveDataProfile p = Captain(1000);
+        GameScene.EnterTown("Town_Fort");
+        ConfigPanel panel = ConfigPanel.Singleton;
+        panel.Call_Trum_Store_Storage();
+        panel.Show_MARKET_TOWAR(AWE_global.SlotType.Artefact); // the market's artefacts
+        Pick("Artef_weak_5");
+        panel.BUY_DEFAULT(1);                              // 800
+        Assert.Equal(1, Count("Artef_weak_5"));
+        Assert.Equal(200, p.piastresAmount.Get());
         Assert.Empty(GameScene.Exceptions);
     }
 

@@ -5,7 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 // Jobs: the weather and the time of day, the mobile settings window, a place to visit at sea (a micro event), the
-// player's own town and a share in a town's shop (DLC town). Leaderboards are not tested: their calls are empty.
+// player's own town and a share in a town's shop (DLC town), map 3's islands at sea (DLC China). Leaderboards are not
+// tested: their calls are empty.
 public class WorldTests
 {
     // A new game out at sea from the map, at half past midnight of day 1.
@@ -216,6 +217,24 @@ public class WorldTests
         Assert.Equal(2000, p.piastresAmount.Get());
         Assert.True(Events.InTown && Events.InTown_serv_market);
         Assert.Contains(Events.InTown_sale_list, t => t._ID == "Cannons01");
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void TheDlcMapShowsItsIslandsNearTheShipAtSea()
+    {
+        if (FreshGame.Outside(this)) return;
+        SeaTimeTests.OnTheMap();
+        H_Core.DLC_CHINE = true;                             // the China DLC bought
+        MapLoader.singletone.LOAD_MAP(3);
+        Assert.Equal(1, NewGlobalMap.grid[125, 32]);         // an island west of the ship's place
+        NEW_UI_aditional.singletne.Ship_Map_TimeGoStop();    // out to sea: the islands near the ship load and show
+        StandIn.Frames(30);
+        MapController map = MapController.Instance;
+        Assert.Equal(3, map.GetIslandsCount());
+        Assert.Equal(IslandState.Shown, map.GetIsland(0).state);
+        Assert.Equal(IslandState.Unloaded, map.GetIsland(1).state); // the far ones are not
+        Assert.Equal(IslandState.Unloaded, map.GetIsland(2).state);
         Assert.Empty(GameScene.Exceptions);
     }
 
