@@ -188,6 +188,13 @@ public static class Scenes
         Options(mobile.Language, System.Enum.GetNames(typeof(GameLanguage))); // one entry a language, in its order
         Options(mobile.WaterQ, "low", "mid", "high");                         // OnLanguageChanged names three of each
         Options(mobile.Difficulty, "low", "mid", "high");
+        Options(mobile.Resolution);                       // the screen sizes, listed by OnStart under its caption
+        var credits = Add<CreditsWindow>();               // the credits the settings open: the window's body holds
+        GameObject creditsBody = Nest(credits.transform).gameObject; // them, so they wake as it opens
+        creditsBody.SetActive(false);
+        Set(credits, "windowBody", creditsBody);
+        Set(mobile, "creditsWindow", credits);
+        mobile.transform.Find("creditsButton").gameObject.AddComponent<Button>().onClick.AddListener(mobile.OnCredirtsButtonClicked);
         Add<H_Menu>().UserMainUI.AddComponent<CanvasGroup>(); // the main UI, locked while a window is over it
         Add<H_profile>();
         var black = Add<H_blackScreen>("BlackScreen");
@@ -198,13 +205,25 @@ public static class Scenes
         ui.UI_fracBtnChange = Add<EquipSlot_new>();       // the faction button that Awake moves
         Nest(Nest(ui.AvatarVK.transform));                // Start hides the VK avatar's panel, two levels up
         Child<RectTransform>(ui.UI_journBtn.transform, 0); // the journal button's icon, moved when the map shows
-        foreach (GameObject b in new[] { ui.UI_journBtn, ui.UI_SwitchToMap, ui.UI_SwitchToWorld, ui.PauseBt, ui.UI_fracBtnChange.gameObject })
+        foreach (GameObject b in new[] { ui.UI_journBtn, ui.PauseBt, ui.UI_fracBtnChange.gameObject })
             b.AddComponent<Button>();                     // the top panel's buttons
+        ui.UI_journBtn.GetComponent<Button>().onClick.AddListener(ui.Call_Journal); // the journal button opens the journal
+        Button toMap = Child<Button>(ui.UI_SwitchToMap.transform, 0); // at sea, the map button is the first child
+        toMap.name = "MapButton";
+        toMap.onClick.AddListener(config.Call_Exit);
+        ui.UI_SwitchToWorld.transform.SetParent(Child<Transform>(ui.UI_map.transform, 0), false); // on the map, the button
+        ui.UI_SwitchToWorld.AddComponent<Button>().onClick.AddListener(ui.Ship_Map_TimeGoStop_nodelegat); // out to sea, 0/0
         ui.UI_RateMeDialog = Part<RateMeDialog>(ui.transform); // the rate-me dialog, hidden
         ui.UI_RateMeDialog.gameObject.SetActive(false);
         ui.skipTutBtn.AddComponent<Button>();             // the lessons' skip button
-        foreach (GameObject w in new[] { ui.UI_conf_equip, ui.UI_conf_skill, ui.UI_slot_predlog, config.BackBtn })
-            w.SetActive(false);                           // the ship panel's windows and its back button start closed
+        foreach (GameObject w in new[] { ui.UI_conf_equip, ui.UI_conf_skill, ui.UI_conf_decor, ui.UI_conf_decor_mobile, ui.UI_conf_qwest,
+            ui.UI_conf_artef, ui.UI_conf_team_mobile, ui.UI_Hold_Window, ui.UI_slot_predlog, config.BackBtn, config.BackBtnMobile.gameObject })
+            w.SetActive(false);                           // the ship panel's windows and its back buttons start closed
+        var compass = Blank(ui.UI_Compass.AddComponent<Compass>()); // the compass at sea: marks of the four nearest map
+        Set(compass, "TownsPoints", Many<Image>(4).Select(i => i.gameObject).ToArray()); // points, each its point's icon,
+        Set(compass, "Enemy", Objs(10));                  // and of up to ten enemy and ten allied ships around
+        Set(compass, "Allay", Objs(10));
+        ui.UI_Compass.SetActive(false);                   // hidden until the panel shows it at sea, the events loaded
         var equip = Blank(ui.UI_conf_equip.AddComponent<UI_Equip>()); // the equipment window shows the ship's slots: the
         equip.Slots = new[] { 0, 3, 6, 36 }.Select(i => config.AllSlots_New[i].gameObject).ToArray(); // sails', the 1st cannon's
         equip.SlotsExtentions = new[] { 1, 2, 4, 5, 7, 8, 37 }.Select(i => config.AllSlots_New[i].gameObject).ToArray(); // and their perks
@@ -258,6 +277,20 @@ public static class Scenes
         journal.Status_StateName = Many<Text>(9);         // and its bar, filled by its second child's child
         journal.Status_Progress = Many<Slider>(9);
         foreach (Slider bar in journal.Status_Progress) Child<Image>(Child<Transform>(bar.transform, 1), 0);
+        journal.Legend_List = Many<Text>(10).Select(t => t.gameObject).ToArray(); // the legends tab: a page of ten names,
+        Nest(journal.Legend_Describe.transform).gameObject.AddComponent<ScrollRect>(); // the chosen one's story scrolls
+        journal.Goods_List = Many<Image>(3).Select(i => i.gameObject).ToArray(); // the goods tab: its three kinds (the hold's,
+        journal.Goods_Tovars = Objs(9);                   // the storage's, the towns'), a page of nine goods, each a count
+        foreach (GameObject g in journal.Goods_Tovars)    // or name (child 0) and an icon (child 1)
+        {
+            Child<Text>(g.transform, 0);
+            Child<Image>(g.transform, 1);
+        }
+        journal.Statistic_Text = Many<Text>(15);          // the statistics tab: its fifteen numbers
+        Transform[] tabButtons = { journal.Btn_Task, journal.Btn_Lege, journal.Btn_Immu, journal.Btn_Frac, journal.Btn_Stat };
+        UnityEngine.Events.UnityAction[] tabs = { journal.Task_refresh, journal.Legend_refresh, journal.Goods_refresh, journal.Status_Refresh, journal.Statistic_Refresh };
+        for (int i = 0; i < 5; i++)                       // each tab's button shows its tab
+            tabButtons[i].gameObject.AddComponent<Button>().onClick.AddListener(tabs[i]);
         foreach (GameObject tab in new[] { journal.Legend, journal.Goods, journal.Status, journal.Statistic })
             tab.SetActive(false);                         // the journal opens on its task tab
         var result = Add<M_Event_ResultWin>();
@@ -395,6 +428,7 @@ public static class Scenes
         network.gameObject.AddComponent<PhotonView>();    // H_Network sends its RPCs through its PhotonView
         network.MAIN_button.AddComponent<Button>();       // the network and region buttons
         network.MAIN_button_region.AddComponent<Button>();
+        network.NewChatInput.gameObject.SetActive(false); // the chat's input line, closed until Enter opens it
         network.torn1 = Add<Tornado>();                   // the two tornadoes circling the map, far from the start
         network.torn2 = Add<Tornado>();
         foreach (Tornado t in new[] { network.torn1, network.torn2 })
@@ -413,6 +447,11 @@ public static class Scenes
         mapCam.transform.position = new Vector3(0f, 2f, 0f);
         mapCam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
         mapCam.Pan_As_Align_To_Object = mapCam.Rot_As_Fallow_object = null; // the map pans it over the ship; it follows nothing
+        foreach (string name in new[] { "CameraNPCship", "FreeCamera", "H_Camera_Zoom", "CameraNPC", "CameraEXPLORE", "H_Camera_Killed" })
+        {                                                 // the cameras the game switches to by name: the captain's, the
+            H_camera cam = Cam(name);                     // free one, the spyglass, a town's NPC, a landing's and its fall
+            cam.Pan_As_Align_To_Object = cam.Rot_As_Fallow_object = null; // each following nothing of its own
+        }
         for (int rank = 1; rank <= 2; rank++) BuildShip(rank); // the ships a player sails: the first, and the next one bought
         // As in Unity, every field is set before the first Awake: the objects wake in the order their scripts rely on.
         foreach (GameObject go in built) go.SetActive(true);

@@ -1,9 +1,10 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
-// Jobs: the cameras (a broadside's cinematic view and back, the first-person view by the wheel) and the music (the
-// map's track, then the open sea's).
+// Jobs: the cameras (a broadside's cinematic view and back, the first-person view by the wheel, the captain's view and
+// the free camera) and the music (the map's track, then the open sea's).
 public class CameraSoundTests
 {
     static Ship Me => T_Core.MyShip;
@@ -44,6 +45,30 @@ public class CameraSoundTests
         StandIn.Frames(5);
         Assert.False(Auto_camera.FirstPerson);
         Assert.Same(Auto_camera.singletone.transform, sea.Pan_As_Align_To_Object); // following the ship from above
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void TheCaptainsSkillsAndTheFreeCameraGiveTheSeaCameraBack()
+    {
+        if (FreshGame.Outside(this)) return;
+        SeaTimeTests.OnTheMap();
+        NEW_UI_aditional.singletne.Ship_Map_TimeGoStop();
+        StandIn.Frames(30);
+        H_camera sea = H_camera.CurCamera;
+        ConfigPanel.Singleton.buttonsCONFIG[1].GetComponent<Button>().onClick.Invoke(); // the captain's skills
+        Assert.Equal("CameraNPCship", H_camera.CurCamera.name);
+        ConfigPanel.Singleton.Call_BACK();
+        Assert.Same(sea, H_camera.CurCamera);
+        Assert.True(sea.enabled && sea.GetComponent<Camera>().enabled);
+
+        StandIn.Press(KeyCode.C);                            // the free camera, then back
+        StandIn.Frames(2);
+        Assert.Equal("FreeCamera", H_camera.CurCamera.name);
+        StandIn.Press(KeyCode.C);
+        StandIn.Frames(2);
+        Assert.Same(sea, H_camera.CurCamera);
+        Assert.True(sea.enabled && sea.GetComponent<Camera>().enabled);
         Assert.Empty(GameScene.Exceptions);
     }
 

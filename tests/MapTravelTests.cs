@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Jobs: sailing on the world map (a click, the way around land, the hours passing), arriving at a town (the map closes,
-// the sea by the town, the town entered) and opening the map again, the sea places built from their data around the ship.
+// the sea by the town, the town entered) and opening the map again, the map's and the sea's switch buttons and key M,
+// the sea places built from their data around the ship.
 // Map 0: the ship starts in cell (67, 23), off the south-east corner of an island (cells 64..66 x 24..28); the port's
 // point is at cell (69, 25).
 public class MapTravelTests
@@ -128,6 +131,32 @@ public class MapTravelTests
         Assert.Equal("H_Camera_Map", H_camera.CurCamera.name);
         Assert.False(Events.InTown);
         Assert.True(port.loadedLocation == null);            // the sea by the town is gone
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void TheMapAndSeaButtonsAndKeyMSwitchBetweenThemAndTheGoldShopKnowsTheSea()
+    {
+        if (FreshGame.Outside(this)) return;
+        PlayTests.Play();                                    // a new player skips the first lesson: the map is up
+        PlayTests.SkipLesson();
+        List<string> log = ServicesTests.Logged();
+        NEW_UI_aditional ui = NEW_UI_aditional.singletne;
+        ui.UI_SwitchToWorld.GetComponent<Button>().onClick.Invoke(); // the map's button out to sea
+        StandIn.Frames(30);
+        Assert.False(NewGlobalMap.MapShowed);
+        ui.OnGoldClicked();
+        Assert.Contains("[Analytics]I ShopFrom: Sea", log);
+
+        ui.UI_SwitchToMap.GetComponentInChildren<Button>().onClick.Invoke(); // the sea's map button
+        StandIn.Frames(30);
+        Assert.True(NewGlobalMap.MapShowed);
+        StandIn.Press(KeyCode.M);                            // M out to sea and back
+        StandIn.Frames(30);
+        Assert.False(NewGlobalMap.MapShowed);
+        StandIn.Press(KeyCode.M);
+        StandIn.Frames(30);
+        Assert.True(NewGlobalMap.MapShowed);
         Assert.Empty(GameScene.Exceptions);
     }
 

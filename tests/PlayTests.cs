@@ -6,7 +6,7 @@ using Xunit;
 // Jobs: Play from the main menu (the first lesson on a fresh profile), the first lesson's steps, loading a map, game speed.
 public class PlayTests
 {
-    static void Play()
+    internal static void Play()
     {
         GameScene.Start();
         GameObject.Find("H_Menu").SendMessage("MM_Play");
@@ -14,7 +14,7 @@ public class PlayTests
     }
 
     // The lesson's skip button, then yes.
-    static void SkipLesson()
+    internal static void SkipLesson()
     {
         NEW_UI_aditional.singletne.skipTutBtn.GetComponent<Button>().onClick.Invoke();
         Assert.True(H_Core.Pause);                        // asked first, the sea paused

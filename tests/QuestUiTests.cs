@@ -131,4 +131,33 @@ public class QuestUiTests
         Assert.Equal(1, taps);
         Assert.Empty(GameScene.Exceptions);
     }
+
+    [Fact]
+    public void JournalTabsShowTheLegendsTheGoodsInTheHoldAndTheStatistics()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        NewEvent legend = Event("Frac_2_1");              // the governor's quest, done, kept as a legend
+        legend.IS_LEGEND = true;
+        legend.EXE.Set(legend.SCR.Count - 1);
+        Tovar rum = TowarListLoad.singletone.Tovars[TowarListLoad.singletone.GetTypeByID("Rum")];
+        rum._IconID = 0;                                  // the items data has no icons: the tab lists goods with one
+        rum.spriteIcon = new Sprite { name = "Rum" };
+        SavesManager.Profile.AddTovarUNIVERSAL(rum._SysIndex, 37);
+        SavesManager.Statictics.kills.Set(3);
+        Journal journal = Journal.singletone;
+        NEW_UI_aditional.singletne.UI_journBtn.GetComponent<Button>().onClick.Invoke();
+
+        journal.Btn_Lege.GetComponent<Button>().onClick.Invoke();
+        Assert.True(journal.Legend.activeSelf);
+        Assert.Equal("A letter for the port", journal.Legend_List[0].GetComponent<Text>().text);
+        Assert.False(journal.Legend_List[1].activeSelf);
+        journal.Btn_Immu.GetComponent<Button>().onClick.Invoke();
+        Assert.True(journal.Goods.activeSelf);
+        Assert.Contains(journal.Goods_Tovars, g => g.activeSelf && g.transform.GetChild(0).GetComponent<Text>().text == "37");
+        journal.Btn_Stat.GetComponent<Button>().onClick.Invoke();
+        Assert.True(journal.Statistic.activeSelf);
+        Assert.Equal("3", journal.Statistic_Text[8].text); // ships sunk
+        Assert.Empty(GameScene.Exceptions);
+    }
 }

@@ -11,7 +11,7 @@ using Xunit;
 public class ServicesTests
 {
     // every line that reaches the Unity log
-    static List<string> Logged()
+    internal static List<string> Logged()
     {
         var lines = new List<string>();
         Application.logMessageReceived += (condition, stack, type) => lines.Add(condition);

@@ -52,6 +52,7 @@ public class WorldTests
             Assert.Equal(!day, Shown("MoonHalf"));             // day 1: a half moon
             light[(int)p.map.time] = WeatherController.Singleton.mainLight.transform.forward.y;
         }
+        Assert.NotNull(Compass.Instance);                   // told the nearest points each hour
         Assert.True(light[13] < light[7] && light[13] < light[19]); // the sun stands highest after noon
         Assert.Empty(GameScene.Exceptions);
     }
@@ -138,6 +139,22 @@ public class WorldTests
         SavesManager.Profile.dlcTown = true;
         StandIn.Frames(60);
         H_Core.GLOBAL_SAVE(true, true, true, true);
+    }
+
+    [Fact]
+    public void TheMobileSettingsWindowListsTheScreenSizesAndOpensTheCredits()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        Settings_mobile window = Settings_mobile.singletone;
+        window.OnStart();
+        Vector2 size = H_Settings.GetResolution(0);
+        Assert.Equal(H_Settings.ResoultionCount, window.Resolution.options.Count);
+        Assert.Equal(size.x + "x" + size.y, window.Resolution.captionText.text);
+
+        window.transform.Find("creditsButton").GetComponent<Button>().onClick.Invoke();
+        Assert.True(UnityEngine.Object.FindObjectOfType<CreditsWindow>().IsOpened());
+        Assert.Empty(GameScene.Exceptions);
     }
 
     [Fact]
