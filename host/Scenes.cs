@@ -141,9 +141,8 @@ public static class Scenes
         map.WayPoints = Parts<SpriteRenderer>(map.transform, 200); // the marks of a way, one a grid step: enough to cross the map
         var loader = Add<MapLoader>();
         loader.SideMaps = Objs(4);                        // the side maps shown around maps 0..3
-        var dlcMaps = new GameObject("DLCMaps").transform; // map 3's prefab (DLC), kept under an inactive holder: its copy
-        dlcMaps.gameObject.SetActive(false);              // wakes and follows the ship by chunks of 50
-        MapController dlcMap = Part<MapController>(dlcMaps);
+        MapController dlcMap = Part<MapController>(prefabs); // map 3's prefab (DLC): its copy wakes and follows the ship by
+                                                          // chunks of 50
         var chunks = Part<ChunksController>(dlcMap.transform);
         chunks.chunkSize = 50;
         Set(chunks, "followShip", true);
