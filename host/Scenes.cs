@@ -44,7 +44,11 @@ public static class Scenes
         }
         foreach (EquipSlot_new slot in config.AllSlots_New)  // each slot is a button: a click offers its items
             slot.gameObject.AddComponent<Button>().onClick.AddListener(slot.ClickME);
-        for (int i = 0; i < 64; i++) Slots(config.AllSlots_New, AWE_global.SlotType.NONE, i); // each slot knows its number
+        for (int i = 0; i < 64; i++)                      // each slot knows its number, and is named by it
+        {
+            Slots(config.AllSlots_New, AWE_global.SlotType.NONE, i);
+            config.AllSlots_New[i].name = "Slot" + i;
+        }
         foreach (int m in new[] { 0, 3, 6 }) Slots(config.AllSlots_New, AWE_global.SlotType.Parus, m, m + 1, m + 2); // sails and
         foreach (int m in new[] { 36, 60, 39 }) Slots(config.AllSlots_New, AWE_global.SlotType.Canon, m, m + 1, m + 2); // cannons:
         Slots(config.AllSlots_New, AWE_global.SlotType.Officer_Parus, 51); // three main slots with two perk slots each;

@@ -42,7 +42,7 @@ public class Academy2Tests
         foreach (PredlogItem item in panel.ItemsPredlog_LIST.GetComponentsInChildren<PredlogItem>(true))
         {
             Tovar t = market ? Events.InTown_sale_list[item.MyIndex_Slot] : panel.TowarListLoad.Tovars[SavesManager.Profile.itemProduct[item.MyIndex_Slot]];
-            if (t._ID == id) { item.ClickOnMe(); return; }
+            if (t._ID == id) { item.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); return; }
         }
         Assert.Fail(id + " is not listed");
     }

@@ -141,8 +141,6 @@ public class QuestUiTests
         legend.IS_LEGEND = true;
         legend.EXE.Set(legend.SCR.Count - 1);
         Tovar rum = TowarListLoad.singletone.Tovars[TowarListLoad.singletone.GetTypeByID("Rum")];
-        rum._IconID = 0;                                  // the items data has no icons: the tab lists goods with one
-        rum.spriteIcon = new Sprite { name = "Rum" };
         SavesManager.Profile.AddTovarUNIVERSAL(rum._SysIndex, 37);
         SavesManager.Statictics.kills.Set(3);
         Journal journal = Journal.singletone;

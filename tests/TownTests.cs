@@ -40,7 +40,7 @@ public class TownTests
             if (item == null) continue;
             Tovar t = ConfigPanel.LAST_ListStore ? Events.InTown_sale_list[item.MyIndex_Slot]
                 : ConfigPanel.Singleton.TowarListLoad.Tovars[SavesManager.Profile.itemProduct[item.MyIndex_Slot]];
-            if (t._ID == id) { item.ClickOnMe(); return; }
+            if (t._ID == id) { item.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); return; }
         }
         Assert.Fail(id + " is not listed");
     }
@@ -131,6 +131,29 @@ public class TownTests
         panel.BUY_DEFAULT(1);                              // 800
         Assert.Equal(1, Count("Artef_weak_5"));
         Assert.Equal(200, p.piastresAmount.Get());
+        int item = System.Array.FindIndex(p.itemProduct, x => x == Id("Artef_weak_5"));
+        Assert.Equal(item, p.allSlotsEqIndx[24].Get());    // fitted in the first artefact slot, the ship's one
+        Assert.Equal("Artef_weak_5", T_Core.MyShip.ArtefactTovar[0]._ID);
+        p.piastresAmount = new int_z(1000);
+        panel.BUY_DEFAULT(1);                              // a second: the ship has no other artefact slot
+        Assert.Single(p.allSlotsEqIndx, s => s.Get() == item);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void CrewmenChangePlacesAndGoToTheTavern()
+    {
+        if (FreshGame.Outside(this)) return;
+        Captain(1000);
+        EnterPort();
+        Team_managment_new team = Team_managment_new.singletone;
+        team.Click_MOVE_TEAM(11);                          // a gunner to the boarders, flying across the panel
+        Assert.Equal((7, 1), (Count("TC_1"), Count("TA_1")));
+        Assert.Equal(2, Object.FindObjectsOfType<flyAnim>().Length);
+        StandIn.Frames(60);
+        Assert.Empty(Object.FindObjectsOfType<flyAnim>()); // landed
+        team.Click_MOVE_TEAM(22);                          // the boarder to the tavern
+        Assert.Equal((0, 1), (Count("TA_1"), Count("TA_1", 1)));
         Assert.Empty(GameScene.Exceptions);
     }
 
