@@ -111,6 +111,7 @@ public class ServicesTests
 
         H_Network.singletone.TournInfoMsg();                 // a message over it, then its button
         Assert.True(H_Message.singletone.IsOpened());
+        Assert.StartsWith("In a tournament", H_Message.singletone.MessageText.text);
         H_Message.singletone.Act_Btn_1();
         Assert.False(H_Message.singletone.IsOpened());
         Assert.True(achievements.IsOpened());
