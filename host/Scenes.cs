@@ -166,6 +166,12 @@ public static class Scenes
         var controls = Add<NewControlling>();
         controls.Artefact_ICON = Many<Button>(4);         // the four artefact buttons and their backgrounds
         controls.Atefact_BG = Many<Image>(4);
+        for (int i = 0; i < 4; i++)                       // each, named by its place, uses its artefact
+        {
+            int n = i;
+            controls.Artefact_ICON[i].onClick.AddListener(() => controls.DownArtefacet(n));
+            controls.Artefact_ICON[i].name = "Artefact_ICON" + i;
+        }
         foreach (Button b in controls.Artefact_ICON) b.gameObject.AddComponent<Image>(); // each shows its artefact's icon,
         controls.Artefact_txt_power = Many<Text>(4);      // its power, its energy cost and its cooldown
         controls.Artefact_txt_energycost = Many<Text>(4);

@@ -159,7 +159,7 @@ public class BoardingTests
         EquipInSlot(24, "Artef_weak_5");                  // a shield: 20 energy of 50, 10.5 s to cool
         Assert.Equal(50, ConfigPanel.__ArtefMagicMax);
         SavesManager.Profile.currentArtefactPower = 50;
-        NewControlling.singletone.DownArtefacet(0);
+        NewControlling.singletone.Artefact_ICON[0].onClick.Invoke(); // its button
         Assert.Equal(30, SavesManager.Profile.currentArtefactPower);
         Assert.Equal(10.5f, ConfigPanel.ArtefactACTIVATION[0], 3);
         Assert.True(T_Core.MyShip.Artef_Shld > 0);
