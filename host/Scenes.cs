@@ -263,7 +263,9 @@ public static class Scenes
         var equip = Blank(ui.UI_conf_equip.AddComponent<UI_Equip>()); // the equipment window shows the ship's slots: the
         equip.Slots = new[] { 0, 3, 6, 36 }.Select(i => config.AllSlots_New[i].gameObject).ToArray(); // sails', the 1st cannon's
         equip.SlotsExtentions = new[] { 1, 2, 4, 5, 7, 8, 37 }.Select(i => config.AllSlots_New[i].gameObject).ToArray(); // and their perks
-        Child<Button>(config.BackBtn.transform, 0);       // the back button's own button is its first child
+        Button back = Child<Button>(config.BackBtn.transform, 0); // the back button's own button is its first child:
+        back.name = "BackBtnSelf";                        // it goes back a window
+        back.onClick.AddListener(config.Call_BACK);
         ui.FF_BuySimple_tovar = Objs(3);                  // an item's price in goods: up to three goods, each an icon and a count
         ui.FF_BuySimple_tovar_icon = Many<Image>(3);
         ui.FF_BuySimple_tovar_text = Many<Text>(3);

@@ -58,7 +58,7 @@ public class CameraSoundTests
         H_camera sea = H_camera.CurCamera;
         ConfigPanel.Singleton.buttonsCONFIG[1].GetComponent<Button>().onClick.Invoke(); // the captain's skills
         Assert.Equal("CameraNPCship", H_camera.CurCamera.name);
-        ConfigPanel.Singleton.Call_BACK();
+        ConfigPanel.Singleton.BackBtnSelf.onClick.Invoke();
         Assert.Same(sea, H_camera.CurCamera);
         Assert.True(sea.enabled && sea.GetComponent<Camera>().enabled);
 
