@@ -29,7 +29,10 @@ static class Program
                     Find(w[1])?.SendMessage(w[2], w.Length > 3 ? Arg(w[3]) : null);
                     break;
                 case "click":
-                    Find(w[1], w.Length > 2 ? int.Parse(w[2]) : 0)?.GetComponent<Button>().onClick.Invoke();
+                    GameObject target = Find(w[1], w.Length > 2 ? int.Parse(w[2]) : 0);
+                    Button button = target?.GetComponent<Button>();
+                    if (target != null && button == null) Console.WriteLine("no button on " + w[1]);
+                    else if (button != null && button.interactable) button.onClick.Invoke(); // as a pointer, only an interactable one
                     break;
                 case "key":
                     StandIn.Press((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));

@@ -231,12 +231,26 @@ public static class Scenes
         Set(credits, "windowBody", creditsBody);
         Set(mobile, "creditsWindow", credits);
         mobile.transform.Find("creditsButton").gameObject.AddComponent<Button>().onClick.AddListener(mobile.OnCredirtsButtonClicked);
-        Add<H_Menu>().UserMainUI.AddComponent<CanvasGroup>(); // the main UI, locked while a window is over it
-        Add<H_profile>();
+        var menu = Add<H_Menu>();
+        menu.UserMainUI.AddComponent<CanvasGroup>();      // the main UI, locked while a window is over it
+        var profile = Blank(menu.Profile.AddComponent<H_profile>()); // the name window, closed until the load opens it
+        menu.Profile.SetActive(false);                    // for a captain with no name: its field checks the name as
+        profile.PlayerName.onValueChanged.AddListener(name => profile.OnPlayerNameChanged()); // it is typed, and Close
+        profile.Close.onClick.AddListener(profile.OnConfirmClick); // takes it, closes the window and shows the menu
+        profile.Close.onClick.AddListener(() => menu.Profile.SetActive(false));
+        profile.Close.onClick.AddListener(() => menu.Menu.SetActive(true));
         var black = Add<H_blackScreen>("BlackScreen");
         black.gameObject.AddComponent<Image>();
         Add<H_InterfacePresetup>().Blackscreen = black;   // the game scene's own black screen
         var ui = Add<NEW_UI_aditional>();
+        foreach (GameObject b in new[] { menu.Play_btn, menu.Resume_btn, menu.exitButton }) // the main menu's buttons:
+            b.AddComponent<Button>().transform.SetParent(menu.Menu.transform, false);
+        menu.Play_btn.GetComponent<Button>().onClick.AddListener(menu.MM_Play); // Play closes the menu,
+        menu.Play_btn.GetComponent<Button>().onClick.AddListener(() => menu.Menu.SetActive(false));
+        menu.Resume_btn.GetComponent<Button>().onClick.AddListener(() => menu.MM_ResumeOrPause(false)); // Resume the menu
+        menu.Resume_btn.GetComponent<Button>().onClick.AddListener(() => menu.Menu.SetActive(false)); // and its grey
+        menu.Resume_btn.GetComponent<Button>().onClick.AddListener(() => ui.UI_main_menu_grey.gameObject.SetActive(false));
+        menu.exitButton.GetComponent<Button>().onClick.AddListener(menu.MM_Exit); // backdrop; Exit quits
         ui.gameObject.AddComponent<CanvasGroup>();        // the panels' canvas, made usable when a list shows
         ui.UI_fracBtnChange = Add<EquipSlot_new>();       // the faction button that Awake moves
         Nest(Nest(ui.AvatarVK.transform));                // Start hides the VK avatar's panel, two levels up

@@ -52,6 +52,33 @@ public class PlayTests
     }
 
     [Fact]
+    public void ANewCaptainIsNamedThenPlayAndResumeCloseTheMenu()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        H_Menu menu = H_Menu.singletone;
+        Assert.True(menu.Profile.activeSelf);             // a captain with no name is asked for one first
+        Assert.False(menu.Menu.activeSelf);
+        H_profile.singletone.PlayerName.text = "Jo";      // too short: the game greys Close out
+        Assert.False(H_profile.singletone.Close.interactable);
+        H_profile.singletone.PlayerName.text = "CaptainFlint";
+        H_profile.singletone.Close.onClick.Invoke();
+        Assert.Equal("CaptainFlint", SavesManager.Profile.playerName);
+        Assert.False(menu.Profile.activeSelf);
+        Assert.True(menu.Menu.activeSelf);
+
+        menu.Play_btn.GetComponent<Button>().onClick.Invoke();
+        StandIn.Frames(5);
+        Assert.False(menu.Menu.activeSelf);
+        menu.MM_CallMenu();
+        Assert.True(menu.Menu.activeSelf && H_Core.Pause);
+        menu.Resume_btn.GetComponent<Button>().onClick.Invoke();
+        Assert.False(H_Core.Pause);
+        Assert.False(menu.Menu.activeSelf || NEW_UI_aditional.singletne.UI_main_menu_grey.gameObject.activeSelf);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
     public void TheFirstLessonStepsOnAsThePlayerAnswers()
     {
         if (FreshGame.Outside(this)) return;

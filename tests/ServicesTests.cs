@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -19,20 +20,36 @@ public class ServicesTests
     }
 
     [Fact]
-    public void MultiplayerNeedsASignedInPlayerAndTheNetworkSettingsAreKept()
+    public void MultiplayerJoinsARoomOfItsOwnChatsAndKeepsTheNetworkSettings()
     {
         if (FreshGame.Outside(this)) return;
         GameScene.Start();
         H_Network net = H_Network.singletone;
         net.BTN_JoinRandomGme();
         StandIn.Frames(20);
-        Assert.False(net.MAIN_button.activeSelf);            // no player is signed in: the network buttons hide,
-        Assert.False(PhotonNetwork.connected);               // and the game opens no connection for the join
-        Assert.True(net.LOADING.activeSelf);
+        Assert.True(net.MAIN_button.activeSelf);             // the player of this machine is signed in: the buttons show,
+        Assert.True(PhotonNetwork.inRoom);                   // no room to join at random, so the game makes its own
+        Assert.True(net.ANYGAME.activeSelf);
+        Assert.Contains("You joined the game", net.NewChatText.text);
 
-        net.ChangeRegion(2);                                 // US, and games open to the public
-        net.Toggle_openToPublic();
-        H_Core.GLOBAL_SAVE(true, false, false, false);
+        net.Say(0);                                          // a phrase of the chat's list, then a typed line
+        Assert.EndsWith("Yes", net.NewChatText.text);
+        StandIn.Press(KeyCode.Return);
+        StandIn.Frames(2);
+        net.NewChatInput.text = "Ahoy";
+        StandIn.Press(KeyCode.Return);
+        StandIn.Frames(2);
+        Assert.EndsWith("Ahoy", net.NewChatText.text);
+
+        net.ChangeRegion(2);                                 // US: the game leaves, connects again and joins again
+        StandIn.Frames(20);
+        Assert.True(PhotonNetwork.inRoom);
+        net.LeaveRoom();
+        StandIn.Frames(2);
+        Assert.True(net.FIRST_PANEL.activeSelf);
+        net.Toggle_openToPublic();                           // games open to the public
+        H_Core.GLOBAL_SAVE(true, false, false, false);       // into the player's own folder
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, Environment.UserName, "Settings", "settings.tsf")));
         Assert.Empty(GameScene.Exceptions);
         FreshGame.Start(typeof(ServicesTests).FullName, nameof(NetworkSettingsShownOnTheNextStart));
     }

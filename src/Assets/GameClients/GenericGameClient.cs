@@ -1,6 +1,6 @@
 namespace Assets.GameClients
 {
-    // The platform's player sign-in. The service is not here: no player is ever signed in.
+    // The platform's player sign-in. The service is not here: the player of this machine is signed in.
     public static class GenericGameClient
     {
         public static bool IsInitialized()
@@ -10,13 +10,13 @@ namespace Assets.GameClients
 
         public static bool IsUserSigned()
         {
-            return false;
+            return true;
         }
 
-        // The signed-in player's name; there is none.
+        // The signed-in player's name: this machine's user.
         public static string Uname()
         {
-            return null;
+            return System.Environment.UserName;
         }
     }
 }

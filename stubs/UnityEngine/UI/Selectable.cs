@@ -117,8 +117,22 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         string _text = "";
-        public string text { get => _text; set => _text = value ?? ""; }
+
+        public string text
+        {
+            get => _text;
+            set
+            {
+                if (_text == (value ?? "")) return;
+                _text = value ?? "";
+                onValueChanged.Invoke(_text);
+            }
+        }
 
         // No on-screen keyboard or caret in the host.
         public void ActivateInputField() { }
