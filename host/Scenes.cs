@@ -176,6 +176,13 @@ public static class Scenes
         controls.Artefact_txt_power = Many<Text>(4);      // its power, its energy cost and its cooldown
         controls.Artefact_txt_energycost = Many<Text>(4);
         controls.Artefact_reload_culldown = Many<Text>(4);
+        foreach (var (name, choice) in new (string, UnityEngine.Events.UnityAction)[] { ("BRtakeShip", controls.AfterBoarTrophyShip),
+            ("BRsink", controls.EndBoardingWithDestroy), ("BRrepair", controls.AfterBoardRepair), ("BRrecruit", controls.AfterBoardTeam) })
+        {                                                 // the four choices after a won boarding, each a button on its
+            Button b = Part<Button>(controls.BoardingResult.transform); // panel: the boarded ship taken as a trophy or
+            b.name = name;                                // sunk for its loot, a repair from it or recruits from its crew
+            b.onClick.AddListener(choice);
+        }
         controls.BoardingResult.SetActive(false);         // the choices after a won boarding, shown then
         foreach (Image icon in new[] { controls.CANON_SHOOT_BUTTON_ICON, controls.SelectedAmunIcon, controls.SpeedToggle_Icon })
             Nest(icon.transform).gameObject.AddComponent<Button>(); // shoot, ammo and sails: each icon sits on its button
@@ -498,8 +505,26 @@ public static class Scenes
         {                                                 // the cameras the game switches to by name: the captain's, the
             H_camera cam = Cam(name);                     // free one, the spyglass, a town's NPC, a landing's and its fall
             cam.Pan_As_Align_To_Object = cam.Rot_As_Fallow_object = null; // each following nothing of its own
+            if (name == "CameraEXPLORE") explore.ExplorCamera = cam; // the landing's, the one a boarding looks through
         }
         for (int rank = 1; rank <= 2; rank++) BuildShip(rank); // the ships a player sails: the first, and the next one bought
+        explore.CrewPrefab = new GameObject[11];          // the boarders by rank (1, then a pair a rank from 2 to 9) and a
+        for (int i = 0; i < 11; i++)                      // ship's captain (10): men with swords, moved by their body,
+        {                                                 // struck through their collider, with no foe until the melee
+            Skeleton man = Part<Skeleton>(prefabs);       // gives them one
+            man.HumanMode = true;
+            man.NearestTargArg = null;
+            man.gameObject.AddComponent<Rigidbody>();
+            man.gameObject.AddComponent<CapsuleCollider>();
+            explore.CrewPrefab[i] = man.gameObject;
+        }
+        core.HPDamage.AddComponent<TextMesh>();           // a blow's damage, a number over the fighter struck
+        explore.UI_HP.maxValue = explore.UI_HP.value = 100f; // the captain's health, full
+        explore.FoliageReactOnIt = Parts<Transform>(explore.transform, 2); // what bends the grass: the captain and a blow
+        explore.FootstepBoarding = Assets<AudioClip>(3);  // the melee's sounds: steps on deck, a sword's hit, a cry of
+        explore.SwordHit = Assets<AudioClip>(3);          // pain, a blade on a blade
+        explore.Hurt = Assets<AudioClip>(3);
+        core.BoardingSword = Assets<AudioClip>(3);
         // As in Unity, every field is set before the first Awake: the objects wake in the order their scripts rely on.
         foreach (GameObject go in built) go.SetActive(true);
         built.Clear();
@@ -517,6 +542,18 @@ public static class Scenes
         ship.gameObject.AddComponent<Rigidbody>();
         ship.gameObject.AddComponent<AudioSource>();      // a fire aboard crackles on the ship itself
         ship.boardingCollider = Part<PolygonCollider>(ship.transform);
+        float beam = 0.08f + 0.02f * rank, length = 0.28f + 0.07f * rank; // half its beam and half its length
+        ship.BoardingSizer.localPosition = new Vector3(-beam - 0.02f, 0f, 0f); // a boarded ship lies off its left side,
+        ship.boardingCollider.transform.localRotation = Quaternion.Euler(0f, 180f, 0f); // 0.04 of water between: its deck
+        Set(ship.boardingCollider, "points", new[] { new Vector3(-beam, 0f, 2f * beam - length), new Vector3(-beam, 0f, length),
+            new Vector3(beam, 0f, length), new Vector3(beam, 0f, 2f * beam - length), new Vector3(0f, 0f, -length) });
+        Set(ship.boardingCollider, "boardingArea", new Rect((beam - 0.04f) / 2f, -beam / 2f, 0.12f, 2f * beam)); // is
+        Set(ship.boardingCollider, "wallHeight", 0.1f);   // outlined looking aft, so that side is on its right: the stern
+        ship.BoardingArea1.transform.localPosition = 2f * ship.BoardingSizer.localPosition; // flat, the bow pointed; the
+        ship.BoardingArea2.transform.localPosition = -2f * ship.BoardingSizer.localPosition; // gangway from 0.04 inside
+        ship.BoardingArea1.SetActive(false);              // its rail to 0.04 inside the other's (the polygon doubles the
+        ship.BoardingArea2.SetActive(false);              // corner); the boarding rails left and right, where a ship
+                                                          // alongside lies, shown when one can board
         ship.DestructibleHolder = null;                   // a tower's ruins: a ship has none
         ship.Telegraph_LEFT = Line(ship.transform);       // its two broadsides' telegraphs, lines as the player aims
         ship.Telegraph_RIGHT = Line(ship.transform);

@@ -1,12 +1,13 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs: the choices after a won boarding; artefact energy; landing mission rules; land chests and cages.
+// Jobs: boarding a ship alongside and the choices after a won boarding; artefact energy; landing mission rules; land
+// chests and cages.
 public class BoardingTests
 {
-    // A ship of the Returned from the enemy list, spawned beside the player as the scenario spawner does, then boarded.
-    // The approach and the melee need physics and animation: the ships are paired as NewControlling's boarding trigger
-    // pairs them, and the boarding is on as InitBoarding leaves it.
+    // A ship of the Returned from the enemy list, spawned beside the player as the scenario spawner does, then boarded,
+    // for the rules of the choices: the ships are paired as NewControlling's boarding check pairs them, and the boarding
+    // is on as InitBoarding leaves it.
     static Ship Board()
     {
         ShipParams sp = ShipListLoader.SingletoneEnemy.ShipParams.Find(s => s.ID == "Вернувшийся_1");
@@ -31,30 +32,75 @@ public class BoardingTests
 
     static NewControlling Controls => NewControlling.singletone;
 
-    [Fact]
-    public void WonBoardingTakesTheShipAsTrophyThenTheCaptainLeavesByTheExit()
+    // A pirate of the enemy list, spawned as the scenario spawner does, its sails shot down, lies at the player's left
+    // boarding rail heading as the player does (ships sail by forces, which move nothing here): the game's own timer and
+    // distance check start the boarding. The fighters walk by forces too: the captain's sword blows, dealt as its
+    // DamagePoint deals them, end the melee.
+    static Ship BoardAtTheRail(string id)
     {
-        if (FreshGame.Outside(this)) return;
-        GameScene.Start();
-        Ship enemy = Board();
-        int xp = Count("Xp_point");
-        LastFighterFalls();
+        Ship me = T_Core.MyShip;
+        ShipParams sp = ShipListLoader.SingletoneEnemy.ShipParams.Find(s => s.ID == id);
+        Vector3 rail = me.BoardingArea1.transform.position;
+        Ship pirate = T_Core.MySelf.InitShipAsPlayer(sp, 0, sp.Fraction + 100, rail.x, rail.z, me.transform.eulerAngles.y, false, true, 0f, false, false, sp.Fraction + 100, sp.ShipLoot);
+        StandIn.Frame();
+        pirate.DamageShip(0, pirate.parus_HP.Get(), 0, 0, true, true);
+        StandIn.Frames(200);                              // the timer fills in 3 s, then the screen fades
+        Assert.Same(pirate, me.UnderAbordage);
+        Assert.True(Explore.ExploreMode);                 // InitBoarding ran to its end
+        Assert.Equal(2 * 14, me.boardingCollider.GetComponent<MeshCollider>().sharedMesh.vertices.Length); // walled
+        foreach (Skeleton foe in Explore.AllEnemOrAllay)  // round both decks and the gangway: 14 corners, two heights
+            while (foe.HP > 0f) foe.DamageIt(10 + ConfigPanel.__AbordDamage_min, false, true, Explore.Singletone.Personague);
         Assert.True(Controls.BoardingResult.activeSelf);
-        Assert.Same(enemy, Controls.WasUnderBoarding);
-        Assert.Equal(1, SavesManager.Statictics.abordagesTotal.Get());
-        Assert.Equal(1, SavesManager.Statictics.kills.Get());
-        Assert.Equal(xp + enemy.ParamsLink.XP_and_POP, Count("Xp_point"));
+        return pirate;
+    }
 
-        Controls.AfterBoarTrophyShip();
-        Assert.Equal(1 + 1, Count("ShipL1"));             // the ship list's hull 1, beside a new game's
-        Assert.Equal(0, enemy.team_HP.Get());
+    static void Press(string button) => GameObject.Find(button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
+    // After a choice on the result panel, the captain walks to the exit, and the screen fades back to sea.
+    static void BackToSea()
+    {
         Assert.False(Controls.BoardingResult.activeSelf);
-
-        Explore.Singletone.Personague.position = Explore.Singletone.ExitAreaInited.transform.position; // walks to the exit
-        StandIn.Frames(60);                               // the screen fades out and back to sea
+        Explore.Singletone.Personague.position = Explore.Singletone.ExitAreaInited.transform.position;
+        StandIn.Frames(60);
         Assert.False(Explore.AbordageMode);
         Assert.Null(T_Core.MyShip.UnderAbordage);
-        Assert.Null(enemy.UnderAbordage);
+        Assert.Equal("H_Camera_Main", H_camera.CurCamera.name);
+    }
+
+    [Fact]
+    public void PiratesAtTheRailAreBoardedAndEachChoiceOfTheResultBringsTheCaptainBackToSea()
+    {
+        if (FreshGame.Outside(this)) return;
+        SeaTimeTests.OnTheMap();
+        NEW_UI_aditional.singletne.Ship_Map_TimeGoStop(); // out to sea
+        StandIn.Frames(30);
+        Ship me = T_Core.MyShip;
+        int ships = Count("ShipL1"), xp = Count("Xp_point");
+        Ship pirate = BoardAtTheRail("Пират_1");          // a ship of the player's rank
+        Assert.Equal(xp + pirate.ParamsLink.XP_and_POP, Count("Xp_point"));
+        Press("BRtakeShip");
+        Assert.Equal(ships + 1, Count("ShipL1"));         // the ship list's hull 1
+        Assert.Equal(0, pirate.team_HP.Get());
+        BackToSea();
+
+        pirate = BoardAtTheRail("Пират_2");               // the next rank: a longer deck
+        int piastres = SavesManager.Profile.piastresAmount.Get();
+        Press("BRsink");
+        Assert.InRange(SavesManager.Profile.piastresAmount.Get() - piastres, 100, 299);
+        Assert.Equal(0, pirate.case_HP.Get());
+        BackToSea();
+
+        me.case_HP.Set(me.Max_HP_case.Get() - 100);
+        BoardAtTheRail("Пират_1");
+        Press("BRrepair");
+        Assert.Equal(me.Max_HP_case.Get(), SavesManager.Profile.shipCaseHP[me.CaseIndex - 1].Get());
+        BackToSea();
+
+        BoardAtTheRail("Пират_2");
+        Press("BRrecruit");
+        Assert.Equal(ConfigPanel.__TeamMAX, Crew());
+        BackToSea();
+        Assert.Equal(4, SavesManager.Statictics.abordagesTotal.Get());
         Assert.Empty(GameScene.Exceptions);
     }
 
@@ -66,7 +112,7 @@ public class BoardingTests
         Ship enemy = Board();
         LastFighterFalls();
         int piastres = SavesManager.Profile.piastresAmount.Get(), balls = Count("AmmoB02"), chains = Count("AmmoK02");
-        Controls.EndBoardingWithDestroy();
+        Press("BRsink");
         Assert.InRange(SavesManager.Profile.piastresAmount.Get() - piastres, 100, 299);
         Assert.InRange(Count("AmmoB02") - balls, 30, 39); // its hull and sails shot
         Assert.InRange(Count("AmmoK02") - chains, 20, 29);
@@ -83,14 +129,14 @@ public class BoardingTests
         int max = me.Max_HP_case.Get();
         Board();
         LastFighterFalls();
-        Controls.AfterBoardRepair();
+        Press("BRrepair");
         Assert.True(Controls.BoardingResult.activeSelf);  // nothing to mend: the choice stays open
-        Controls.EndBoardingWithDestroy();
+        Press("BRsink");
 
         me.case_HP.Set(max - 100);
         Board();
         LastFighterFalls();
-        Controls.AfterBoardRepair();
+        Press("BRrepair");
         Assert.Equal(max, me.case_HP.Get());
         Assert.Equal(max, SavesManager.Profile.shipCaseHP[me.CaseIndex - 1].Get());
         Assert.False(Controls.BoardingResult.activeSelf);
@@ -105,12 +151,12 @@ public class BoardingTests
         EquipInSlot(59, "ShipL1");                        // room for 20
         Board();
         LastFighterFalls();
-        Controls.AfterBoardTeam();
+        Press("BRrecruit");
         Assert.Equal(20, Crew());
 
         Board();
         LastFighterFalls();
-        Controls.AfterBoardTeam();
+        Press("BRrecruit");
         Assert.True(Controls.BoardingResult.activeSelf);
         Assert.Equal(20, Crew());
         Assert.Empty(GameScene.Exceptions);

@@ -31,7 +31,8 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public void SetVertices(List<Vector3> inVertices) { }
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
         public void SetTriangles(int[] triangles, int submesh) { }
     }
 
