@@ -402,7 +402,14 @@ public static class Scenes
         Set(factories, "tutorialFactory", Part<ResourcesFactory>(factories.transform)); // academy lessons: prefabs by name
         Set(factories, "dlcIslandsFactory", Part<ResourcesFactory>(factories.transform)); // map 3's islands (DLC) by name,
         Set(factories, "dlcResourceFactory", Part<ResourcesFactory>(factories.transform)); // and its other prefabs
-        Set(Resources.Load<TutorialQuest0>("TutorialQuest0"), "sprites", Assets<Sprite>(6)); // the first lesson's pictures
+        var quest0 = Resources.Load<TutorialQuest0>("TutorialQuest0");
+        Set(quest0, "sprites", Assets<Sprite>(6));        // the first lesson's pictures, and its kraken: a sea monster
+        Ship kraken = Part<Ship>(prefabs);                // that stands (a tower) with the monster's params, its body
+        kraken.IsTower = true;                            // its first child
+        kraken.Sys_config = "SYS_kraken";
+        Part<Transform>(kraken.transform).SetAsFirstSibling();
+        kraken.ParusesModel = kraken.ParusesModelCloth = null; // no sails
+        Set(quest0, "kraken", kraken.gameObject);
         Lesson<TutorialQuest1_rail>(null);                // the lesson that leads to the academy's quest board
         Lesson<TutorialQuest1>("AcademySea");             // the academy's lessons 1-5: prefabs carrying their scripts,
         Lesson<TutorialQuest2>(null);                     // the sea lessons with the sea scene they load
@@ -453,6 +460,8 @@ public static class Scenes
         Child<Text>(core.Marker.transform, 8);            // and its label
         Child<Image>(core.Marker.transform, 4).gameObject.SetActive(false); // the aim mark, shown while aimed at
         Child<TextMesh>(core.Marker.transform.GetChild(4), 1); // with the aim's precision written under it
+        Child<RectTransform>(core.Marker.transform, 9).gameObject.SetActive(false); // the precision ring, shown by the first lesson
+        Child<Transform>(core.Marker.transform.GetChild(2), 2); // the crew bar's parts 1 and 2, hidden on a tower's marker
         core.Ship_Flags_Mtrl = Assets<Material>(2);       // the flag sheets, 8x4 and 4x8 flags
         core.Pref_Artefacts = Objs(16);                   // the look of each of the 16 artefacts on a deck
         core.AllLandingFX = Assets<AudioClip>(22);        // the landing sounds: chests, totems ...
@@ -693,6 +702,7 @@ public static class Scenes
         go.AddComponent<AudioListener>();
         H_camera cam = Blank(go.AddComponent<H_camera>());
         cam.FirstEyeCamera = cam.SecondEyeCamera = null; // made at run time, for stereo 3D only
+        cam.Smooth_Camera_Rotation = true;               // it turns smoothly (off only for VR)
         return cam;
     }
 

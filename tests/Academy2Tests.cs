@@ -23,6 +23,7 @@ public class Academy2Tests
         }
         else GameScene.Start();
         if (Event("t_quest_" + (n - 1)) is NewEvent before) QWEST_window.GetQuestCMD(before).param_int_save.Set(1);
+        Event("Academy_FirstVisit").ENABLE.Set(0);         // the academy visited before, for its first lessons
         Enter("Town_Academy");
         QWEST_window board = QWEST_window.singletone;
         ConfigPanel.Singleton.buttonsCONFIG[2].GetComponent<Button>().onClick.Invoke(); // the panel's quest board button
@@ -73,6 +74,19 @@ public class Academy2Tests
         Tovar artefact = T_Core.MyShip.ArtefactTovar[0];      // the lesson's artefact, fitted as it is given, to be used
         Assert.Equal("Artef_weak_5", artefact._ID);         // on a pirate that one blow sinks
         Assert.Equal(Mathf.RoundToInt(artefact._damage_case), pirate.case_HP.Get());
+        Assert.False(pirate.DEFEATED);
+
+        M_Event_ResultWin window = M_Event_ResultWin.singletone;
+        window.Accept.onClick.Invoke();
+        pirate.DamageShip(pirate.case_HP.Get());          // sunk by a blow of the artefact's strength
+        for (int i = 0; i < 100 && !window.MySelf.activeSelf; i++) StandIn.Frame();
+        Assert.Equal("t_quest_8_reload_artefact", window.mainText.text);
+        window.Accept.onClick.Invoke();                   // two more pirates, the camera turned onto them: the
+        for (int i = 0; i < 200 && !window.MySelf.activeSelf; i++) StandIn.Frame(); // aim step passes
+        Assert.Equal("t_quest_8_destroy_ships", window.mainText.text);
+        Ship[] pirates = Object.FindObjectsOfType<Ship>().Where(s => !s.is_Me && !s.DEFEATED).ToArray();
+        Assert.Equal(2, pirates.Length);
+        Assert.All(pirates, s => Assert.Equal(Mathf.RoundToInt(artefact._damage_case), s.case_HP.Get()));
         Assert.Empty(GameScene.Exceptions);
     }
 

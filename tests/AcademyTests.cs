@@ -14,11 +14,27 @@ public class AcademyTests
     static string Task => NEW_UI_aditional.singletne.taskWindow.GetComponentInChildren<Text>(true).text;
     static M_Event_ResultWin Window => M_Event_ResultWin.singletone;
 
-    // In the academy, with the lesson before done: the board's lesson n, its offer accepted.
-    static void TakeLesson(int n)
+    // A new game on the map, the ship on the academy's point and out to sea: the academy's sea loads and the ship
+    // enters it, as sailing there does.
+    static void ArriveAtTheAcademy()
     {
-        GameScene.Start();
-        GameScene.EnterTown("Town_Academy");
+        SeaTimeTests.OnTheMap();
+        NewGlobalMap map = NewGlobalMap.singletone;
+        map.ShipPoint.position = map.ShipPointVirtual = Event("Town_Academy").SCR[0].visualComponent.transform.position;
+        NEW_UI_aditional.singletne.Ship_Map_TimeGoStop();
+        StandIn.Frames(60);
+    }
+
+    // In the academy (entered at the start, or arrived at by the map), with the lesson before done: the board's
+    // lesson n, its offer accepted.
+    static void TakeLesson(int n, bool byTheMap = false)
+    {
+        if (byTheMap) ArriveAtTheAcademy();
+        else
+        {
+            GameScene.Start();
+            GameScene.EnterTown("Town_Academy");
+        }
         if (n > 1) QWEST_window.GetQuestCMD(Event("t_quest_" + (n - 1))).param_int_save.Set(1); // as its pay leaves it
         QWEST_window board = QWEST_window.singletone;
         board.CallWindow();
@@ -45,15 +61,15 @@ public class AcademyTests
     static void CloseOffers() =>
         Click(ConfigPanel.Singleton.ItemsPredlog_LIST.parent.parent.Find("COSE UNCLICK PC").GetChild(0).GetComponent<Button>());
 
-    // Lesson 1_rail, started by its event: it leads to the quest button, then to the board's first lesson, then lets go.
+    // Lesson 1_rail, started by the first visit to the academy: it leads to the quest button, then to the board's first
+    // lesson, then lets go.
     [Fact]
-    public void RailLessonLeadsToTheQuestBoardsFirstLesson()
+    public void FirstVisitStartsTheRailLessonWhichLeadsToTheQuestBoardsFirstLesson()
     {
         if (FreshGame.Outside(this)) return;
-        GameScene.Start();
-        GameScene.EnterTown("Town_Academy");
-        Events.Singletone.EnableQuest("t_quest_1_rail");
-        StandIn.Frames(2);
+        ArriveAtTheAcademy();
+        Assert.Same(Event("Town_Academy"), Events.Town_Event);
+        Assert.Equal(0, Event("Academy_FirstVisit").ENABLE.Get()); // once only
         Assert.NotNull(Object.FindObjectOfType<TutorialQuest1_rail>());
         Assert.True(Highlight.activeSelf);
         Assert.True(ConfigButton(2).interactable);        // the quest button alone
@@ -130,10 +146,14 @@ public class AcademyTests
     public void Lesson4AmmunitionBringsAPirateAndStocksTheHold()
     {
         if (FreshGame.Outside(this)) return;
-        TakeLesson(4);
+        TakeLesson(4, true);
         StandIn.Frames(100);
         Assert.True(SceneManager.GetSceneByName("AcademySea").isLoaded);
+        Assert.False(Events.InTown);                      // the academy left behind
         Ship pirate = Object.FindObjectsOfType<Ship>().Single(s => !s.is_Me);
+        Assert.Equal(100, pirate.FracIndex);              // a hostile pirate, fought on the fight panel
+        Assert.Same(pirate, NewControlling.EnemyInAGR);
+        Assert.True(NEW_UI_aditional.singletne.UI_fight.activeSelf);
         Assert.InRange((pirate.transform.position - T_Core.MyShip.transform.position).magnitude, 5.9f, 6.1f);
         Assert.Equal(Mathf.RoundToInt(pirate.Max_HP_parus.Get() * 0.2f), pirate.parus_HP.Get());
         foreach (string ammo in new[] { "AmmoB02", "AmmoS02", "AmmoK02" })

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -150,6 +151,33 @@ public class BattleTests
         Assert.Equal(100 - 28 - 3, NewControlling.singletone.CurrentMorale); // and its two gunners lost, 1 and 2
         Assert.True(NewGlobalMap.MapShowed);
         Assert.Equal(port, point.position);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void APiratesOwnFireSinksAWornShipWhichIsBeatenAndReturnsToTheMapSaved()
+    {
+        if (FreshGame.Outside(this)) return;
+        SeaTimeTests.OnTheMap();
+        NewGlobalMap.singletone.SaveRespawnParameters();
+        NEW_UI_aditional.singletne.Ship_Map_TimeGoStop();    // out to sea
+        StandIn.Frames(30);
+        Me.case_HP = 12;                                     // as an earlier fight left it
+        ShipParams pirate = ShipListLoader.SingletoneEnemy.ShipParams.Find(s => s.ID == "Пират_1");
+        Vector3 at = Me.transform.position + Me.transform.right * 0.6f; // beside the player, in its broadside's reach
+        T_Core.MySelf.InitShipAsPlayer(pirate, 0, 100, at.x, at.z, Me.transform.eulerAngles.y, false, true, 0f, false, false, 100);
+
+        for (int i = 0; i < 5000 && !Me.DEFEATED; i++) StandIn.Frame(); // it aims, fires and hits now and then
+        Assert.True(Me.DEFEATED);
+        Assert.True(Me.case_HP.Get() <= 0);
+        StandIn.Frames(800);                                 // it sinks for 15 seconds
+
+        Assert.Equal(1, SavesManager.Statictics.lose.Get());
+        Assert.True(NewControlling.singletone.CurrentMorale < 100);
+        Assert.True(NewGlobalMap.MapShowed);
+        string saved = new DirectoryInfo(SaveLoadUtils.GetPersistentFilePath(""))
+            .GetFiles("profile.tsf", SearchOption.AllDirectories).OrderBy(f => f.LastWriteTimeUtc).Last().FullName;
+        Assert.Contains("\"lose\":1", File.ReadAllText(saved));
         Assert.Empty(GameScene.Exceptions);
     }
 }

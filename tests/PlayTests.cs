@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -70,6 +71,37 @@ public class PlayTests
         StandIn.Frames(200);
         Assert.False(window.activeSelf);                  // now it waits for the pirate in the aim
         Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    // Its later steps, set here (the pirate never comes into the broadside, as ships do not sail): the second shot
+    // widens the precision ring on the pirate's marker; then the kraken rises by the ship, a monster with a marker.
+    [Fact]
+    public void TheFirstLessonsLaterStepsFindThePrecisionRingAndTheKraken()
+    {
+        if (FreshGame.Outside(this)) return;
+        Play();
+        StandIn.Frames(260);
+        M_Event_ResultWin.singletone.Accept.onClick.Invoke();
+        StandIn.Frames(20);
+        TutorialQuest0 lesson = Object.FindObjectOfType<TutorialQuest0>();
+        var step = typeof(TutorialQuest0).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic);
+        Assert.Equal(TutorialQuest0.States.WaitForEnemyInTelegraf, step.GetValue(lesson));
+        Ship pirate = Object.FindObjectsOfType<Ship>().Single(s => !s.is_Me);
+
+        step.SetValue(lesson, TutorialQuest0.States.WaitForPlayerShootSecondTime);
+        StandIn.Frames(2);
+        Assert.Equal(new Vector2(600f, 600f), pirate.MyMarker.transform.GetChild(9).GetComponent<RectTransform>().sizeDelta);
+
+        step.SetValue(lesson, TutorialQuest0.States.SpawnKraken);
+        StandIn.Frames(2);
+        Ship kraken = Object.FindObjectsOfType<Ship>().Single(s => s.IsTower);
+        Assert.Equal("SYS_kraken", kraken.ParamsLink.ID);
+        Vector3 by = kraken.transform.position - T_Core.MyShip.transform.position;
+        Assert.Equal((2f, -2f), (Mathf.Round(by.x), Mathf.Round(by.z)));
+        Assert.False(kraken.MyMarker.transform.GetChild(4).gameObject.activeSelf); // no aim mark on it
+        Assert.Equal(200, T_Core.MyShip.case_HP.Get());    // the player's ship left to it
+        Assert.Equal(TutorialQuest0.States.WaitForShipDestroyed, step.GetValue(lesson));
         Assert.Empty(GameScene.Exceptions);
     }
 

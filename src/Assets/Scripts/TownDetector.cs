@@ -528,6 +528,36 @@ public class TownDetector : MonoBehaviour
 		H_Core.GLOBAL_SAVE(true, true, true, true);
 	}
 
+	// Leaves the town: its services close, the sea's music plays and the game is saved.
+	public static void Exit_TOWN()
+	{
+		if (ConfigPanel.Singleton.BackBtn.activeSelf) {
+			ConfigPanel.Singleton.Call_BACK();
+		}
+		Events.Town_Event = null;
+		Events.Town_EXE = -1;
+
+		Events.InTown = false;
+		Events.InTown_serv_repair = false;
+		Events.InTown_serv_reconfig = false;
+		Events.InTown_serv_storage = false;
+		Events.InTown_serv_market = false;
+		Events.InTown_serv_OFFER = 1f;
+		Events.InTown_SAVEINDEX = -1;
+
+		Events.InTown_serv_tabern = false;
+
+		if (H_Core.DLC_TOWN) {
+			ConfigPanel.Singleton.TownUpgradeBtnBack.SetActive(false);
+			ConfigPanel.Singleton.TownUpgradeBtn.SetActive(false);
+		}
+
+		AccumDmgRefresh.Play_Discover_Music();
+
+		ConfigPanel.Singleton.CurrentHelpDataMobile = ConfigPanel.Singleton.ShipControllingHelpData;
+		H_Core.GLOBAL_SAVE(true, true, true, true);
+	}
+
 	private void OnDestroy()
 	{
 		WaterWeatherController waterWeatherController = SingletonMonoBehaviour<WaterWeatherController>.Instance;
@@ -569,33 +599,7 @@ public class TownDetector : MonoBehaviour
 					}
 					
 					if (Events.InTown)
-					{
-						if (ConfigPanel.Singleton.BackBtn.activeSelf) {
-							ConfigPanel.Singleton.Call_BACK();
-						}
-						Events.Town_Event = null;
-						Events.Town_EXE = -1;
-
-						Events.InTown = false;
-						Events.InTown_serv_repair = false;
-						Events.InTown_serv_reconfig = false;
-						Events.InTown_serv_storage = false;
-						Events.InTown_serv_market = false;
-						Events.InTown_serv_OFFER = 1f;
-						Events.InTown_SAVEINDEX = -1;
-
-						Events.InTown_serv_tabern = false;
-
-						if (H_Core.DLC_TOWN) {
-							ConfigPanel.Singleton.TownUpgradeBtnBack.SetActive(false);
-							ConfigPanel.Singleton.TownUpgradeBtn.SetActive(false);
-						}
-
-						AccumDmgRefresh.Play_Discover_Music();
-
-						ConfigPanel.Singleton.CurrentHelpDataMobile = ConfigPanel.Singleton.ShipControllingHelpData;
-						H_Core.GLOBAL_SAVE(true, true, true, true);
-					}
+						Exit_TOWN();
 				}
 				if (inrange && (!Events.InTown && !H_Message.singletone.MsgWin.activeSelf))
 				{

@@ -193,13 +193,16 @@ public abstract class AbstractQuest : MonoBehaviour
         SavesManager.Profile.map.time = savedTime;
     }
 
-    // Removes the loaded academy town (the town of the Tutorial faction).
+    // Removes the loaded academy town (the town of the Tutorial faction) and leaves it.
     protected void UnloadAcademy()
     {
         foreach (NewEvent eve in Events.Singletone.NewEventsList)
         {
             if (eve.loadedLocation != null && eve.SCR[0].type == CommandTypes.Town && (Factions)eve.SCR[0].param_int[1] == Factions.Tutorial)
+            {
                 Destroy(eve.loadedLocation);
+                TownDetector.Exit_TOWN();
+            }
         }
     }
 
