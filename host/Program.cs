@@ -1,7 +1,8 @@
 // The start: a console program that does the Unity player's part. It registers the game's two scenes, loads scene 0
 // and runs the frame loop, turning typed lines into host input:
-//   frames N | send OBJECT METHOD [ARG] | click OBJECT [N] | key KEYCODE | mouse X Y | quit      (end of input quits)
+//   frames N | send OBJECT METHOD [ARG] | click OBJECT [N] | key KEYCODE [down|up] | mouse X Y | quit (end of input quits)
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -15,6 +16,7 @@ static class Program
         StandIn.Scenes[0] = Scenes.BuildLogo;
         StandIn.Scenes[1] = Scenes.BuildGame;
         SceneManager.LoadScene(0);
+        var held = new HashSet<KeyCode>();               // keys held down from `key KEYCODE down` to `key KEYCODE up`
         string line;
         while (!StandIn.Quit && (line = Console.ReadLine()) != null)
         {
@@ -23,7 +25,11 @@ static class Program
             switch (w[0])
             {
                 case "frames":
-                    for (int n = int.Parse(w[1]); n > 0 && !StandIn.Quit; n--) StandIn.Frame();
+                    for (int n = int.Parse(w[1]); n > 0 && !StandIn.Quit; n--)
+                    {
+                        foreach (KeyCode k in held) StandIn.Press(k);
+                        StandIn.Frame();
+                    }
                     break;
                 case "send":
                     Find(w[1])?.SendMessage(w[2], w.Length > 3 ? Arg(w[3]) : null);
@@ -32,7 +38,10 @@ static class Program
                     Find(w[1], w.Length > 2 ? int.Parse(w[2]) : 0)?.GetComponent<Button>().onClick.Invoke();
                     break;
                 case "key":
-                    StandIn.Press((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
+                    var key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);
+                    if (w.Length < 3) StandIn.Press(key);
+                    else if (w[2] == "down") held.Add(key);
+                    else held.Remove(key);
                     break;
                 case "mouse":
                     StandIn.MousePosition = new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), 0f);

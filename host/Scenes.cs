@@ -105,7 +105,9 @@ public static class Scenes
         var point = Prefab<PointOnMap>();                 // the map point prefab, a sprite
         point.gameObject.AddComponent<SpriteRenderer>();
         Blank(point.gameObject.AddComponent<H_UI_button>()); // a point is a button on the map
-        Child<Transform>(point.transform, 6);              // its marks (storm, fight, reputation ...) are children 0..6
+        Child<Transform>(point.transform, 9);              // its marks (storm, fight, reputation ...) are children 0..6,
+        foreach (Transform part in new[] { point.ClickHighlight.transform, point.MapHighlight.transform, point.MyCollision.transform })
+            part.SetSiblingIndex(point.transform.childCount); // its highlights and collider come after them
         Child<SpriteRenderer>(point.transform, 0);        // the first: the flag of the town's faction
         Set(events, "Event_Point_Prefab", point);
         var icons = new List<New_Event_Loader.EventIconsSprites>(); // one icon a kind of point
@@ -119,6 +121,7 @@ public static class Scenes
         fights.FightBAR_skip2 = Many<Image>(3);
         fights.FightBAR_skip3 = Many<Image>(3);
         fights.FightBAR_auto = Objs(3);
+        Numbered(fights.FightBAR_auto, "FightBAR_auto", fights.FightBarActAuto); // the auto button fights the bar's fight out
         fights.FightBAR_f1 = Many<Image>(3);
         fights.FightBAR_f2 = Many<Image>(3);
         fights.FightBAR_icon = Many<Image>(3);
@@ -177,8 +180,19 @@ public static class Scenes
         controls.Artefact_txt_energycost = Many<Text>(4);
         controls.Artefact_reload_culldown = Many<Text>(4);
         controls.BoardingResult.SetActive(false);         // the choices after a won boarding, shown then
-        foreach (Image icon in new[] { controls.CANON_SHOOT_BUTTON_ICON, controls.SelectedAmunIcon, controls.SpeedToggle_Icon })
-            Nest(icon.transform).gameObject.AddComponent<Button>(); // shoot, ammo and sails: each icon sits on its button
+        Image[] fightIcons = { controls.CANON_SHOOT_BUTTON_ICON, controls.SelectedAmunIcon, controls.SpeedToggle_Icon };
+        UnityEngine.Events.UnityAction[] fightActs = { controls.Manual_Shoot, controls.OpenList, controls.Toggle_Speed };
+        for (int i = 0; i < 3; i++)                       // shoot, ammo and sails: each icon sits on its button, which
+        {                                                 // fires a broadside, opens the list of balls, sets the sails
+            Button b = Nest(fightIcons[i].transform).gameObject.AddComponent<Button>();
+            b.onClick.AddListener(fightActs[i]);
+            b.name = new[] { "ShootButton", "AmmoButton", "SailsButton" }[i];
+        }
+        controls.AmunList_group.SetActive(false);         // the list of balls, closed until the ammo button opens it: up
+        controls.AmunList = Objs(10);                     // to ten kinds, each an icon and a count, each choosing its kind
+        controls.AmunList_icon = Many<Image>(10);
+        controls.AmunList_text = Many<Text>(10);
+        Numbered(controls.AmunList, "AmunList", controls.SelectAmunitionSlot);
         Child<Transform>(controls.Arrow1_area.transform, 0); // the touch arrows: each turns its first child on or off
         Child<Transform>(controls.Arrow2_area.transform, 0);
         Child<Image>(Child<Transform>(controls.Morale.transform, 0), 0); // the morale bar's fill, coloured by morale
@@ -192,13 +206,18 @@ public static class Scenes
         team.count_paru = Many<Text>(5);
         team.count_abor = Many<Text>(5);
         team.count_case = Many<Text>(5);
-        team.GradeButtons = Objs(12);
-        team.MoveBtns = Objs(23);
+        team.GradeButtons = Objs(12);                     // each rank's grade button (4 of sailors, boarders, gunners)
+        Numbered(team.GradeButtons, "GradeButtons", team.GradeIt);
+        team.MoveBtns = Objs(23);                         // each rank's move (Click_MOVE_TEAM 1..23): boarders to the
+        Numbered(team.MoveBtns, "MoveBtns", i => team.Click_MOVE_TEAM(i + 1)); // sails (0..4), sailors, then gunners
+                                                          // to the boarders (5..14), boarders to the guns (15..19);
+                                                          // sailors, boarders, gunners to the tavern (20..22)
         var fly = Part<flyAnim>(prefabs);                 // a crewman flying from one place to another: an image that fades
         fly.gameObject.AddComponent<RectTransform>();
         fly.Myself = fly.gameObject.AddComponent<Image>();
         team.FlyPrefab = fly.gameObject;
-        team.HealButton.AddComponent<Button>();           // the sick bay's heal button
+        team.HealButton.AddComponent<Button>().onClick.AddListener(team.HealIt); // the sick bay's heal button
+        team.hire_salag.AddComponent<Button>().onClick.AddListener(() => config.Click_HIRE_BTN(1)); // hires a rookie
         team.gameObject.AddComponent<RectTransform>();    // the panel slides between the ship and the tavern
         team.team_rest = Many<Image>(4);                  // the tavern: four ranks of recruits, each a count, and three
         team.count_rest = Many<Text>(4);                  // ranks to hire, each a price; each dragged by its child 0
@@ -255,6 +274,9 @@ public static class Scenes
         foreach (GameObject w in new[] { ui.UI_conf_equip, ui.UI_conf_skill, ui.UI_conf_decor, ui.UI_conf_decor_mobile, ui.UI_conf_qwest,
             ui.UI_conf_artef, ui.UI_conf_team_mobile, ui.UI_Hold_Window, ui.UI_slot_predlog, config.BackBtn, config.BackBtnMobile.gameObject })
             w.SetActive(false);                           // the ship panel's windows and its back buttons start closed
+        ui.UI_fight_pickup.SetActive(false);              // the sea's pick-up button, shown at sea when loot is near
+        ui.FF_ProgressbarSlider.transform.SetParent(ui.FF_Progressbar.transform, false); // the count slider is part of the
+        ui.FF_Progressbar.SetActive(false);               // item window's count bar, shown while a count is chosen
         var compass = Blank(ui.UI_Compass.AddComponent<Compass>()); // the compass at sea: marks of the four nearest map
         Set(compass, "TownsPoints", Many<Image>(4).Select(i => i.gameObject).ToArray()); // points, each its point's icon,
         Set(compass, "Enemy", Objs(10));                  // and of up to ten enemy and ten allied ships around
@@ -282,20 +304,22 @@ public static class Scenes
         var hold = Blank(ui.UI_trum_storage_market.AddComponent<Trum_managment_new>()); // the hold window: a category
         hold.Trum_Categories = Many<Image>(8).Select(i => i.gameObject).ToArray(); // button a kind of goods, in the
         hold.Storage_Categories = Many<Image>(8).Select(i => i.gameObject).ToArray(); // hold, the storage and the
-        hold.Market_Categories = Many<Image>(11).Select(i => i.gameObject).ToArray(); // market (8: ships, 10: decor)
-        foreach (GameObject b in hold.Trum_Categories.Concat(hold.Storage_Categories).Concat(hold.Market_Categories)
-            .Append(hold.buttonAllToShip).Append(hold.buttonAllToStorage))
-            b.AddComponent<Button>();                     // the categories and "all to the ship/storage" are buttons
+        hold.Market_Categories = Many<Image>(11).Select(i => i.gameObject).ToArray(); // market (8: ships, 9: officers, 10: decor)
+        hold.buttonAllToShip.AddComponent<Button>();      // "all to the ship/storage" are buttons
+        hold.buttonAllToStorage.AddComponent<Button>();
         hold.gameObject.AddComponent<RectTransform>();    // the window slides between the market and the storage
-        for (int i = 0; i < 8; i++)                       // the first eight categories list their kind of goods
-        {
-            int kind = i;
-            hold.Trum_Categories[i].GetComponent<Button>().onClick.AddListener(() => config.Show_TRUMED_TOWAR(kind));
-            hold.Storage_Categories[i].GetComponent<Button>().onClick.AddListener(() => config.Show_STORED_TOWAR(kind));
-            hold.Market_Categories[i].GetComponent<Button>().onClick.AddListener(() => config.Show_MARKET_TOWAR(kind));
-        }
+        Numbered(hold.Trum_Categories, "Trum_Categories", config.Show_TRUMED_TOWAR); // each category, named by its list
+        Numbered(hold.Storage_Categories, "Storage_Categories", config.Show_STORED_TOWAR); // and place, lists its kind
+        AWE_global.SlotType[] sold = { AWE_global.SlotType.SHIP, AWE_global.SlotType.Officer_Parus, AWE_global.SlotType.ALL_decor };
+        Numbered(hold.Market_Categories, "Market_Categories", i => config.Show_MARKET_TOWAR(i < 8 ? i : (int)sold[i - 8]));
+                                                          // of goods; the market's last three its ships, its officers
+                                                          // (the kind the ship's officer slot takes) and its decor
         var repair = Blank(ui.UI_RepairServ.AddComponent<Services_Repair>()); // the town's repair panel: its slider
-        repair.RepairVal.maxValue = 100f;                 // is the percent of the damage to mend
+        repair.RepairVal.maxValue = 100f;                 // is the percent of the damage to mend, all of it until
+        repair.RepairVal.value = 100f;                    // slid back; its repair and gold repair buttons
+        repair.Repair.AddComponent<Button>().onClick.AddListener(repair.Repair_Act_Btn);
+        repair.Repair_Prem.AddComponent<Button>().onClick.AddListener(repair.Repair_PREM_Act_Btn);
+        config.Twn_Btn_MAIL.AddComponent<Button>().onClick.AddListener(config.Call_MAIL); // the town's mail button
         foreach (string say in new[] { "yes", "no" })     // the chat's phrases, a line each: its first child the text and key
             Child<Text>(Child<Transform>(ui.UI_chat_list, ui.UI_chat_list.childCount), 0).gameObject.AddComponent<H_locaHolder>().LocaLink = say;
         ui.UI_Journal.SetActive(false);                   // the journal's panel, closed until called
@@ -311,6 +335,7 @@ public static class Scenes
             Child<Transform>(line.transform, 1);
             journal.Task_List[i] = line.gameObject;
         }
+        Numbered(journal.Task_List, "Task", journal.Task_List_Click); // a click on a line shows its task
         journal.Status_Flags = Many<Image>(9);            // the task status flags
         journal.Status_StatePoints = Many<Text>(9);       // the factions tab: a line a faction, its points, its name
         journal.Status_StateName = Many<Text>(9);         // and its bar, filled by its second child's child
@@ -336,6 +361,8 @@ public static class Scenes
         result.MySelf = ui.UI_evnt_revard;                // the event window is the interface's reward window,
         result.MySelf.AddComponent<RectTransform>();      // placed by its anchors, hidden until an event shows it
         result.MySelf.SetActive(false);
+        result.Accept.transform.SetParent(result.MySelf.transform, false); // its accept and decline buttons are in it
+        result.Decline.transform.SetParent(result.MySelf.transform, false);
         Set(result, "rewards", Parts<RewardInMessageBox>(result.MySelf.transform, 5)); // its reward buttons
         var textLine = new GameObject("ImageAndText");    // a lesson's line of the window: a picture and a text
         Child<Image>(textLine.transform, 0);
@@ -381,8 +408,11 @@ public static class Scenes
         skills.ButtonsLOCK = Objs(12);                    // the other skill of its pair is learned
         skills.SkillLevelTexts = Many<Text>(4);           // the chosen skill's four levels
         skills.LearnBtn.AddComponent<Button>().onClick.AddListener(skills.Learn); // learns the chosen skill
-        skills.ResetBtn.AddComponent<Button>();           // the reset button, labelled on its first child
-        Child<Text>(skills.ResetBtn.transform, 0);
+        Numbered(skills.ButtonsPos.Select(b => b.gameObject), "ButtonsPos", skills.SelectSkill); // each chooses its skill
+        skills.ResetBtn.AddComponent<Button>().onClick.AddListener(skills.ResetAct); // the reset button, labelled on its
+        Child<Text>(skills.ResetBtn.transform, 0);                                   // first child
+        skills.BookPanel.gameObject.AddComponent<Button>().onClick.AddListener(skills.WriteBook); // the skill book writes
+                                                          // experience into a skill point
         var shares = Add<PartInShopManager>();            // town shop shares, paid by the hour: for a town of 1..3 stars,
         Set(shares, "shopStarValue", new List<int> { 5000, 10000, 20000 }); // a share's price, its pay and the regard
         Set(shares, "shopStarPayment", new List<int> { 200, 500, 1000 });   // of the town's faction that it needs
@@ -503,6 +533,8 @@ public static class Scenes
         // As in Unity, every field is set before the first Awake: the objects wake in the order their scripts rely on.
         foreach (GameObject go in built) go.SetActive(true);
         built.Clear();
+        ui.UI_conf_team.SetActive(false);                 // the crew and hold windows, opened by NEW_UI_aditional.Awake
+        ui.UI_trum_storage_market.SetActive(false);       // so that their scripts wake, are closed when play begins
     }
 
     // A player ship's prefab (Resources Ships/RankN), the parts of it that a player ship uses.
@@ -586,6 +618,18 @@ public static class Scenes
             s.MyPerkLink_1 = group.Length > 1 ? group[1] : -1;
             s.MyPerkLink_2 = group.Length > 2 ? group[2] : -1;
             s.MyPerkLink_3 = -1;
+        }
+    }
+
+    // numbered scene buttons: each named by its index and calling its handler with it
+    static void Numbered(IEnumerable<GameObject> buttons, string name, System.Action<int> click)
+    {
+        int i = 0;
+        foreach (GameObject b in buttons)
+        {
+            int n = i++;
+            b.name = name + n;
+            (b.GetComponent<Button>() ?? b.AddComponent<Button>()).onClick.AddListener(() => click(n));
         }
     }
 

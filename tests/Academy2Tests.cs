@@ -171,7 +171,7 @@ public class Academy2Tests
         skills.ButtonsPos[5].position = new Vector3(5, 2, 0);
         StandIn.Frame();
         Assert.Equal(skills.ButtonsPos[5].position, highlight.transform.position);
-        skills.SelectSkill(5);
+        skills.ButtonsPos[5].GetComponent<Button>().onClick.Invoke(); // the skill's button
         StandIn.Frames(2);
         Assert.True(skills.LearnBtn.activeSelf);          // the lesson's own two skill points pay for it
         Transform bar = skills.LearnBtn.transform.parent;

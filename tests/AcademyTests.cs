@@ -101,6 +101,11 @@ public class AcademyTests
         Assert.Equal("t_quest_2_recruit", Window.mainText.text);
         Click(Window.Accept);
         Assert.Equal("t_quest_2_recruit_task", Task);
+        TownTests.Swipe(-300f);                           // the mouse drags the panel over to the tavern
+        Assert.True(Team_managment_new.singletone.InTabern());
+        Assert.True(Window.MySelf.activeSelf);            // the tavern's note, then its task: rookies to hire
+        Click(Window.Accept);
+        Assert.StartsWith("t_quest_2_tavern_task", Task);
         Assert.Empty(GameScene.Exceptions);
     }
 

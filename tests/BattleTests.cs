@@ -28,7 +28,7 @@ public class BattleTests
         NewControlling.singletone.ChangeMorale(0, -50, 0);
         Assert.True(Events.Singletone.FightBAR_auto[0].activeSelf);
 
-        Events.Singletone.FightBarActAuto(0);
+        Events.Singletone.FightBAR_auto[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); // the bar's auto button
 
         Assert.False(Events.Singletone.FightBAR[0].activeSelf);
         Assert.Equal(250 / 7 + 450 / 7, SavesManager.Statictics.canonballsShoot.Get()); // a heavy ball for 7 hull points

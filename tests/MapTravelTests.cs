@@ -138,11 +138,11 @@ public class MapTravelTests
     public void TheMapAndSeaButtonsAndKeyMSwitchBetweenThemAndTheGoldShopKnowsTheSea()
     {
         if (FreshGame.Outside(this)) return;
-        PlayTests.Play();                                    // a new player skips the first lesson: the map is up
-        PlayTests.SkipLesson();
-        List<string> log = ServicesTests.Logged();
+        SeaTimeTests.OnTheMap();                             // a player past the lessons: Play opens the map, the
+        List<string> log = ServicesTests.Logged();           // panel's windows and the sea's pick-up button closed
         NEW_UI_aditional ui = NEW_UI_aditional.singletne;
-        ui.UI_SwitchToWorld.GetComponent<Button>().onClick.Invoke(); // the map's button out to sea
+        Assert.False(ui.UI_conf_team.activeSelf || ui.UI_trum_storage_market.activeSelf || ui.UI_fight_pickup.activeSelf);
+        StandIn.Press(KeyCode.M);                            // the first M out to sea
         StandIn.Frames(30);
         Assert.False(NewGlobalMap.MapShowed);
         ui.OnGoldClicked();
@@ -151,10 +151,10 @@ public class MapTravelTests
         ui.UI_SwitchToMap.GetComponentInChildren<Button>().onClick.Invoke(); // the sea's map button
         StandIn.Frames(30);
         Assert.True(NewGlobalMap.MapShowed);
-        StandIn.Press(KeyCode.M);                            // M out to sea and back
+        ui.UI_SwitchToWorld.GetComponent<Button>().onClick.Invoke(); // the map's button out to sea
         StandIn.Frames(30);
         Assert.False(NewGlobalMap.MapShowed);
-        StandIn.Press(KeyCode.M);
+        StandIn.Press(KeyCode.M);                            // M back
         StandIn.Frames(30);
         Assert.True(NewGlobalMap.MapShowed);
         Assert.Empty(GameScene.Exceptions);
@@ -172,6 +172,32 @@ public class MapTravelTests
         Assert.False(T_Core.MyShip.InMapTown);
         Assert.True(NewGlobalMap.MapShowed);
         Assert.False(Events.InTown);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void OnMap1ASailEndsOnTheMapWhereTheClickWas()
+    {
+        if (FreshGame.Outside(this)) return;
+        OnTheMap();
+        MapLoader.singletone.LOAD_MAP(1);                    // saved on map 1 (the game saves once a second at
+        StandIn.Frames(60);                                  // most), then started again
+        H_Core.GLOBAL_SAVE(true, true, true, true);
+        FreshGame.Start(typeof(MapTravelTests).FullName, nameof(SailOnMap1));
+    }
+
+    // The ship at cell (4, 22), open water east of it; map 0's towns hidden.
+    static void SailOnMap1()
+    {
+        GameScene.Start(keepSaves: true);
+        GameObject.Find("H_Menu").SendMessage("MM_Play");
+        StandIn.Frames(30);
+        Click(Cell(8, 22));
+        Sail();
+        StandIn.Frames(30);
+        Assert.True(NewGlobalMap.MapShowed);                 // no hidden town's point taken for the one it is at
+        Assert.False(Events.InTown);
+        Assert.Equal(8, NewGlobalMap.RealWrldToGridX(Map.ShipPoint.position.x));
         Assert.Empty(GameScene.Exceptions);
     }
 

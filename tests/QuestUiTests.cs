@@ -48,6 +48,7 @@ public class QuestUiTests
         Assert.Equal(300, window.GetTovarCountByIndex(0));
         window.Accept.onClick.Invoke();
         Assert.False(window.MySelf.activeSelf);
+        Assert.False(window.Accept.gameObject.activeInHierarchy); // its buttons close with it
         Assert.Equal(piastres + 300, p.piastresAmount.Get());
         Assert.Equal(3, Event("Frac_2_1").EXE.Get());     // noted in the journal, waiting for the port
 
@@ -94,7 +95,7 @@ public class QuestUiTests
         Object.Destroy(fort.gameObject);                  // then far, where the map unloads its location
         Enter("Town_Port");
         Assert.True(ConfigPanel.Singleton.Twn_Btn_MAIL.activeSelf); // a letter is awaited here
-        ConfigPanel.Singleton.Call_MAIL();
+        ConfigPanel.Singleton.Twn_Btn_MAIL.GetComponent<Button>().onClick.Invoke();
         Assert.True(window.MySelf.activeSelf);
         Assert.Equal(500, window.GetTovarCountByIndex(0));
         StandIn.Frames(60);                               // reads the harbour master's answer
@@ -122,7 +123,7 @@ public class QuestUiTests
         Assert.True(ui.UI_Journal.activeSelf);
         Assert.Equal("A letter", journal.Task_List[0].GetComponent<Text>().text);
         Assert.False(journal.Task_List[1].activeSelf);    // the offers not taken are not listed
-        journal.Task_List_Click(0);
+        journal.Task_List[0].GetComponent<Button>().onClick.Invoke();
         Assert.Equal("A merchant in the port waits for a letter.", journal.Task_ev_desc.text);
 
         journal.Close_Journal();

@@ -9,6 +9,12 @@ public class ShipControlTests
     static NewControlling Controls => NewControlling.singletone;
     static int Balls => SavesManager.Profile.GetTowarCountUNIVERSAL(SeaTimeTests.Item("AmmoB02"));
 
+    // The fight panel's buttons, each its icon's holder: shoot, ammunition, sails.
+    static void Press(Component icon) => icon.transform.parent.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
+    // A kind of balls of the list the ammunition button opened.
+    static void Choose(int i) => Controls.AmunList[i].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
     // At sea against the pirate patrol, the first cannons fitted and heavy balls in the hold. Sailing needs physics:
     // a pirate is put where the approach would have brought it, close off the right broadside.
     internal static Ship AlongsideAPirate(int balls)
@@ -29,11 +35,11 @@ public class ShipControlTests
         if (FreshGame.Outside(this)) return;
         AlongsideAPirate(20);
 
-        Controls.Toggle_Speed();                             // full sail, as the sea starts, to none
+        Press(Controls.SpeedToggle_Icon);                    // full sail, as the sea starts, to none
         Assert.Equal(0f, Me.Ship_TargetSpeed);
-        Controls.Toggle_Speed();
+        Press(Controls.SpeedToggle_Icon);
         Assert.Equal(0.5f, Me.Ship_TargetSpeed);
-        Controls.Toggle_Speed();
+        Press(Controls.SpeedToggle_Icon);
         Assert.Equal(1f, Me.Ship_TargetSpeed);
 
         float step = 2f * Time.deltaTime;                    // the wheel turns two lengths a second
@@ -50,8 +56,15 @@ public class ShipControlTests
         Controls.Zoom_Btn_Act();
         Assert.True(NewControlling.zoom);
 
-        Controls.OpenList();                                 // the hold's balls offered; the heavy ones chosen
-        Controls.SelectAmunitionSlot(0);
+        SavesManager.Profile.AddTovarUNIVERSAL(SeaTimeTests.Item("AmmoK02"), 10);
+        Press(Controls.SelectedAmunIcon);                    // the hold's other balls offered: the chain shot chosen
+        Assert.Equal("10", Controls.AmunList_text[0].text);
+        Choose(0);
+        Assert.Equal("AmmoK02", NewControlling.SelectedAmunition._ID);
+        Press(Controls.SelectedAmunIcon);                    // then the heavy balls again
+        Assert.Equal("20", Controls.AmunList_text[0].text);
+        Choose(0);
+        Assert.False(Controls.AmunList_group.activeSelf);
         Assert.Equal("AmmoB02", NewControlling.SelectedAmunition._ID);
         Assert.Equal(2f, Me.Telegraph_RIGHT.Radius);         // the cannons' reach with the balls'
         Assert.Empty(GameScene.Exceptions);
@@ -66,7 +79,7 @@ public class ShipControlTests
         Controls.SelectAmunitionSlot(0);
         StandIn.Frames(1700);                                // a slow reload with a small crew, then aimed
 
-        Controls.Manual_Shoot();
+        Press(Controls.CANON_SHOOT_BUTTON_ICON);
         Assert.Equal(2, SavesManager.Statictics.canonballsShoot.Get()); // a ball a cannon of the first pair
         Assert.Equal(0f, Me.AUTO_reload_right);              // reloading again
         Assert.Equal(20, Balls);                             // the balls leave the hold as the guns fire

@@ -8,6 +8,9 @@ public class ShipSetupTests
     static ConfigPanel Panel => ConfigPanel.Singleton;
     static Skills Skills => SingletonMonoBehaviour<Skills>.Instance;
 
+    // The player presses a scene button.
+    static void Click(Component button) => button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
     // Puts goods into the hold as loot does, the ship's stats recounted.
     static void Give(string id, int count = 1) =>
         Profile.AddTovarUNIVERSAL(TowarListLoad.singletone.GetTypeByID(id), count, 0, false, true);
@@ -120,16 +123,16 @@ public class ShipSetupTests
         int points = TowarListLoad.Skill_pointTowar._SysIndex;
         Profile.ChangeXpPoints(49);
         Panel.CallHeroXP();
-        Skills.WriteBook();
+        Click(Skills.BookPanel);            // the skill book
         H_Message.singletone.Act_Btn_1();
         Assert.Equal(0, Profile.GetTowarCountUNIVERSAL(points));
 
         Profile.ChangeXpPoints(1);
-        Skills.WriteBook();
+        Click(Skills.BookPanel);
         H_Message.singletone.Act_Btn_1();   // yes
         Assert.Equal((1, 0), (Profile.GetTowarCountUNIVERSAL(points), Profile.GetTowarCountUNIVERSAL(TowarListLoad.XP_pointTowar._SysIndex)));
-        Skills.SelectSkill(9);
-        Skills.Learn();
+        Click(Skills.ButtonsPos[9]);        // the skill's button, then learn
+        Click(Skills.LearnBtn.transform);
         Assert.Equal((1, 0), ((int)Profile.skills.sailsSpeed, Profile.GetTowarCountUNIVERSAL(points)));
         Assert.Equal(8 + 1, ConfigPanel.__Speed);    // a new game's ship, 8
         Assert.Empty(GameScene.Exceptions);
@@ -154,7 +157,7 @@ public class ShipSetupTests
         Skills.SelectSkill(4);
         Assert.True(Skills.LearnBtn.activeSelf);
 
-        Skills.ResetAct();
+        Click(Skills.ResetBtn.transform);
         H_Message.singletone.Act_Btn_1();
         Assert.Equal(0, (int)Profile.skills.sailsSpeed);
         Assert.Equal(1 + 4 - 2, Profile.GetTowarCountUNIVERSAL(TowarListLoad.Skill_pointTowar._SysIndex));

@@ -29,6 +29,9 @@ public class TownTests
 
     static void EnterPort() => GameScene.EnterTown("Town_Port");
 
+    // The player presses a scene button.
+    static void Click(GameObject button) => button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
     // Clicks the listed offer of this good, as the player picks it in the open list.
     static void Pick(string id)
     {
@@ -92,29 +95,53 @@ public class TownTests
         SaveDataProfile p = Captain(1000);
         EnterPort();
         ConfigPanel panel = ConfigPanel.Singleton;
-        panel.Call_Trum_Store_Storage();                   // the hold, storage and market window
+        Trum_managment_new hold = Trum_managment_new.singletone;
+        Click(panel.buttonsCONFIG[6]);                     // the hold, storage and market window, at the first press
+        Assert.True(NEW_UI_aditional.singletne.UI_trum_storage_market.activeSelf);
 
-        panel.Show_MARKET_TOWAR(AWE_global.SlotType.NONE); // the market's goods
+        Click(hold.Market_Categories[0]);                  // the market's goods
         Pick("Rum");
         panel.BUY_DEFAULT(10);                             // 10 x 20
         Assert.Equal(800, p.piastresAmount.Get());
         Assert.Equal(10, Count("Rum"));
         Assert.Equal(1000 + 250, ConfigPanel.__Mass);      // and the cannons
 
-        panel.Show_TRUMED_TOWAR(AWE_global.SlotType.NONE); // the hold's goods
+        Click(hold.Trum_Categories[0]);                    // the hold's goods
         Pick("Rum");
+        Assert.True(NEW_UI_aditional.singletne.FF_ToStorage.activeSelf);
         panel.Click_To_STORAGE(4);
         panel.SELL_Selected(2);                            // 2 x 10
         Assert.Equal(820, p.piastresAmount.Get());
         Assert.Equal(4, Count("Rum"));
         Assert.Equal(4, Count("Rum", 1));
 
-        panel.Show_STORED_TOWAR(AWE_global.SlotType.NONE); // the storage's goods
+        Click(hold.Storage_Categories[0]);                 // the storage's goods
         Pick("Rum");
+        Assert.True(NEW_UI_aditional.singletne.FF_ToShip.activeSelf);
         panel.Click_To_TRUM(3);
         Assert.Equal(7, Count("Rum"));
         Assert.Equal(1, Count("Rum", 1));
         Assert.Equal(700 + 250, ConfigPanel.__Mass);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void TheMarketListsItsShipsAndOfficersUnderTheirOwnCategories()
+    {
+        if (FreshGame.Outside(this)) return;
+        SaveDataProfile p = Captain(7000);
+        EnterPort();
+        Click(ConfigPanel.Singleton.buttonsCONFIG[6]);
+        GameObject[] categories = Trum_managment_new.singletone.Market_Categories;
+        Assert.True(categories[8].activeSelf);             // a ship on sale that the player has not
+        Click(categories[8]);
+        Pick("ShipL2");                                    // (the first ship, owned, is not offered)
+        ConfigPanel.Singleton.BUY_DEFAULT(1);
+        Click(categories[9]);
+        Pick("Off_P_1");
+        ConfigPanel.Singleton.BUY_DEFAULT(1);
+        Assert.Equal((1, 1), (Count("ShipL2"), Count("Off_P_1")));
+        Assert.Equal(7000 - 6000 - 500, p.piastresAmount.Get());
         Assert.Empty(GameScene.Exceptions);
     }
 
@@ -147,14 +174,35 @@ public class TownTests
         Captain(1000);
         EnterPort();
         Team_managment_new team = Team_managment_new.singletone;
-        team.Click_MOVE_TEAM(11);                          // a gunner to the boarders, flying across the panel
+        Click(ConfigPanel.Singleton.buttonsCONFIG[4]);     // the crew window, at the first press, on the ship's side
+        StandIn.Frame();
+        Assert.True(NEW_UI_aditional.singletne.UI_conf_team.activeSelf);
+        Assert.True(team.InShip());
+        Swipe(-300f);                                      // the mouse drags the panel over to the tavern and back
+        Assert.True(team.InTabern());
+        Swipe(300f);
+        Assert.True(team.InShip());
+
+        Click(team.MoveBtns[10]);                          // a gunner to the boarders, flying across the panel
         Assert.Equal((7, 1), (Count("TC_1"), Count("TA_1")));
         Assert.Equal(2, Object.FindObjectsOfType<flyAnim>().Length);
         StandIn.Frames(60);
         Assert.Empty(Object.FindObjectsOfType<flyAnim>()); // landed
-        team.Click_MOVE_TEAM(22);                          // the boarder to the tavern
+        Click(team.MoveBtns[21]);                          // the boarder to the tavern
         Assert.Equal((0, 1), (Count("TA_1"), Count("TA_1", 1)));
         Assert.Empty(GameScene.Exceptions);
+    }
+
+    // The mouse pressed mid-screen, moved by dx pixels a frame at a time and let go.
+    internal static void Swipe(float dx)
+    {
+        for (int i = 0; i <= 10; i++)
+        {
+            StandIn.MousePosition = new Vector3(960f + dx * i / 10, 540f, 0f);
+            StandIn.Press(KeyCode.Mouse0);
+            StandIn.Frame();
+        }
+        StandIn.Frames(60);
     }
 
     [Fact]
@@ -167,10 +215,11 @@ public class TownTests
         int hull = ship.case_HP.Get(), sails = ship.parus_HP.Get();
         EnterPort();
         Assert.True(NEW_UI_aditional.singletne.UI_RepairServ.activeSelf);
-
         Services_Repair yard = Services_Repair.singletone;
+        Assert.Equal(100f, yard.RepairVal.value);          // the slider offers all the damage at first
+
         yard.RepairVal.value = 50;                         // half the damage
-        yard.Repair_Act_Btn();
+        Click(yard.Repair);
         Assert.Equal(hull + (400 - hull) / 2, ship.case_HP.Get());
         Assert.Equal(sails + (300 - sails) / 2, ship.parus_HP.Get());
         Assert.Equal(1000 - (700 - hull - sails) / 2, p.piastresAmount.Get());
@@ -194,18 +243,18 @@ public class TownTests
         Assert.Equal(970, p.piastresAmount.Get());
         Assert.Equal(1, Count("TP_2"));
 
-        crew.HealIt();                                     // a rum heals a wounded for the guns, now the weakest
+        Click(crew.HealButton);                            // a rum heals a wounded for the guns, now the weakest
         Assert.Equal(1, Count("TW_1"));
         Assert.Equal(0, Count("Rum"));
         Assert.Equal(9, Count("TC_1"));
 
-        crew.GradeIt(8);                                   // a gunner from rank 1 to 2, for one point
+        Click(crew.GradeButtons[8]);                       // a gunner from rank 1 to 2, for one point
         Assert.Equal(8, Count("TC_1"));
         Assert.Equal(1, Count("TC_2"));
         Assert.Equal(2, Count("Xp_point"));
 
-        ConfigPanel.Singleton.Click_HIRE_BTN(1);           // the 20th man; then the ship is full
-        ConfigPanel.Singleton.Click_HIRE_BTN(1);
+        Click(crew.hire_salag);                            // a rookie, the 20th man; then the ship is full
+        Click(crew.hire_salag);
         Assert.Equal(20, Team_managment_new.cnt_summ);
         Assert.Equal(960, p.piastresAmount.Get());
         Assert.True(H_Message.singletone.IsOpened());
@@ -225,8 +274,7 @@ public class TownTests
         panel.Show_MARKET_TOWAR(AWE_global.SlotType.NONE);
         Pick("Rum");
         panel.BUY_DEFAULT(1);                              // 20
-        Services_Repair.singletone.RepairVal.value = 100;
-        Services_Repair.singletone.Repair_Act_Btn();      // 200
+        Services_Repair.singletone.Repair_Act_Btn();      // all the damage, as the yard's slider starts: 200
         panel.Click_HIRE_BTN(2);                           // 30
         Assert.Equal(0, Count("Rum"));
         Assert.Equal(hull, T_Core.MyShip.case_HP.Get());
