@@ -227,10 +227,11 @@ public static class Scenes
         team.hire_salag.AddComponent<Button>().onClick.AddListener(() => config.Click_HIRE_BTN(1)); // hires a rookie
         team.gameObject.AddComponent<RectTransform>();    // the panel slides between the ship and the tavern
         team.team_rest = Many<Image>(4);                  // the tavern: four ranks of recruits, each a count, and three
-        team.count_rest = Many<Text>(4);                  // ranks to hire, each a price; each dragged by its child 0
-        team.team_hire = Many<Image>(3);
-        team.price_hire = Many<Text>(3);
-        foreach (Image i in team.team_rest.Concat(team.team_hire)) Child<Transform>(i.transform, 0);
+        team.count_rest = Many<Text>(4);                  // ranks to hire, each a price; each taken by the button on
+        team.team_hire = Many<Image>(3);                  // its child 0: a recruit of ranks 2..5 to the ship, a hire
+        team.price_hire = Many<Text>(3);                  // of ranks 2..4
+        Numbered(team.team_rest.Select(i => Child<Transform>(i.transform, 0).gameObject), "team_rest", i => team.Click_MOVE_TEAM(24 + i));
+        Numbered(team.team_hire.Select(i => Child<Transform>(i.transform, 0).gameObject), "team_hire", i => config.Click_HIRE_BTN(2 + i));
         var explore = Add<Explore>();
         explore.ExitAreaInited = null;                    // made when a landing begins: none at the start
         explore.TotPowIcons = Assets<Sprite>(9);          // the nine totem powers' icons, shown in the buff bar of the

@@ -122,6 +122,9 @@ public class AcademyTests
         Assert.True(Window.MySelf.activeSelf);            // the tavern's note, then its task: rookies to hire
         Click(Window.Accept);
         Assert.StartsWith("t_quest_2_tavern_task", Task);
+        int crew = Team_managment_new.cnt_summ;           // the practice crew has no money: its rookies come free
+        Click(Team_managment_new.singletone.hire_salag.GetComponent<Button>());
+        Assert.Equal(crew + 1, Team_managment_new.cnt_summ);
         Assert.Empty(GameScene.Exceptions);
     }
 

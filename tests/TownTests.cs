@@ -253,10 +253,12 @@ public class TownTests
         Assert.Equal(1, Count("TC_2"));
         Assert.Equal(2, Count("Xp_point"));
 
-        Click(crew.hire_salag);                            // a rookie, the 20th man; then the ship is full
-        Click(crew.hire_salag);
+        p.AddTovarUNIVERSAL(Id("TA_2"), 1, 1);            // a boarder of rank 2 waits in the port's tavern: his button
+        Click(crew.team_rest[0].transform.GetChild(0).gameObject); // takes him aboard, the 20th man
+        Assert.Equal((1, 0), (Count("TA_2"), Count("TA_2", 1)));
+        Click(crew.hire_salag);                            // then the ship is full: no rookie
         Assert.Equal(20, Team_managment_new.cnt_summ);
-        Assert.Equal(960, p.piastresAmount.Get());
+        Assert.Equal(970, p.piastresAmount.Get());
         Assert.True(H_Message.singletone.IsOpened());
         Assert.Empty(GameScene.Exceptions);
     }
