@@ -721,12 +721,12 @@ public static class Scenes
         return tile;
     }
 
-    // a ship's broadside telegraph: a cone drawn wide, mid or thin
+    // a ship's broadside telegraph: a cone drawn wide, mid or thin; or a circle, a meteor's target
     static Telegraph Broadside(Transform ship)
     {
         Telegraph t = Part<Telegraph>(ship);
         t.Cone = true;
-        foreach (GameObject g in new[] { t.Wide, t.Mid, t.Thin }) g.AddComponent<MeshRenderer>();
+        foreach (GameObject g in new[] { t.Circle, t.Wide, t.Mid, t.Thin }) g.AddComponent<MeshRenderer>();
         return t;
     }
 

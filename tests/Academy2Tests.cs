@@ -24,7 +24,7 @@ public class Academy2Tests
         else GameScene.Start();
         if (Event("t_quest_" + (n - 1)) is NewEvent before) QWEST_window.GetQuestCMD(before).param_int_save.Set(1);
         Event("Academy_FirstVisit").ENABLE.Set(0);         // the academy visited before, for its first lessons
-        Enter("Town_Academy");
+        Event("Town_Academy").loadedLocation = GameScene.EnterTown("Town_Academy").gameObject; // the town as loaded
         QWEST_window board = QWEST_window.singletone;
         ConfigPanel.Singleton.buttonsCONFIG[2].GetComponent<Button>().onClick.Invoke(); // the panel's quest board button
         Assert.True(board.qwests_buttons[n - 1].interactable);
@@ -78,8 +78,10 @@ public class Academy2Tests
 
         M_Event_ResultWin window = M_Event_ResultWin.singletone;
         window.Accept.onClick.Invoke();
-        pirate.DamageShip(pirate.case_HP.Get());          // sunk by a blow of the artefact's strength
-        for (int i = 0; i < 100 && !window.MySelf.activeSelf; i++) StandIn.Frame();
+        Button artefactBtn = NewControlling.singletone.Artefact_ICON[0];
+        Assert.True(artefactBtn.interactable);            // a new captain's energy is none: it costs none
+        artefactBtn.onClick.Invoke();                     // its meteor falls on the pirate in 3.7 s and sinks it
+        for (int i = 0; i < 400 && !window.MySelf.activeSelf; i++) StandIn.Frame();
         Assert.Equal("t_quest_8_reload_artefact", window.mainText.text);
         window.Accept.onClick.Invoke();                   // two more pirates, the camera turned onto them: the
         for (int i = 0; i < 200 && !window.MySelf.activeSelf; i++) StandIn.Frame(); // aim step passes
@@ -87,6 +89,16 @@ public class Academy2Tests
         Ship[] pirates = Object.FindObjectsOfType<Ship>().Where(s => !s.is_Me && !s.DEFEATED).ToArray();
         Assert.Equal(2, pirates.Length);
         Assert.All(pirates, s => Assert.Equal(Mathf.RoundToInt(artefact._damage_case), s.case_HP.Get()));
+        window.Accept.onClick.Invoke();
+        foreach (Ship _ in pirates)                       // the artefact cooled, on each in turn
+        {
+            for (int i = 0; i < 600 && !artefactBtn.interactable; i++) StandIn.Frame();
+            artefactBtn.onClick.Invoke();
+            StandIn.Frames(300);
+        }
+        Assert.All(pirates, s => Assert.True(s.DEFEATED));
+        for (int i = 0; i < 300 && !window.MySelf.activeSelf; i++) StandIn.Frame();
+        Assert.Equal("08_10_GetReward", PlayerPrefs.GetString("_current_academy_quest_step")); // back at the academy, its pay offered
         Assert.Empty(GameScene.Exceptions);
     }
 

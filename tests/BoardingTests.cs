@@ -197,20 +197,30 @@ public class BoardingTests
         ShipSetupTests.Equip(slot, id);
     }
 
+    // An enemy pirate of the list at x along the player's beam, as the scenario spawner places one.
+    static Ship EnemyAt(float x)
+    {
+        ShipParams sp = ShipListLoader.SingletoneEnemy.ShipParams[0];
+        Ship ship = T_Core.MySelf.InitShipAsPlayer(sp, 0, sp.Fraction + 100, x, 0f, 0f, false, true, 0f, false, false, sp.Fraction + 100);
+        StandIn.Frame();
+        return ship;
+    }
+
     [Fact]
     public void ArtefactSpendsItsEnergyAndCoolsDown()
     {
         if (FreshGame.Outside(this)) return;
         GameScene.Start();
-        EquipInSlot(24, "Artef_weak_5");                  // a shield: 20 energy of 50, 10.5 s to cool
+        EquipInSlot(24, "Artef_poison");                  // poison: 25 energy of 50, 12 s to cool
+        Ship pirate = EnemyAt(8f);
         Assert.Equal(50, ConfigPanel.__ArtefMagicMax);
         SavesManager.Profile.currentArtefactPower = 50;
         NewControlling.singletone.Artefact_ICON[0].onClick.Invoke(); // its button
-        Assert.Equal(30, SavesManager.Profile.currentArtefactPower);
-        Assert.Equal(10.5f, ConfigPanel.ArtefactACTIVATION[0], 3);
-        Assert.True(T_Core.MyShip.Artef_Shld > 0);
+        Assert.Equal(25, SavesManager.Profile.currentArtefactPower);
+        Assert.Equal(12f, ConfigPanel.ArtefactACTIVATION[0], 3);
+        Assert.True(pirate.PoisonTimer > 0);
         Assert.False(NewControlling.singletone.Artefact_ICON[0].interactable);   // cooling down
-        StandIn.Frames(550);                              // 11 s
+        StandIn.Frames(625);                              // 12.5 s
         Assert.True(NewControlling.singletone.Artefact_ICON[0].interactable);
         Assert.Empty(GameScene.Exceptions);
     }
@@ -220,17 +230,18 @@ public class BoardingTests
     {
         if (FreshGame.Outside(this)) return;
         GameScene.Start();
-        EquipInSlot(24, "Artef_weak_5");
-        SavesManager.Profile.currentArtefactPower = 19;   // one short of its cost
+        EquipInSlot(24, "Artef_poison");
+        Ship pirate = EnemyAt(8f);
+        SavesManager.Profile.currentArtefactPower = 24;   // one short of its cost
         NewControlling.singletone.DownArtefacet(0);
-        Assert.Equal(19, SavesManager.Profile.currentArtefactPower);
-        Assert.Equal(0f, T_Core.MyShip.Artef_Shld);
+        Assert.Equal(24, SavesManager.Profile.currentArtefactPower);
+        Assert.Equal(0f, pirate.PoisonTimer);
 
-        SavesManager.Profile.currentArtefactPower = 20;
+        SavesManager.Profile.currentArtefactPower = 25;
         SavesManager.Profile.totemBuffs[5].Set(10);       // the totem of quick artefacts
         NewControlling.singletone.DownArtefacet(0);
         Assert.Equal(0, SavesManager.Profile.currentArtefactPower);
-        Assert.Equal(10.5f * 0.75f, ConfigPanel.ArtefactACTIVATION[0], 3);
+        Assert.Equal(12f * 0.75f, ConfigPanel.ArtefactACTIVATION[0], 3);
         Assert.Empty(GameScene.Exceptions);
     }
 
@@ -241,15 +252,12 @@ public class BoardingTests
         GameScene.Start();
         EquipInSlot(24, "Artef_poison");
         SavesManager.Profile.currentArtefactPower = 50;
-        ShipParams sp = ShipListLoader.SingletoneEnemy.ShipParams[0];
-        Ship far = T_Core.MySelf.InitShipAsPlayer(sp, 0, sp.Fraction + 100, 20f, 0f, 0f, false, true, 0f, false, false, sp.Fraction + 100);
-        StandIn.Frame();
+        Ship far = EnemyAt(20f);
         NewControlling.singletone.DownArtefacet(0);       // the only enemy is beyond reach: 210 squared
         Assert.Equal(50, SavesManager.Profile.currentArtefactPower);
         Assert.Equal(0f, ConfigPanel.ArtefactACTIVATION[0]);
 
-        Ship near = T_Core.MySelf.InitShipAsPlayer(sp, 0, sp.Fraction + 100, 8f, 0f, 0f, false, true, 0f, false, false, sp.Fraction + 100);
-        StandIn.Frame();
+        Ship near = EnemyAt(8f);
         NewControlling.singletone.DownArtefacet(0);
         Assert.Equal(25, SavesManager.Profile.currentArtefactPower);
         Assert.True(near.PoisonTimer > 0 && near.BlindTimer > 0);
