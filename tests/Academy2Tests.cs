@@ -55,7 +55,7 @@ public class Academy2Tests
     }
 
     [Fact]
-    public void ArtefactLessonTakesTheShipToTheAcademySeaWithAPirateAhead()
+    public void ArtefactLessonTakesTheShipToTheAcademySeaWithAPirateAheadAndPays()
     {
         if (FreshGame.Outside(this)) return;
         TakeLesson(8, true);
@@ -99,6 +99,11 @@ public class Academy2Tests
         Assert.All(pirates, s => Assert.True(s.DEFEATED));
         for (int i = 0; i < 300 && !window.MySelf.activeSelf; i++) StandIn.Frame();
         Assert.Equal("08_10_GetReward", PlayerPrefs.GetString("_current_academy_quest_step")); // back at the academy, its pay offered
+        int piastres = SavesManager.Profile.piastresAmount.Get();
+        window.Accept.onClick.Invoke();
+        StandIn.Frames(10);
+        Assert.Equal(piastres + 400, SavesManager.Profile.piastresAmount.Get());
+        Assert.Equal(0, Event("t_quest_8").ENABLE.Get());
         Assert.Empty(GameScene.Exceptions);
     }
 

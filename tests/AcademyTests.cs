@@ -104,10 +104,11 @@ public class AcademyTests
     }
 
     [Fact]
-    public void Lesson2CrewPointsAtTheTeamThenTheTavernOnAPracticeCrew()
+    public void Lesson2CrewPointsAtTheTeamThenTheTavernOnAPracticeCrewAndPays()
     {
         if (FreshGame.Outside(this)) return;
         TakeLesson(2);
+        int piastres = SavesManager.Profile.piastresAmount.Get();
         Assert.Equal(ConfigButton(4).transform.position, Highlight.transform.position);
         Assert.True(ConfigButton(4).interactable);        // the team button alone
         Assert.False(ConfigButton(6).interactable);
@@ -125,6 +126,24 @@ public class AcademyTests
         int crew = Team_managment_new.cnt_summ;           // the practice crew has no money: its rookies come free
         Click(Team_managment_new.singletone.hire_salag.GetComponent<Button>());
         Assert.Equal(crew + 1, Team_managment_new.cnt_summ);
+        while (Team_managment_new.cnt_summ < ConfigPanel.__TeamMAX) Click(Team_managment_new.singletone.hire_salag.GetComponent<Button>());
+        Click(Window.Accept);                             // a full crew: back to the ship, two men to the sails and two
+        TownTests.Swipe(300f);                            // to the guns, each after its note
+        foreach (int move in new[] { 0, 15 })
+        {
+            Click(Window.Accept);
+            Click(Team_managment_new.singletone.MoveBtns[move].GetComponent<Button>());
+            Click(Team_managment_new.singletone.MoveBtns[move].GetComponent<Button>());
+        }
+        Click(Window.Accept);
+        Click(Window.Accept);                             // the healing note: the wounded man healed with the kit's rum
+        Assert.True(Team_managment_new.singletone.HealButton.activeInHierarchy);
+        Click(Team_managment_new.singletone.HealButton.GetComponent<Button>());
+        Click(Window.Accept);                             // the officers, then the pay
+        StandIn.Frames(100);
+        Click(Window.Accept);
+        StandIn.Frames(10);
+        Assert.Equal(piastres + 200, SavesManager.Profile.piastresAmount.Get());
         Assert.Empty(GameScene.Exceptions);
     }
 

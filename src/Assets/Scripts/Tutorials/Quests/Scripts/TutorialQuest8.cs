@@ -207,7 +207,7 @@ public class TutorialQuest8 : AbstractQuest
                 }
             case States.Final:
                 {
-                    H_Core.GLOBAL_LOAD();
+                    H_Core.GLOBAL_LOAD(true, true, true, false);
                     SetQuestParametersState(false);
                     SetInteractableAllUI(true);
                     SetTimeToDay(out savedTime);
