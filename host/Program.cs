@@ -36,9 +36,15 @@ static class Program
                     break;
                 case "click":
                     GameObject target = Find(w[1], w.Length > 2 ? int.Parse(w[2]) : 0);
-                    Button button = target?.GetComponent<Button>();
-                    if (target != null && button == null) Console.WriteLine("no button on " + w[1]);
-                    else if (button != null && button.interactable) button.onClick.Invoke(); // as a pointer, only an interactable one
+                    Selectable control = target?.GetComponent<Button>() ?? (Selectable)target?.GetComponent<Toggle>();
+                    if (target != null && control == null) Console.WriteLine("no button on " + w[1]);
+                    else if (control != null && control.interactable) // as a pointer, only an interactable one: a toggle
+                        try                                           // switches; a handler's exception is logged and
+                        {                                             // play goes on, as Unity's event system does
+                            if (control is Toggle toggle) toggle.isOn = !toggle.isOn;
+                            else ((Button)control).onClick.Invoke();
+                        }
+                        catch (Exception e) { Debug.LogException(e); }
                     break;
                 case "key":
                     var key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);

@@ -20,6 +20,16 @@ public static class Scenes
         Child<Image>(logo.emoji_anims[3].transform, 2);
         logo.emoji = new[] { new GameObject("Emoji").AddComponent<Image>().transform }; // the emoji it may show
         StandIn.Blank(logo);
+        GameObject terms = Get<GameObject>(logo, "termsOfUseWindow"), pads = Get<GameObject>(logo, "useControllersWindow");
+        foreach (var (window, name, click) in new (GameObject, string, UnityEngine.Events.UnityAction)[] { (terms, "TermsOfUseRead",
+            logo.OnTermsOfUseReadClick), (terms, "TermsOfUseAccept", logo.OnTermsOfUseAcceptClick), (pads, "UseControllersButton",
+            logo.OnUseControllersButtonClick) })          // the terms window's read and accept buttons, the controllers
+        {                                                 // window's button; both windows closed: the terms shown after
+            Button b = Part<Button>(window.transform);    // the logos until accepted, the controllers window by nothing
+            b.name = name;
+            b.onClick.AddListener(click);
+            window.SetActive(false);
+        }
     }
 
     // Scene 1: the game.
@@ -247,6 +257,42 @@ public static class Scenes
         Set(settings, "WaterQ", Many<Toggle>(3));
         settings.KeyTitle = Many<Text>(44);               // the name of each bound key
         settings.SettingsWindow.SetActive(false);         // the settings window, closed until opened
+        Transform window = settings.SettingsWindow.transform; // it holds its controls, each calling its handler: the
+        Get<Slider>(settings, "CamCinemat").maxValue = 100f; // sliders (a cinematic view's chance is in percent, the UI
+        Get<Slider>(settings, "UIsize").minValue = -300f; // size the UI cameras' distance to the canvas, 150 at first),
+        Get<Slider>(settings, "UIsize").maxValue = -100f;
+        foreach (var (field, changed) in new (string, UnityEngine.Events.UnityAction<float>)[] { ("Snd", settings.SetGlobalVolumeGame),
+            ("Mus", settings.SetGlobalVolumeMusic), ("Cam", settings.SetCamSens), ("CamCinemat", settings.SetCamCinemat),
+            ("MapSpd", settings.SetMapSpeed), ("EyeDst", settings.OnEyeDistanceChanged), ("AddDepth", settings.OnAddDepthChanged),
+            ("UIsize", v => settings.OnUIsizeChanged()) })
+        {
+            Get<Slider>(settings, field).onValueChanged.AddListener(changed);
+            Get<Slider>(settings, field).transform.SetParent(window, false);
+        }
+        foreach (var (field, changed) in new (string, UnityEngine.Events.UnityAction<bool>)[] { ("Wheel", settings.SetWheel),
+            ("InvX", settings.SetInvX), ("InvY", settings.SetInvY), ("InvZoom", settings.SetInvZoom), ("Autoshoot", settings.SetAutoshoot),
+            ("ClickToSwim", settings.SetMouseSwim), ("CamFallow", settings.SetCamFallow), ("TouchCntrl", settings.SetTouchControl),
+            ("LockCursorInWindow", settings.SetLockCursor), ("Lighting", settings.SetLightnings), ("ShadowsLanding", settings.SetShadowsOnLand),
+            ("TV3D_render", on => settings.SetTV3D_render()) })
+        {                                                 // the switches (the wheel in the game hidden, as the
+            Get<Toggle>(settings, field).onValueChanged.AddListener(changed); // settings start with it off),
+            Get<Toggle>(settings, field).transform.SetParent(window, false);
+        }
+        Get<GameObject>(settings, "WheelInGame").SetActive(false);
+        float[] difficulty = { 0.6f, 1f, 1.4f };          // the groups: a water quality, a difficulty (the mobile
+        int[] antiAliasing = { 0, 2, 4 };                 // settings' values), anti-aliasing as opening reads it,
+        Group(Get<Toggle[]>(settings, "WaterQ"), "WaterQ", window, settings.OnChangedWaterQuality); // a language, a screen
+        Group(Get<Toggle[]>(settings, "Difficult"), "Difficult", window, i => settings.SetDifficulty(difficulty[i])); // size
+        Group(settings.AA, "AA", window, i => settings.SetAA(antiAliasing[i])); // (full screen a switch of its own),
+        Group(settings.Lang, "Lang", window, settings.SetLanguage);
+        Group(settings.Resol.Take(8), "Resol", window, settings.SetResolution);
+        settings.Resol[8].name = "Resol8";
+        settings.Resol[8].transform.SetParent(window, false);
+        settings.Resol[8].onValueChanged.AddListener(on => settings.SetResolution(8));
+        settings.ResetSaves_btn.AddComponent<Button>().onClick.AddListener(settings.ResetSaves); // the reset of progress
+        settings.ResetSaves_btn.transform.SetParent(window, false); // and each bound key's button, the key named on
+        Numbered(settings.KeyTitle.Select(t => { Transform b = Nest(t.transform); b.SetParent(window, false); return b.gameObject; }),
+            "KeyTitle", settings.ListenKey);              // it, which waits for a new key
         var mobile = Add<Settings_mobile>();
         Options(mobile.Language, System.Enum.GetNames(typeof(GameLanguage))); // one entry a language, in its order
         Options(mobile.WaterQ, "low", "mid", "high");                         // OnLanguageChanged names three of each
@@ -266,6 +312,7 @@ public static class Scenes
         profile.Close.onClick.AddListener(profile.OnConfirmClick); // takes it, closes the window and shows the menu
         profile.Close.onClick.AddListener(() => menu.Profile.SetActive(false));
         profile.Close.onClick.AddListener(() => menu.Menu.SetActive(true));
+        profile.Close.interactable = false;               // greyed, as its field's check leaves it for a short name
         var black = Add<H_blackScreen>("BlackScreen");
         black.gameObject.AddComponent<Image>();
         Add<H_InterfacePresetup>().Blackscreen = black;   // the game scene's own black screen
@@ -278,6 +325,14 @@ public static class Scenes
         menu.Resume_btn.GetComponent<Button>().onClick.AddListener(() => menu.Menu.SetActive(false)); // and its grey
         menu.Resume_btn.GetComponent<Button>().onClick.AddListener(() => ui.UI_main_menu_grey.gameObject.SetActive(false));
         menu.exitButton.GetComponent<Button>().onClick.AddListener(menu.MM_Exit); // backdrop; Exit quits
+        Button openSettings = Part<Button>(menu.Menu.transform); // the menu's settings button opens the settings window,
+        openSettings.name = "Settings_btn";               // which shows the settings; its close button saves them and
+        openSettings.onClick.AddListener(() => settings.SettingsWindow.SetActive(true)); // closes it
+        openSettings.onClick.AddListener(settings.OnSettingsOpenned);
+        Button closeSettings = Part<Button>(window);
+        closeSettings.name = "CloseSettings_btn";
+        closeSettings.onClick.AddListener(settings.CloseSettings);
+        closeSettings.onClick.AddListener(() => settings.SettingsWindow.SetActive(false));
         ui.gameObject.AddComponent<CanvasGroup>();        // the panels' canvas, made usable when a list shows
         ui.UI_fracBtnChange = Add<EquipSlot_new>();       // the faction button that Awake moves
         Nest(Nest(ui.AvatarVK.transform));                // Start hides the VK avatar's panel, two levels up
@@ -285,6 +340,8 @@ public static class Scenes
         foreach (GameObject b in new[] { ui.UI_journBtn, ui.PauseBt, ui.UI_fracBtnChange.gameObject })
             b.AddComponent<Button>();                     // the top panel's buttons
         ui.UI_journBtn.GetComponent<Button>().onClick.AddListener(ui.Call_Journal); // the journal button opens the journal
+        ui.PauseBt.GetComponent<Button>().onClick.AddListener(config.CallSettings); // the pause button opens the menu, and
+        Blank(ui.PauseBt.AddComponent<Escape_key>());     // Escape presses it
         Button toMap = Child<Button>(ui.UI_SwitchToMap.transform, 0); // at sea, the map button is the first child
         toMap.name = "MapButton";
         toMap.onClick.AddListener(config.Call_Exit);
@@ -424,6 +481,9 @@ public static class Scenes
         foreach (Button b in message.Btns) Child<Text>(b.transform, 0);
         Set(message, "windowBody", message.MsgWin);       // the message window, closed until a message opens it
         message.MsgWin.SetActive(false);
+        UnityEngine.Events.UnityAction[] answers = { message.Act_Btn_1, message.Act_Btn_2, message.Act_Btn_3 };
+        Numbered(message.Btns.Select(b => b.gameObject), "Btns", i => answers[i]()); // in it, each button gives its answer
+        foreach (Button b in message.Btns) b.transform.SetParent(message.MsgWin.transform, false);
         Add<H_Notify>();
         var skills = Add<Skills>();
         skills.ButtonsPos = Many<RectTransform>(12);      // the twelve skills' buttons, each with a lock shown once
@@ -536,6 +596,11 @@ public static class Scenes
         network.gameObject.AddComponent<PhotonView>();    // H_Network sends its RPCs through its PhotonView
         network.MAIN_button.AddComponent<Button>();       // the network and region buttons
         network.MAIN_button_region.AddComponent<Button>();
+        network.joinOrCreate.onClick.AddListener(network.JoinOrCreate); // a typed room's join, greyed out by the room
+        network.RoomName.onValueChanged.AddListener(name => network.OnChangeRoomName()); // name's field while too short
+        foreach (var (b, click) in new (GameObject, UnityEngine.Events.UnityAction)[] { (network.OpenPublicBtn, network.Toggle_openToPublic),
+            (network.ON_alliesBTN, network.Toggle_allay), (network.ON_SpactatorBTN, network.Toggle_Spectat) })
+            b.AddComponent<Button>().onClick.AddListener(click); // the room's switches: open to all, all allies, a spectator
         network.NewChatInput.gameObject.SetActive(false); // the chat's input line, closed until Enter opens it
         network.torn1 = Add<Tornado>();                   // the two tornadoes circling the map, far from the start
         network.torn2 = Add<Tornado>();
@@ -697,6 +762,26 @@ public static class Scenes
     // an academy lesson's prefab (Resources, by its script's name) and the additive scene it loads, if any
     static void Lesson<T>(string scene) where T : AbstractQuest =>
         Set(Resources.Load<T>(typeof(T).Name), "additionalScene", scene);
+
+    // a private field as the editor set it
+    static T Get<T>(object o, string field) =>
+        (T)o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+
+    // toggles of one group in a window, each named by its place and calling its handler with it when switched on
+    static void Group(IEnumerable<Toggle> toggles, string name, Transform window, System.Action<int> on)
+    {
+        var group = new GameObject(name).AddComponent<ToggleGroup>();
+        group.transform.SetParent(window, false);
+        int i = 0;
+        foreach (Toggle t in toggles)
+        {
+            int n = i++;
+            t.name = name + n;
+            t.group = group;
+            t.transform.SetParent(group.transform, false);
+            t.onValueChanged.AddListener(isOn => { if (isOn) on(n); });
+        }
+    }
 
     // a private field that the editor sets
     static void Set(object o, string field, object v) =>

@@ -19,7 +19,7 @@ public class PlayTests
     {
         NEW_UI_aditional.singletne.skipTutBtn.GetComponent<Button>().onClick.Invoke();
         Assert.True(H_Core.Pause);                        // asked first, the sea paused
-        GameObject.Find("H_Message").SendMessage("Act_Btn_1");
+        GameObject.Find("Btns0").GetComponent<Button>().onClick.Invoke();
         StandIn.Frames(20);
     }
 
@@ -60,6 +60,7 @@ public class PlayTests
         H_Menu menu = H_Menu.singletone;
         Assert.True(menu.Profile.activeSelf);             // a captain with no name is asked for one first
         Assert.False(menu.Menu.activeSelf);
+        Assert.False(H_profile.singletone.Close.interactable); // no name yet: Close greyed out
         H_profile.singletone.PlayerName.text = "Jo";      // too short: the game greys Close out
         Assert.False(H_profile.singletone.Close.interactable);
         H_profile.singletone.PlayerName.text = "CaptainFlint";
@@ -76,6 +77,28 @@ public class PlayTests
         menu.Resume_btn.GetComponent<Button>().onClick.Invoke();
         Assert.False(H_Core.Pause);
         Assert.False(menu.Menu.activeSelf || NEW_UI_aditional.singletne.UI_main_menu_grey.gameObject.activeSelf);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
+    public void ThePauseButtonAndEscapeOpenTheMenuWhichSaves()
+    {
+        if (FreshGame.Outside(this)) return;
+        Play();
+        SkipLesson();
+        H_Menu menu = H_Menu.singletone;
+        foreach (string name in new[] { "Drake", "Morgan" })
+        {
+            StandIn.Frames(60);                           // a second after the last save
+            SavesManager.Profile.playerName = name;
+            if (name == "Drake") NEW_UI_aditional.singletne.PauseBt.GetComponent<Button>().onClick.Invoke();
+            else StandIn.Press(KeyCode.Escape);
+            StandIn.Frame();
+            Assert.True(menu.Menu.activeSelf && H_Core.Pause);
+            SavesManager.Instance.LoadProfile();
+            Assert.Equal(name, SavesManager.Profile.playerName);
+            menu.Resume_btn.GetComponent<Button>().onClick.Invoke();
+        }
         Assert.Empty(GameScene.Exceptions);
     }
 

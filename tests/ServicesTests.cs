@@ -47,7 +47,14 @@ public class ServicesTests
         net.LeaveRoom();
         StandIn.Frames(2);
         Assert.True(net.FIRST_PANEL.activeSelf);
-        net.Toggle_openToPublic();                           // games open to the public
+        net.RoomName.text = "Tortuga";                       // a typed room: its button joins it, or makes it
+        net.joinOrCreate.onClick.Invoke();
+        StandIn.Frames(20);
+        Assert.Equal("Tortuga", PhotonNetwork.room.Name);
+        foreach (GameObject b in new[] { net.OpenPublicBtn, net.ON_alliesBTN, net.ON_SpactatorBTN })
+            b.GetComponent<Button>().onClick.Invoke();       // games open to the public, all allies, a spectator
+        Assert.False(SavesManager.Instance.Settings.networkAllAlly || T_Core.MyShip.gameObject.activeSelf);
+        net.ON_SpactatorBTN.GetComponent<Button>().onClick.Invoke();
         H_Core.GLOBAL_SAVE(true, false, false, false);       // into the player's own folder
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, Environment.UserName, "Settings", "settings.tsf")));
         Assert.Empty(GameScene.Exceptions);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Jobs: the PC settings screen and key rebinding, kept in the saved settings; reset of progress; old text saves
@@ -16,23 +17,30 @@ public class SettingsTests
         return SavesManager.Instance.Settings;
     }
 
+    static void Click(Transform button) => button.GetComponent<Button>().onClick.Invoke();
+
     [Fact]
     public void SettingsChangedOnThePcScreenAreSavedWhenItCloses()
     {
         if (FreshGame.Outside(this)) return;
         GameScene.Start();
         H_Settings screen = H_Settings.singletone;
-        screen.OnSettingsOpenned();
+        Transform window = screen.SettingsWindow.transform;
+        Click(H_Menu.singletone.Menu.transform.Find("Settings_btn"));
+        Assert.True(screen.SettingsWindow.activeSelf);
 
-        screen.SetDifficulty(1.4f);
-        screen.SetGlobalVolumeMusic(0.2f);
-        screen.SetAutoshoot(true);
-        screen.CloseSettings();
+        window.Find("Wheel").GetComponent<Toggle>().isOn = true;      // as clicked
+        window.Find("Difficult/Difficult2").GetComponent<Toggle>().isOn = true;
+        window.Find("WaterQ/WaterQ0").GetComponent<Toggle>().isOn = true;
+        window.Find("Mus").GetComponent<Slider>().value = 0.2f;
+        Click(window.Find("CloseSettings_btn"));
 
+        Assert.False(screen.SettingsWindow.activeSelf);
         SaveDataSettings saved = SavedSettings();
+        Assert.True(saved.wheelEnabled);
         Assert.Equal(1.4f, saved.difficulty);
+        Assert.Equal(0, saved.GraphicsQuality);
         Assert.Equal(0.2f, saved.musicVolume);
-        Assert.True(saved.autoshoot);
         Assert.Empty(GameScene.Exceptions);
     }
 
@@ -42,7 +50,7 @@ public class SettingsTests
         if (FreshGame.Outside(this)) return;
         GameScene.Start();
         H_Settings screen = H_Settings.singletone;
-        screen.ListenKey(3);
+        Click(screen.SettingsWindow.transform.Find("KeyTitle3")); // the key's button
         StandIn.Press(KeyCode.K);
         StandIn.Frame();
         screen.ListenKey(4);          // Escape leaves the key as it was
@@ -72,8 +80,8 @@ public class SettingsTests
         string map = SaveLoadUtils.GetPersistentFilePath("nw_save10.save");
         File.WriteAllText(map, "");
 
-        H_Settings.singletone.ResetSaves();
-        H_Message.singletone.Act_Btn_1();   // yes
+        Click(H_Settings.singletone.ResetSaves_btn.transform);
+        Click(H_Message.singletone.Btns[0].transform);   // yes
         StandIn.Frames(30);                 // the black screen falls, then the reset runs
 
         SavesManager.Instance.LoadProfile();

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 // Jobs: the splash and terms of use lead into the game scene; the game scene boots a new game, and a saved game
@@ -15,7 +16,8 @@ public class StartTests
         StandIn.Frames(50);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);   // waits for the answer
 
-        GameObject.Find("Logo").SendMessage("OnTermsOfUseAcceptClick");
+        GameObject.Find("TermsOfUseRead").GetComponent<Button>().onClick.Invoke(); // the terms' page, then accept
+        GameObject.Find("TermsOfUseAccept").GetComponent<Button>().onClick.Invoke();
         StandIn.Frames(10);
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.True(PlayerPrefsExtra.GetBool("IsTermsOfUseAccepted", false));
