@@ -38,11 +38,11 @@ static class Program
                     GameObject target = Find(w[1], w.Length > 2 ? int.Parse(w[2]) : 0);
                     Selectable control = target?.GetComponent<Button>() ?? (Selectable)target?.GetComponent<Toggle>();
                     if (target != null && control == null) Console.WriteLine("no button on " + w[1]);
-                    else if (control != null && control.interactable) // as a pointer, only an interactable one: a toggle
-                        try                                           // switches; a handler's exception is logged and
-                        {                                             // play goes on, as Unity's event system does
-                            if (control is Toggle toggle) toggle.isOn = !toggle.isOn;
-                            else ((Button)control).onClick.Invoke();
+                    else if (control != null && control.isActiveAndEnabled && control.interactable)
+                        try                                           // as a pointer, only an enabled, interactable one:
+                        {                                             // a toggle switches; a handler's exception is
+                            if (control is Toggle toggle) toggle.isOn = !toggle.isOn; // logged and play goes on, as
+                            else ((Button)control).onClick.Invoke();  // Unity's event system does
                         }
                         catch (Exception e) { Debug.LogException(e); }
                     break;

@@ -353,6 +353,9 @@ public static class Scenes
         foreach (GameObject w in new[] { ui.UI_conf_equip, ui.UI_conf_skill, ui.UI_conf_decor, ui.UI_conf_decor_mobile, ui.UI_conf_qwest,
             ui.UI_conf_artef, ui.UI_conf_team_mobile, ui.UI_Hold_Window, ui.UI_slot_predlog, config.BackBtn, config.BackBtnMobile.gameObject })
             w.SetActive(false);                           // the ship panel's windows and its back buttons start closed
+        offers.SetParent(ui.UI_slot_predlog.transform, false); // the offer list is in its window, an item's description
+        config.SlotDescribe.transform.SetParent(ui.UI_slot_details.transform, false); // in the item window, shown with it
+        ui.UI_slot_details.SetActive(false);
         ui.UI_fight_pickup.SetActive(false);              // the sea's pick-up button, shown at sea when loot is near
         ui.FF_ProgressbarSlider.transform.SetParent(ui.FF_Progressbar.transform, false); // the count slider is part of the
         ui.FF_Progressbar.SetActive(false);               // item window's count bar, shown while a count is chosen

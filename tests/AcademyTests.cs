@@ -139,7 +139,10 @@ public class AcademyTests
         Click(Window.Accept);                             // the healing note: the wounded man healed with the kit's rum
         Assert.True(Team_managment_new.singletone.HealButton.activeInHierarchy);
         Click(Team_managment_new.singletone.HealButton.GetComponent<Button>());
-        Click(Window.Accept);                             // the officers, then the pay
+        Click(Window.Accept);                             // an officer in the sails officer's slot, then the pay
+        Click(ConfigPanel.Singleton.AllSlots_New[51].GetComponent<Button>());
+        Offer(ConfigPanel.Singleton.ItemsPredlog_LIST.childCount - 1);
+        Click(NEW_UI_aditional.singletne.FF_Equip.GetComponent<Button>());
         StandIn.Frames(100);
         Click(Window.Accept);
         StandIn.Frames(10);

@@ -133,7 +133,7 @@ public class BattleTests
         if (FreshGame.Outside(this)) return;
         SaveDataProfile p = SeaTimeTests.OnTheMap();
         p.AddTovarUNIVERSAL(Item("Tobacco"), 6);
-        p.AddTovarUNIVERSAL(Item("Rum"), 6);
+        p.AddTovarUNIVERSAL(Item("Rum"), 5);                 // six, with a new game's one
         Transform point = NewGlobalMap.singletone.ShipPoint;
         NewGlobalMap.singletone.SaveRespawnParameters();     // as the last town left it
         Vector3 port = point.position;

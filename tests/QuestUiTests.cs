@@ -142,7 +142,7 @@ public class QuestUiTests
         legend.IS_LEGEND = true;
         legend.EXE.Set(legend.SCR.Count - 1);
         Tovar rum = TowarListLoad.singletone.Tovars[TowarListLoad.singletone.GetTypeByID("Rum")];
-        SavesManager.Profile.AddTovarUNIVERSAL(rum._SysIndex, 37);
+        SavesManager.Profile.AddTovarUNIVERSAL(rum._SysIndex, 36); // 37, with a new game's one
         SavesManager.Statictics.kills.Set(3);
         Journal journal = Journal.singletone;
         NEW_UI_aditional.singletne.UI_journBtn.GetComponent<Button>().onClick.Invoke();

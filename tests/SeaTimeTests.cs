@@ -132,7 +132,7 @@ public class SeaTimeTests
         if (FreshGame.Outside(this)) return;
         SaveDataProfile p = OnTheMap();
         Hire(4);                                             // twelve sailors
-        p.AddTovarUNIVERSAL(Item("Rum"), 5);
+        p.AddTovarUNIVERSAL(Item("Rum"), 4);                 // five, with a new game's one
         NewControlling.singletone.ChangeMorale(0, -70, 0);
 
         NewControlling.singletone.DringRum();
@@ -149,7 +149,7 @@ public class SeaTimeTests
         if (FreshGame.Outside(this)) return;
         SaveDataProfile p = OnTheMap();
         Hire(4);
-        p.AddTovarUNIVERSAL(Item("Rum"), 2);
+        p.AddTovarUNIVERSAL(Item("Rum"), 1);                 // two, with a new game's one
 
         NewControlling.singletone.DringRum();
 
