@@ -125,7 +125,9 @@ public static class Scenes
         fights.FightBAR_f1 = Many<Image>(3);
         fights.FightBAR_f2 = Many<Image>(3);
         fights.FightBAR_icon = Many<Image>(3);
-        foreach (Image icon in fights.FightBAR_icon) icon.gameObject.AddComponent<Button>();
+        Numbered(fights.FightBAR_icon.Select(i => i.gameObject), "FightBAR_icon", fights.FightBarAct); // the icon button
+        for (int i = 0; i < 3; i++)                       // fights it at sea: it sits on its bar, shown while it is up
+            fights.FightBAR_icon[i].transform.SetParent(fights.FightBAR[i].transform, false);
         fights.FightBAR_title = Many<Text>(3);
         fights.FightBarEXE = new int[3];                  // and each bar's step, skip and motion
         fights.FightBAR_skipSpeed = new float[3];
@@ -204,34 +206,8 @@ public static class Scenes
         Child<Transform>(controls.Arrow2_area.transform, 0);
         Child<Image>(Child<Transform>(controls.Morale.transform, 0), 0); // the morale bar's fill, coloured by morale
         controls.Morale.maxValue = 100f;                  // morale runs 0..100
-        var team = Add<Team_managment_new>();             // the crew panel, refreshed with the morale: five ranks
-        team.team_wund = Many<Image>(5);                  // of each kind of crew, each with its count, and buttons
-        team.team_paru = Crew();
-        team.team_abor = Crew();
-        team.team_case = Crew();
-        team.count_wund = Many<Text>(5);
-        team.count_paru = Many<Text>(5);
-        team.count_abor = Many<Text>(5);
-        team.count_case = Many<Text>(5);
-        team.GradeButtons = Objs(12);                     // each rank's grade button (4 of sailors, boarders, gunners)
-        Numbered(team.GradeButtons, "GradeButtons", team.GradeIt);
-        team.MoveBtns = Objs(23);                         // each rank's move (Click_MOVE_TEAM 1..23): boarders to the
-        Numbered(team.MoveBtns, "MoveBtns", i => team.Click_MOVE_TEAM(i + 1)); // sails (0..4), sailors, then gunners
-                                                          // to the boarders (5..14), boarders to the guns (15..19);
-                                                          // sailors, boarders, gunners to the tavern (20..22)
-        var fly = Part<flyAnim>(prefabs);                 // a crewman flying from one place to another: an image that fades
-        fly.gameObject.AddComponent<RectTransform>();
-        fly.Myself = fly.gameObject.AddComponent<Image>();
-        team.FlyPrefab = fly.gameObject;
-        team.HealButton.AddComponent<Button>().onClick.AddListener(team.HealIt); // the sick bay's heal button
-        team.hire_salag.AddComponent<Button>().onClick.AddListener(() => config.Click_HIRE_BTN(1)); // hires a rookie
-        team.gameObject.AddComponent<RectTransform>();    // the panel slides between the ship and the tavern
-        team.team_rest = Many<Image>(4);                  // the tavern: four ranks of recruits, each a count, and three
-        team.count_rest = Many<Text>(4);                  // ranks to hire, each a price; each taken by the button on
-        team.team_hire = Many<Image>(3);                  // its child 0: a recruit of ranks 2..5 to the ship, a hire
-        team.price_hire = Many<Text>(3);                  // of ranks 2..4
-        Numbered(team.team_rest.Select(i => Child<Transform>(i.transform, 0).gameObject), "team_rest", i => team.Click_MOVE_TEAM(24 + i));
-        Numbered(team.team_hire.Select(i => Child<Transform>(i.transform, 0).gameObject), "team_hire", i => config.Click_HIRE_BTN(2 + i));
+        controls.MoraleDrink.AddComponent<Button>().onClick.AddListener(controls.DringRum); // the rum button, shown while
+                                                          // morale is low and there is rum: the crew drinks
         var explore = Add<Explore>();
         explore.ExitAreaInited = null;                    // made when a landing begins: none at the start
         explore.TotPowIcons = Assets<Sprite>(9);          // the nine totem powers' icons, shown in the buff bar of the
@@ -323,6 +299,38 @@ public static class Scenes
         Blank(ui.UI_slot_details_BG.AddComponent<Escape_key>());
         ui.FF_BuySimple.GetComponent<Button>().onClick.AddListener(config.BUY_DEFAULT); // buy and sell the chosen item
         ui.FF_Sell.GetComponent<Button>().onClick.AddListener(config.SELL_Selected);
+        var team = Blank(ui.UI_conf_team.AddComponent<Team_managment_new>()); // the crew window, refreshed as it opens
+        team.team_wund = Many<Image>(5);                  // and with the morale: five ranks of each kind of crew, each
+        team.team_paru = Crew();                          // with its count, and buttons
+        team.team_abor = Crew();
+        team.team_case = Crew();
+        team.count_wund = Many<Text>(5);
+        team.count_paru = Many<Text>(5);
+        team.count_abor = Many<Text>(5);
+        team.count_case = Many<Text>(5);
+        team.GradeButtons = Objs(12);                     // each rank's grade button (4 of sailors, boarders, gunners)
+        Numbered(team.GradeButtons, "GradeButtons", team.GradeIt);
+        team.MoveBtns = Objs(23);                         // each rank's move (Click_MOVE_TEAM 1..23): boarders to the
+        Numbered(team.MoveBtns, "MoveBtns", i => team.Click_MOVE_TEAM(i + 1)); // sails (0..4), sailors, then gunners
+                                                          // to the boarders (5..14), boarders to the guns (15..19);
+                                                          // sailors, boarders, gunners to the tavern (20..22)
+        var fly = Part<flyAnim>(prefabs);                 // a crewman flying from one place to another: an image that fades
+        fly.gameObject.AddComponent<RectTransform>();
+        fly.Myself = fly.gameObject.AddComponent<Image>();
+        team.FlyPrefab = fly.gameObject;
+        team.HealButton.AddComponent<Button>().onClick.AddListener(team.HealIt); // the sick bay's heal button
+        team.hire_salag.AddComponent<Button>().onClick.AddListener(() => config.Click_HIRE_BTN(1)); // hires a rookie
+        team.gameObject.AddComponent<RectTransform>();    // the window slides between the ship and the tavern
+        team.team_rest = Many<Image>(4);                  // the tavern: four ranks of recruits, each a count, and three
+        team.count_rest = Many<Text>(4);                  // ranks to hire, each a price; each taken by the button on
+        team.team_hire = Many<Image>(3);                  // its child 0: a recruit of ranks 2..5 to the ship, a hire
+        team.price_hire = Many<Text>(3);                  // of ranks 2..4
+        Numbered(team.team_rest.Select(i => Child<Transform>(i.transform, 0).gameObject), "team_rest", i => team.Click_MOVE_TEAM(24 + i));
+        Numbered(team.team_hire.Select(i => Child<Transform>(i.transform, 0).gameObject), "team_hire", i => config.Click_HIRE_BTN(2 + i));
+        foreach (Component part in new Component[][] { team.team_wund, team.team_paru, team.team_abor, team.team_case, team.count_wund,
+            team.count_paru, team.count_abor, team.count_case, team.team_rest, team.count_rest, team.team_hire, team.price_hire }
+            .SelectMany(a => a).Concat(team.GradeButtons.Concat(team.MoveBtns).Select(b => b.transform)))
+            part.transform.SetParent(team.transform, false); // all of them in the window, shown with it
         var hold = Blank(ui.UI_trum_storage_market.AddComponent<Trum_managment_new>()); // the hold window: a category
         hold.Trum_Categories = Many<Image>(8).Select(i => i.gameObject).ToArray(); // button a kind of goods, in the
         hold.Storage_Categories = Many<Image>(8).Select(i => i.gameObject).ToArray(); // hold, the storage and the
@@ -579,6 +587,11 @@ public static class Scenes
         explore.SwordHit = Assets<AudioClip>(3);          // pain, a blade on a blade
         explore.Hurt = Assets<AudioClip>(3);
         core.BoardingSword = Assets<AudioClip>(3);
+        explore.BlockHit = Assets<AudioClip>(3);          // a blade blocked, a fighter's cry as he strikes, a blade's
+        explore.Might = Assets<AudioClip>(3);             // swing; a pistol shot and its hit
+        explore.SwordWhoos = Assets<AudioClip>(3);
+        core.BoardingShoot = Assets<AudioClip>(3);        // (the captain's shot picks one of three)
+        core.BoardingHit = Assets<AudioClip>(3);
         // As in Unity, every field is set before the first Awake: the objects wake in the order their scripts rely on.
         foreach (GameObject go in built) go.SetActive(true);
         built.Clear();

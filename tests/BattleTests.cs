@@ -77,6 +77,29 @@ public class BattleTests
     }
 
     [Fact]
+    public void AfterALostFightTheCrewDrinksTheRumAboardForItsMorale()
+    {
+        if (FreshGame.Outside(this)) return;
+        SaveDataProfile p = PatrolOnTheMap();
+        p.AddTovarUNIVERSAL(Item("Rum"), 2);                // a rum, and one for each six of the crew
+        NewControlling.singletone.ChangeMorale(0, -50, 0);  // as earlier fights left it
+        Events.Singletone.FightBarActAuto(0);               // no heavy balls: lost
+        StandIn.Frame();
+        float morale = NewControlling.singletone.CurrentMorale;
+        GameObject drink = NewControlling.singletone.MoraleDrink;
+        Assert.True(drink.activeSelf);                      // the crew's spirit is low: the rum button shows
+        drink.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        H_Message.singletone.Act_Btn_1();                   // yes
+        Assert.Equal(morale + 45, NewControlling.singletone.CurrentMorale);
+        Assert.Equal(0, Count("Rum"));
+
+        NewControlling.singletone.ChangeMorale(0, -50, 0);  // low again, with no rum: none offered
+        StandIn.Frame();
+        Assert.False(drink.activeSelf);
+        Assert.Empty(GameScene.Exceptions);
+    }
+
+    [Fact]
     public void ABeatenShipKeepsAnEighthOfItsHullAndIsPatchedToAFifth()
     {
         if (FreshGame.Outside(this)) return;
@@ -111,7 +134,7 @@ public class BattleTests
         if (FreshGame.Outside(this)) return;
         PatrolOnTheMap();
 
-        Events.Singletone.FightBarAct(0);
+        Events.Singletone.FightBAR_icon[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); // the bar's icon
         StandIn.Frames(60);
 
         Assert.False(NewGlobalMap.MapShowed);

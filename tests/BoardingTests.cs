@@ -34,8 +34,9 @@ public class BoardingTests
 
     // A pirate of the enemy list, spawned as the scenario spawner does, its sails shot down, lies at the player's left
     // boarding rail heading as the player does (ships sail by forces, which move nothing here): the game's own timer and
-    // distance check start the boarding. The fighters walk by forces too: the captain's sword blows, dealt as its
-    // DamagePoint deals them, end the melee.
+    // distance check start the boarding. The fighters walk by forces too, so the captain is put beside the foe; the
+    // melee's frames run to the result panel, the blows of his sword dealt as its DamagePoint deals them where its line
+    // meets the foe (the stand-in's physics finds no collider).
     static Ship BoardAtTheRail(string id)
     {
         Ship me = T_Core.MyShip;
@@ -48,8 +49,19 @@ public class BoardingTests
         Assert.Same(pirate, me.UnderAbordage);
         Assert.True(Explore.ExploreMode);                 // InitBoarding ran to its end
         Assert.NotNull(me.boardingCollider.GetComponent<MeshCollider>().sharedMesh); // both decks walled
-        foreach (Skeleton foe in Explore.AllEnemOrAllay)
-            while (foe.HP > 0f) foe.DamageIt(10 + ConfigPanel.__AbordDamage_min, false, true, Explore.Singletone.Personague);
+        Explore x = Explore.Singletone;
+        Skeleton foe = Explore.AllEnemOrAllay[0];         // their captain at the wheel (the ships hold no crew)
+        x.Personague.position = foe.transform.position + foe.transform.forward * 0.07f; // walked up to him
+        for (int i = 0; i < 3000 && !Controls.BoardingResult.activeSelf; i++) // the melee, frame by frame
+        {
+            if (i % 2 == 0) StandIn.Press(KeyCode.Mouse0); // a swing at each click
+            StandIn.Frame();
+            if (x.MySwordDamageGroup.activeSelf && foe.DamageItFromPlayer == 0f) // the blade's DamagePoint meets him
+            {
+                foe.DamageItFromPlayer = 0.5f;
+                foe.DamageIt(10 + Random.Range(ConfigPanel.__AbordDamage_min, ConfigPanel.__AbordDamage_max), false, true, x.Personague, true);
+            }
+        }
         Assert.True(Controls.BoardingResult.activeSelf);
         return pirate;
     }

@@ -4,7 +4,7 @@ using Xunit;
 
 // Jobs: entering a town (its services, sale list and the crew's unpaid wages), the market and the storage, the repair
 // yard and the tavern, each in the port of the events data (Town_Port: all services, offer 100%, storage 1); an
-// artefact on sale in Town_Fort.
+// artefact on sale and a tavern that hires ranks 2..4 in Town_Fort (storage 2).
 public class TownTests
 {
     static int Id(string id) => TowarListLoad.singletone.GetTypeByID(id);
@@ -178,6 +178,7 @@ public class TownTests
         StandIn.Frame();
         Assert.True(NEW_UI_aditional.singletne.UI_conf_team.activeSelf);
         Assert.True(team.InShip());
+        Assert.False(team.team_hire[0].gameObject.activeSelf); // refreshed as it opens: the port hires no rank 2
         Swipe(-300f);                                      // the mouse drags the panel over to the tavern and back
         Assert.True(team.InTabern());
         Swipe(300f);
@@ -235,11 +236,12 @@ public class TownTests
         p.AddTovarUNIVERSAL(Id("TW_1"), 2);                // two wounded, a rum to treat one, three experience points
         p.AddTovarUNIVERSAL(Id("Rum"), 1);
         p.AddTovarUNIVERSAL(Id("Xp_point"), 3);
-        EnterPort();
-        ConfigPanel.Singleton.Call_TeamWindow();           // the crew window, with the tavern
+        GameScene.EnterTown("Town_Fort");                  // the fort's tavern hires ranks 2..4
+        Click(ConfigPanel.Singleton.buttonsCONFIG[4]);     // the crew window, with the tavern
         Team_managment_new crew = Team_managment_new.singletone;
 
-        ConfigPanel.Singleton.Click_HIRE_BTN(2);           // rank 2 for 30: the sails, as weak as the guns, come first
+        Assert.True(crew.team_hire[0].gameObject.activeSelf);
+        Click(crew.team_hire[0].transform.GetChild(0).gameObject); // rank 2 for 30: the sails, as weak as the guns, first
         Assert.Equal(970, p.piastresAmount.Get());
         Assert.Equal(1, Count("TP_2"));
 
@@ -253,9 +255,9 @@ public class TownTests
         Assert.Equal(1, Count("TC_2"));
         Assert.Equal(2, Count("Xp_point"));
 
-        p.AddTovarUNIVERSAL(Id("TA_2"), 1, 1);            // a boarder of rank 2 waits in the port's tavern: his button
+        p.AddTovarUNIVERSAL(Id("TA_2"), 1, 2);            // a boarder of rank 2 waits in the fort's tavern: his button
         Click(crew.team_rest[0].transform.GetChild(0).gameObject); // takes him aboard, the 20th man
-        Assert.Equal((1, 0), (Count("TA_2"), Count("TA_2", 1)));
+        Assert.Equal((1, 0), (Count("TA_2"), Count("TA_2", 2)));
         Click(crew.hire_salag);                            // then the ship is full: no rookie
         Assert.Equal(20, Team_managment_new.cnt_summ);
         Assert.Equal(970, p.piastresAmount.Get());
