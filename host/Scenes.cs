@@ -310,6 +310,8 @@ public static class Scenes
         closeSettings.onClick.AddListener(settings.CloseSettings);
         closeSettings.onClick.AddListener(() => settings.SettingsWindow.SetActive(false));
         ui.gameObject.AddComponent<CanvasGroup>();        // the panels' canvas, made usable when a list shows
+        Blank(ui.UI_InfoBar.AddComponent<InfoBar>());     // the info bar: the ship's bars, and the alert when an auto
+                                                          // fight waits for the guns to reload
         ui.UI_fracBtnChange = Add<EquipSlot_new>();       // the faction button that Awake moves
         Nest(Nest(ui.AvatarVK.transform));                // Start hides the VK avatar's panel, two levels up
         Child<RectTransform>(ui.UI_journBtn.transform, 0); // the journal button's icon, moved when the map shows

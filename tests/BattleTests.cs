@@ -68,6 +68,8 @@ public class BattleTests
         Events.Singletone.FightBarActAuto(0);               // no heavy balls: both ships lost
         Assert.Equal(400 - 2 * (160 - 3), Me.case_HP.Get());
         Assert.Equal(300 - 2 * 90, Me.parus_HP.Get());
+        Events.Singletone.FightBarActAuto(1);               // under half a hull the guns reload slowly: no more
+        Assert.True(InfoBar.Singleton.AlertAF > 0f);        // fights, the info bar's alert flashes
 
         SeaTimeTests.Hours(24);
         Assert.Equal(86 + 12 * 10, Me.case_HP.Get());       // the plating's 10 an hour until past half
@@ -81,10 +83,10 @@ public class BattleTests
     {
         if (FreshGame.Outside(this)) return;
         SaveDataProfile p = PatrolOnTheMap();
-        p.AddTovarUNIVERSAL(Item("Rum"), 2);                // a rum, and one for each six of the crew
         NewControlling.singletone.ChangeMorale(0, -50, 0);  // as earlier fights left it
         Events.Singletone.FightBarActAuto(0);               // no heavy balls: lost
-        StandIn.Frame();
+        p.AddTovarUNIVERSAL(Item("Rum"), 1);                // then with a new game's one: a rum, and one for each six
+        StandIn.Frame();                                    // of the crew
         float morale = NewControlling.singletone.CurrentMorale;
         GameObject drink = NewControlling.singletone.MoraleDrink;
         Assert.True(drink.activeSelf);                      // the crew's spirit is low: the rum button shows

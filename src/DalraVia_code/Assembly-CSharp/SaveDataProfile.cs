@@ -325,6 +325,7 @@ public class SaveDataProfile : SaveDataBase
 			itemCount[slot] = 0;
 		}
 		itemCount[slot] += count;
+		SendCountChanged(tovarIndex);
 		if (autoIndex && where == 0 && !IsEquipped(slot))
 		{
 			FitArtefact(tovarIndex, slot);
@@ -349,7 +350,18 @@ public class SaveDataProfile : SaveDataBase
 				count -= taken;
 			}
 		}
+		SendCountChanged(tovarIndex);
 		return enough;
+	}
+
+	// A change to the player's own goods is sent to the listeners of OnItemsCountChanged with the good's index
+	// (NewControlling checks its rum).
+	private void SendCountChanged(int tovarIndex)
+	{
+		if (this == SavesManager.Profile)
+		{
+			InGameEventManager.SendEvent(InGameEvents.OnItemsCountChanged, tovarIndex);
+		}
 	}
 
 	public int GetTowarCountUNIVERSAL(int tovarIndex, int where = 0)
