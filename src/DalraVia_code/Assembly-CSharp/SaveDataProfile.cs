@@ -286,8 +286,9 @@ public class SaveDataProfile : SaveDataBase
 		}
 	}
 
-	// What a new profile holds, as the academy lessons find it: the crew that TutorialQuest2 takes away, and the rum
-	// its healing step uses, the cannons that TutorialQuest5 swaps for Cannons02, and the ship that TutorialQuest0 equips in slot 59.
+	// What a new profile holds, as the academy lessons find it: the crew that TutorialQuest2 takes away and the rum its
+	// healing step uses, the cannons that TutorialQuest5 swaps for Cannons02, and the ship that TutorialQuest0 equips in
+	// slot 59.
 	private void AddStarterKit()
 	{
 		AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_P1._SysIndex);
