@@ -355,11 +355,11 @@ public class SaveDataProfile : SaveDataBase
 		return enough;
 	}
 
-	// A change to the player's own goods is sent to the listeners of OnItemsCountChanged with the good's index
-	// (NewControlling checks its rum).
+	// A change to the player's own goods (the game's SavesManager holds them) is sent to the listeners of
+	// OnItemsCountChanged with the good's index (NewControlling checks its rum).
 	private void SendCountChanged(int tovarIndex)
 	{
-		if (this == SavesManager.Profile)
+		if (SavesManager.Instance != null && this == SavesManager.Profile)
 		{
 			InGameEventManager.SendEvent(InGameEvents.OnItemsCountChanged, tovarIndex);
 		}
