@@ -77,6 +77,7 @@ public static class Scenes
         Part<Button>(offers).name = "Next";
         Button close = Child<Button>(Part<Transform>(offers), 0); // and its close area, a button on child 0
         close.transform.parent.name = "COSE UNCLICK PC";
+        close.name = "CloseOffers_btn";
         close.onClick.AddListener(config.HideEquipmentDialog);
         config.buttonsCONFIG = Objs(7);                   // the panel's seven window buttons, shown, named by their place
         for (int i = 0; i < 7; i++)
@@ -423,6 +424,7 @@ public static class Scenes
         for (int i = 0; i < 10; i++)
         {
             Text line = Add<Text>("Task" + i);
+            line.transform.SetParent(journal.Task.transform, false);
             Child<Image>(line.transform, 0);
             Child<Transform>(line.transform, 1);
             journal.Task_List[i] = line.gameObject;
@@ -449,6 +451,11 @@ public static class Scenes
             tabButtons[i].gameObject.AddComponent<Button>().onClick.AddListener(tabs[i]);
         foreach (GameObject tab in new[] { journal.Legend, journal.Goods, journal.Status, journal.Statistic })
             tab.SetActive(false);                         // the journal opens on its task tab
+        foreach (Transform part in journal.transform.Cast<Transform>().ToArray()) // the journal's tabs, their buttons
+            part.SetParent(ui.UI_Journal.transform, false); // and lines sit in its window, and its close button
+        Button closeJournal = Part<Button>(ui.UI_Journal.transform);
+        closeJournal.name = "CloseJournal_btn";
+        closeJournal.onClick.AddListener(journal.Close_Journal);
         var result = Add<M_Event_ResultWin>();
         result.MySelf = ui.UI_evnt_revard;                // the event window is the interface's reward window,
         result.MySelf.AddComponent<RectTransform>();      // placed by its anchors, hidden until an event shows it

@@ -46,6 +46,7 @@ public class AcademyTests
 
     static void Click(Button b)
     {
+        Assert.True(b.isActiveAndEnabled && b.interactable); // as a pointer presses it
         b.onClick.Invoke();
         StandIn.Frames(2);
     }
@@ -151,25 +152,48 @@ public class AcademyTests
     }
 
     [Fact]
-    public void Lesson3HoldBuysCannonballsWithTheLessonsOwnMoney()
+    public void Lesson3HoldBuysStoresAndSellsCannonballsWithTheLessonsOwnMoneyThenPays()
     {
         if (FreshGame.Outside(this)) return;
         TakeLesson(3);
         int piastres = SavesManager.Profile.piastresAmount.Get();
+        Assert.False(ConfigButton(4).interactable);       // the hold's button alone
         Click(ConfigButton(6));
         Assert.True(NEW_UI_aditional.singletne.UI_trum_storage_market.activeSelf);
-        Button cannonballs = Trum_managment_new.singletone.Market_Categories[7].GetComponent<Button>();
+        Trum_managment_new hold = Trum_managment_new.singletone;
+        Button cannonballs = hold.Market_Categories[7].GetComponent<Button>();
         Assert.Equal(cannonballs.transform.position, Highlight.transform.position);
         Click(cannonballs);
-        Offer(1);
-        NEW_UI_aditional.singletne.FF_ProgressbarSlider.value = 10;
-        StandIn.Frames(2);
-        Click(NEW_UI_aditional.singletne.FF_BuySimple.GetComponent<Button>());
+        Count(10, NEW_UI_aditional.singletne.FF_BuySimple);
         SaveDataProfile practice = ConfigPanel.Singleton.Profile;
-        Assert.Equal(10, practice.GetTowarCountUNIVERSAL(TowarListLoad.singletone.GetTypeByID("AmmoB02")));
+        int balls = TowarListLoad.singletone.GetTypeByID("AmmoB02");
+        Assert.Equal(20 + 10, practice.GetTowarCountUNIVERSAL(balls)); // a new game's twenty and ten bought
         Assert.Equal(5000 - 10 * 2, practice.piastresAmount.Get()); // its 5000, at 2 a ball
         Assert.Equal(piastres, SavesManager.Profile.piastresAmount.Get());
+        CloseOffers();
+        Click(Window.Accept);                             // the storage note: the hold's balls, ten to the storage
+        Click(hold.Trum_Categories[7].GetComponent<Button>());
+        Count(10, NEW_UI_aditional.singletne.FF_ToStorage);
+        Assert.Equal(10, practice.GetTowarCountUNIVERSAL(balls, Events.InTown_SAVEINDEX));
+        Click(Window.Accept);                             // the sell note: the hold's balls again, sold
+        Click(hold.Trum_Categories[7].GetComponent<Button>());
+        Count(5, NEW_UI_aditional.singletne.FF_Sell);
+        Assert.Equal(20 - 5, practice.GetTowarCountUNIVERSAL(balls));
+        CloseOffers();
+        Click(Window.Accept);                             // the pay
+        Assert.Equal(piastres + 300, SavesManager.Profile.piastresAmount.Get());
+        Assert.Equal(0, Event("t_quest_3").ENABLE.Get());
+        Assert.Null(Object.FindObjectOfType<TutorialQuest3>());
         Assert.Empty(GameScene.Exceptions);
+    }
+
+    // The list's first offer, that many of it on the slider, then the item window's button.
+    static void Count(int n, GameObject button)
+    {
+        Offer(1);
+        NEW_UI_aditional.singletne.FF_ProgressbarSlider.value = n;
+        StandIn.Frames(2);
+        Click(button.GetComponent<Button>());
     }
 
     [Fact]

@@ -119,14 +119,15 @@ public class QuestUiTests
         NEW_UI_aditional ui = NEW_UI_aditional.singletne;
         Journal journal = Journal.singletone;
         Assert.False(ui.UI_Journal.activeSelf);
-        ui.Call_Journal();
+        ui.UI_journBtn.GetComponent<Button>().onClick.Invoke(); // opened and closed by its buttons
         Assert.True(ui.UI_Journal.activeSelf);
         Assert.Equal("A letter", journal.Task_List[0].GetComponent<Text>().text);
         Assert.False(journal.Task_List[1].activeSelf);    // the offers not taken are not listed
         journal.Task_List[0].GetComponent<Button>().onClick.Invoke();
         Assert.Equal("A merchant in the port waits for a letter.", journal.Task_ev_desc.text);
 
-        journal.Close_Journal();
+        ui.UI_Journal.transform.Find("CloseJournal_btn").GetComponent<Button>().onClick.Invoke();
+        Assert.False(ui.UI_Journal.activeSelf);
         ui.Call_Journal();
         Assert.True(ui.UI_Journal.activeSelf);
         Assert.Equal(1, taps);

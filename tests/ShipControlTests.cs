@@ -15,12 +15,12 @@ public class ShipControlTests
     // A kind of balls of the list the ammunition button opened.
     static void Choose(int i) => Controls.AmunList[i].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 
-    // At sea against the pirate patrol, the first cannons fitted and heavy balls in the hold. Sailing needs physics:
-    // a pirate is put where the approach would have brought it, close off the right broadside.
+    // At sea against the pirate patrol, the first cannons fitted and that many heavy balls in the hold. Sailing needs
+    // physics: a pirate is put where the approach would have brought it, close off the right broadside.
     internal static Ship AlongsideAPirate(int balls)
     {
         SaveDataProfile p = SeaTimeTests.OnTheMap("Cannons01");
-        if (balls > 0) p.AddTovarUNIVERSAL(SeaTimeTests.Item("AmmoB02"), balls);
+        if (balls != Balls) p.AddTovarUNIVERSAL(SeaTimeTests.Item("AmmoB02"), balls - Balls); // the kit's made up or taken
         SeaTimeTests.Hours(1);
         Events.Singletone.FightBarAct(0);
         StandIn.Frames(60);

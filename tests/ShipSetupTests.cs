@@ -80,7 +80,7 @@ public class ShipSetupTests
         Panel.CallEquipment();
         Equip(59, "ShipL1");
         Give("Rum", 19);                                   // twenty, with a new game's one
-        Assert.Equal(1.1f - 22.5f / 31f * 0.3f, ConfigPanel.GRUZOPODJOMmul, 4); // and a new game's cannons, 2.5
+        Assert.Equal(1.1f - 23.5f / 31f * 0.3f, ConfigPanel.GRUZOPODJOMmul, 4); // and a new game's cannons, 2.5, and balls, 1
         Give("Rum", 9);
         Assert.Equal(0f, ConfigPanel.GRUZOPODJOMmul);
         Assert.Empty(GameScene.Exceptions);

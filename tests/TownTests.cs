@@ -16,7 +16,7 @@ public class TownTests
     {
         GameScene.Start();
         SaveDataProfile p = SavesManager.Profile;
-        foreach (string id in new[] { "TA_1", "TA_2", "TA_5", "TP_1", "TP_5", "TC_1", "TC_5", "Rum" })
+        foreach (string id in new[] { "TA_1", "TA_2", "TA_5", "TP_1", "TP_5", "TC_1", "TC_5", "Rum", "AmmoB02" })
             p.DecTowarUNIVERSAL(Id(id), Count(id));
         p.AddTovarUNIVERSAL(Id("TC_1"), 8);
         p.AddTovarUNIVERSAL(Id("TP_1"), 8);

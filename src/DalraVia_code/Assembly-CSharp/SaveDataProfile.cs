@@ -287,8 +287,8 @@ public class SaveDataProfile : SaveDataBase
 	}
 
 	// What a new profile holds, as the academy lessons find it: the crew that TutorialQuest2 takes away and the rum its
-	// healing step uses, the cannons that TutorialQuest5 swaps for Cannons02, and the ship that TutorialQuest0 equips in
-	// slot 59.
+	// healing step uses, the cannons that TutorialQuest5 swaps for Cannons02 and the round balls they fire, which
+	// TutorialQuest3 finds in the hold, and the ship that TutorialQuest0 equips in slot 59.
 	private void AddStarterKit()
 	{
 		AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_P1._SysIndex);
@@ -300,6 +300,7 @@ public class SaveDataProfile : SaveDataBase
 		AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_C5._SysIndex);
 		AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_Wund1._Price_TOW[0]._SysIndex);
 		AddTovarUNIVERSAL(TowarListLoad.singletone.GetTypeByID("Cannons01"));
+		AddTovarUNIVERSAL(TowarListLoad.singletone.GetTypeByID("AmmoB02"), 20);
 		int ship = TowarListLoad.singletone.GetTypeByID("ShipL1");
 		AddTovarUNIVERSAL(ship);
 		allSlotsEqIndx[SHIP_SLOT].Set(FindSlot(ship, 0));

@@ -32,6 +32,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            Flush(); // what a command destroyed between frames is gone before this frame's scripts run, as a click's is in Unity
             inFrame = true;
             Time.Advance();
             up = new HashSet<KeyCode>(held.Except(pressed));
@@ -57,10 +58,15 @@ namespace UnityEngine
             RunRoutines(false);
             Message("LateUpdate");
             RunRoutines(true);
-            foreach (var d in destroys.ToArray())
-                if (d.at <= Time.time) { destroys.Remove(d); DestroyNow(d.obj); }
+            Flush();
             inFrame = false;
             if (Quit) QuitNow();
+        }
+
+        static void Flush()
+        {
+            foreach (var d in destroys.ToArray())
+                if (d.at <= Time.time) { destroys.Remove(d); DestroyNow(d.obj); }
         }
 
         static IEnumerable<MonoBehaviour> Behaviours() => objects.ToArray().SelectMany(g => g.comps.OfType<MonoBehaviour>().ToArray());
