@@ -197,7 +197,7 @@ public class AcademyTests
     }
 
     [Fact]
-    public void Lesson4AmmunitionBringsAPirateAndStocksTheHold()
+    public void Lesson4AmmunitionBringsAPirateStocksTheHoldAndHasTheShrapnelChosen()
     {
         if (FreshGame.Outside(this)) return;
         TakeLesson(4, true);
@@ -214,6 +214,19 @@ public class AcademyTests
             Assert.Equal(100, SavesManager.Profile.GetTowarCountUNIVERSAL(TowarListLoad.singletone.GetTypeByID(ammo)));
         Assert.True(Ship.isLockedMyShipHP && Ship.isDisabledEnemyFiring);
         Assert.Equal("t_quest_4_shrapnel", Window.mainText.text);
+        Click(Window.Accept);                             // the ammo button, then the shrapnel: the only entry pressable
+        NewControlling controls = NewControlling.singletone;
+        Click(controls.SelectedAmunIcon.transform.parent.GetComponent<Button>());
+        Button[] entries = controls.AmunList.Where(e => e.activeInHierarchy).Select(e => e.GetComponent<Button>()).ToArray();
+        Assert.Equal("AmmoS02", TowarListLoad.singletone.Tovars[SavesManager.Profile.itemProduct[controls.Potencial_Amun_Index[0]]]._ID);
+        Assert.Equal(new[] { true, false }, entries.Select(b => b.interactable));
+        Click(entries[0]);
+        Assert.False(controls.AmunList_group.activeSelf);
+        Assert.Equal("AmmoS02", NewControlling.SelectedAmunition._ID);
+        Assert.Equal("t_quest_4_shoot_shrapnel", Window.mainText.text);
+        Click(Window.Accept);
+        Assert.Equal("04_05_ShowMessageShootShrapnel", PlayerPrefs.GetString("_current_academy_quest_step"));
+        Assert.Equal("t_quest_4_shoot_shrapnel", Task);
         Assert.Empty(GameScene.Exceptions);
     }
 

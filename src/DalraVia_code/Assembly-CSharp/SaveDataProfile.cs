@@ -471,13 +471,14 @@ public class SaveDataProfile : SaveDataBase
 		depositAmount = Mathf.Min(depositAmount.Get() + interest, DEPOSIT_LIMIT);
 	}
 
-	// The slot that holds this good at this place, else a free one; -1 when none is free.
+	// The slot that holds this good at this place, else the first free one (empty, or emptied and not fitted);
+	// -1 when none is free.
 	private int FindSlot(int tovarIndex, int where)
 	{
 		int free = -1;
 		for (int i = 0; i < itemCount.Length; i++)
 		{
-			if (itemProduct[i] == tovarIndex && itemWhere[i] == where)
+			if (itemProduct[i] == tovarIndex && itemWhere[i] == where && (itemCount[i] > 0 || IsEquipped(i)))
 			{
 				return i;
 			}
