@@ -34,7 +34,8 @@ public class ExploreLandingQuest : AbstractExploreLogic {
 
 		
 
-		explore.mainlandScene = Explore.QuestExploreAnsver.SCR[Explore.QuestExploreAnsver.EXE].param_strLOC;
+		if (Explore.QuestExploreAnsver != null)
+			explore.mainlandScene = Explore.QuestExploreAnsver.SCR[Explore.QuestExploreAnsver.EXE].param_strLOC;
         yield return SceneManager.LoadSceneAsync(explore.mainlandScene, LoadSceneMode.Additive);
         Explore.Level_Type = 1;
         Scene mainlandSceneObj = SceneManager.GetSceneByName(explore.mainlandScene);
