@@ -5,6 +5,7 @@ public class WaitLocker : SingletonMonoBehaviour<WaitLocker>
 {
     private float soundVolume = 1f;
     private float musicVolume = 1f;
+    private bool soundStopped = false;
 
     [SerializeField]
     private Image background;
@@ -53,8 +54,9 @@ public class WaitLocker : SingletonMonoBehaviour<WaitLocker>
 
         var conf = H_Settings.singletone;
 
-        if (conf != null)
+        if (conf != null && !soundStopped)
         {
+            soundStopped = true;
             soundVolume = conf.GetGlobalVolumeGame();
             musicVolume = conf.GetGlobalVolumeMusic();
 
@@ -70,8 +72,9 @@ public class WaitLocker : SingletonMonoBehaviour<WaitLocker>
 
         var conf = H_Settings.singletone;
 
-        if (conf != null)
+        if (conf != null && soundStopped)
         {
+            soundStopped = false;
             conf.SetGlobalVolumeGame(soundVolume);
             conf.SetGlobalVolumeMusic(musicVolume);
             AudioListener.pause = false;
