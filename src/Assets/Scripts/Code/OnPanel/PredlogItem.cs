@@ -30,11 +30,11 @@ public class PredlogItem : MonoBehaviour
                 CURRENT = CHDTT;
             }
             int speccounter = 1;
-            if (CHDTT._Type == AWE_global.SlotType.Canonballs)
+            if (CHDTT != null && CHDTT._Type == AWE_global.SlotType.Canonballs)
             {
                 speccounter = 1000;
             }
-            if (CHDTT._Type == AWE_global.SlotType.Trum)
+            if (CHDTT != null && CHDTT._Type == AWE_global.SlotType.Trum)
             {
                 speccounter = 100;
             }
