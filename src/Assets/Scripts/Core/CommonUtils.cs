@@ -5,14 +5,14 @@ public class CommonUtils
 {
     public static float ParseFloat(string value)
     {
-        string floatSeparator = System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator;
+        string floatSeparator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
         value = value.Replace(",", floatSeparator).Replace(".", floatSeparator);
         return float.Parse(value);
     }
 
     public static double ParseDouble(string value)
     {
-        string floatSeparator = System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator;
+        string floatSeparator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
         value = value.Replace(",", floatSeparator).Replace(".", floatSeparator);
         return double.Parse(value);
     }
