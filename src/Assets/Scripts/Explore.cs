@@ -489,6 +489,10 @@ public class Explore : MonoBehaviour
 		T_Core.MyShip.Telegraph_LEFT.gameObject.SetActive(true);
 		T_Core.MyShip.Telegraph_RIGHT.gameObject.SetActive(true);
 		OnExit3rdPerson();
+		if (!Explore.AbordageMode)
+		{
+			Ocean.Singleton.scale = this.originalOceanScale;
+		}
 		this.SeaAmbient.volume = 0.22f;
 		H_Sound_Music.playTrack(-1);
 		if (ExitAreaInited)
@@ -597,6 +601,7 @@ public class Explore : MonoBehaviour
 		}
 		if (QuestExploreAnsver != null)
 		{
+			int step = (int)QuestExploreAnsver.EXE;
 			if (QuestExploreAnsver.SCR[QuestExploreAnsver.EXE].landTasks.conditions[QuestExploreAnsver.SCR[QuestExploreAnsver.EXE].param_int_save].type == 0)
 			{
 				if (QuestExploreAnsver.SCR[QuestExploreAnsver.EXE].landTasks.nextQuest != string.Empty)
@@ -606,7 +611,7 @@ public class Explore : MonoBehaviour
                 QuestExploreAnsver.EXE = (int_z)((int)QuestExploreAnsver.EXE + 1);
 				QuestExploreAnsver.debug_EXE++;
 			}
-			QuestExploreAnsver.SCR[QuestExploreAnsver.EXE].landTasks.nextQuest = string.Empty;
+			QuestExploreAnsver.SCR[step].landTasks.nextQuest = string.Empty;
             QuestExploreAnsver = null;
 		}
         if (ArenaAnsver != null)
