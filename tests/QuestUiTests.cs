@@ -131,6 +131,7 @@ public class QuestUiTests
         ui.Call_Journal();
         Assert.True(ui.UI_Journal.activeSelf);
         Assert.Equal(1, taps);
+        Assert.Equal(0, SavesManager.Profile.GetTowarCountUNIVERSAL(TowarListLoad.singletone.GetTypeByID("Grim_Reaper")));
         Assert.Empty(GameScene.Exceptions);
     }
 

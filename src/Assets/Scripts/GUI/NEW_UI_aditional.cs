@@ -257,8 +257,6 @@ public class NEW_UI_aditional : RectTransformMonoBehaviour
 			PlayerPrefs.SetInt("FirstCallJournal", 1);
 			PlayerPrefs.Save();
 		}
-		Tovar tovary = ConfigPanel.Singleton.TowarListLoad.Tovars.Find(t => t._ID == "Grim_Reaper");
-		SavesManager.Profile.AddTovarUNIVERSAL(tovary._SysIndex, 1, 0, false, true);
 	}
 
 	public void RotaionCamera()
