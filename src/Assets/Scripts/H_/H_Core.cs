@@ -333,6 +333,7 @@ public class H_Core : MonoBehaviour
         }
         catch (Exception e)
         {
+            Log.OutError("STRICT_LOAD_INSTANT failed: " + e);
         }
     }
 
@@ -355,10 +356,10 @@ public class H_Core : MonoBehaviour
         for (int i = 0; i < ConfigPanel.Singleton.AllSlots_New.Length; i++)
         {
             ConfigPanel.Singleton.AllSlots_New[i].BuyedPerkSlot = true;
-            for (int k = 0; k < 64; k++)
+            for (int k = 0; k < ConfigPanel.Singleton.AllSlots_New.Length; k++)
             {
-                if (ConfigPanel.Singleton.AllSlots_New[k].MyPerkLink_1 == ConfigPanel.Singleton.AllSlots_New[k].Auto_InedxNumber ||
-                    ConfigPanel.Singleton.AllSlots_New[k].MyPerkLink_2 == ConfigPanel.Singleton.AllSlots_New[k].Auto_InedxNumber)
+                if (ConfigPanel.Singleton.AllSlots_New[k].MyPerkLink_1 == ConfigPanel.Singleton.AllSlots_New[i].Auto_InedxNumber ||
+                    ConfigPanel.Singleton.AllSlots_New[k].MyPerkLink_2 == ConfigPanel.Singleton.AllSlots_New[i].Auto_InedxNumber)
                 {
 
                     if (ConfigPanel.Singleton.AllSlots_New[k].EquipType != AWE_global.SlotType.Officer_Abordage &&
