@@ -79,6 +79,12 @@ public class ResourcesFactory : MonoBehaviour
                 {
                     currentLoader = StartLoadingQueue();
                 }
+                else
+                {
+                    currentLoader = null;
+                    loadingDone = true;
+                    Debug.Log("Assets loading finished");
+                }
             }
             else if (currentLoader != null && currentLoader.isDone && loadingQueue.Count == 0)
             {
@@ -139,7 +145,19 @@ public class ResourcesFactory : MonoBehaviour
     {
         bool startCoroutine = false;
         LoadingQueueElement elem = new LoadingQueueElement(resourceID, callback);
-        if (!loadedAssetIds.Contains(resourceID) && !LoadingQueueContainsResource(resourceID))
+        if (loadedAssetIds.Contains(resourceID))
+        {
+            if (callback != null)
+            {
+                callback(resourceID, null);
+            }
+        }
+        else if (LoadingQueueContainsResource(resourceID))
+        {
+            LoadingQueueElement queued = loadingQueue.Find(e => e.id == resourceID);
+            queued.callback += callback;
+        }
+        else
         {
             loadingQueue.Add(elem);
             startCoroutine = true;
