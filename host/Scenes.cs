@@ -693,12 +693,12 @@ public static class Scenes
         ship.boardingCollider.transform.localRotation = Quaternion.Euler(0f, 180f, 0f); // 0.04 of water between: its deck
         Set(ship.boardingCollider, "points", new[] { new Vector3(-beam, 0f, 2f * beam - length), new Vector3(-beam, 0f, length),
             new Vector3(beam, 0f, length), new Vector3(beam, 0f, 2f * beam - length), new Vector3(0f, 0f, -length) });
-        Set(ship.boardingCollider, "boardingArea", new Rect((beam - 0.04f) / 2f, -beam / 2f, 0.12f, 2f * beam)); // is
+        Set(ship.boardingCollider, "boardingArea", new Rect(beam - 0.04f, -beam, 0.12f, 2f * beam)); // is
         Set(ship.boardingCollider, "wallHeight", 0.1f);   // outlined looking aft, so that side is on its right: the stern
         ship.BoardingArea1.transform.localPosition = 2f * ship.BoardingSizer.localPosition; // flat, the bow pointed; the
         ship.BoardingArea2.transform.localPosition = -2f * ship.BoardingSizer.localPosition; // gangway from 0.04 inside
-        ship.BoardingArea1.SetActive(false);              // its rail to 0.04 inside the other's (the polygon doubles the
-        ship.BoardingArea2.SetActive(false);              // corner); the boarding rails left and right, where a ship
+        ship.BoardingArea1.SetActive(false);              // its rail to 0.04 inside the other's; the boarding rails left
+        ship.BoardingArea2.SetActive(false);              // and right, where a ship
                                                           // alongside lies, shown when one can board
         ship.DestructibleHolder = null;                   // a tower's ruins: a ship has none
         ship.Telegraph_LEFT = Line(ship.transform);       // its two broadsides' telegraphs, lines as the player aims

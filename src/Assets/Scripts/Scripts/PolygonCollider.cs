@@ -45,7 +45,7 @@ public class PolygonCollider : MonoBehaviour
 	public Vector3[] GetBoardingAreaAsPolygon()
 	{
 		Vector3[] polygon = new Vector3[4];
-		Vector3 offset = new Vector3(boardingArea.x, 0f, boardingArea.y);
+		Vector3 offset = Vector3.zero;
 		polygon[0] = offset + new Vector3(boardingArea.xMin, 0f, boardingArea.yMin);
 		polygon[1] = offset + new Vector3(boardingArea.xMin, 0f, boardingArea.yMax);
 		polygon[2] = offset + new Vector3(boardingArea.xMax, 0f, boardingArea.yMax);
@@ -130,7 +130,7 @@ public class PolygonCollider : MonoBehaviour
 			}
 		}
 		List<Vector3> result = new List<Vector3>(points.Length);
-		Vector3[] currentPoints = points;
+		Vector3[] currentPoints = (currentPolygon != 0) ? otherPoints : points;
 		Vector3[] crossPoints = otherPoints;
 		Vector3 start = current;
 		result.Add(start);
