@@ -148,7 +148,7 @@ public class TutorialQuest8 : AbstractQuest
             case States.SetupPlayerAndEnemy:
                 {
                     ClearTrum();
-                    RemoveArtefactsFromMyShip();
+                    RemoveArtefactsFromMyShip(true);
                     AddItemToPlayer("Artef_weak_5", 1);
                     RefreshShipParametrs();
                     T_Core.MyShip.Ship_CurrentSpeed = T_Core.MyShip.Ship_TargetSpeed = 0;
