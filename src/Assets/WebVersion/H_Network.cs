@@ -520,7 +520,13 @@ public class H_Network : MonoBehaviour
     {
         if (PhotonNetwork.inRoom)
         {
-            MyFixedUpdate();
+            fixedTimer += Time.deltaTime;
+
+            if (fixedTimer >= fixedUpdateTime)
+            {
+                fixedTimer -= fixedUpdateTime;
+                MyFixedUpdate();
+            }
         }
         else
         {
