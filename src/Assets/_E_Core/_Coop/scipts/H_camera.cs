@@ -430,8 +430,8 @@ public class H_camera : MonoBehaviour
                     CurCamera.FirstEyeCamera.GetComponent<Camera>().enabled = false;
                     CurCamera.SecondEyeCamera.GetComponent<Camera>().enabled = false;
                 }
-                if (CurCamera.transform.childCount != 0)
-                    if (CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>() != null)
+                if (CurCamera.transform.childCount >= 2)
+                    if (CurCamera.transform.GetChild(0).GetComponent<ParticleSystem>() != null && CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>() != null)
                     {
                         CurCamera.transform.GetChild(0).GetComponent<ParticleSystem>().enableEmission = false;
                         CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>().enableEmission = false;
@@ -477,7 +477,7 @@ public class H_camera : MonoBehaviour
                     WeatherController.RAIN = false;
                     WeatherController.WIND = false;
                 }
-                if (CurCamera.transform.childCount != 0 && CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>() != null)
+                if (CurCamera.transform.childCount >= 2 && CurCamera.transform.GetChild(0).GetComponent<ParticleSystem>() != null && CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>() != null)
                 {
                     CurCamera.transform.GetChild(0).GetComponent<ParticleSystem>().enableEmission = WeatherController.RAIN;
                     CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>().enableEmission = WeatherController.WIND;
@@ -532,7 +532,7 @@ public class H_camera : MonoBehaviour
                 if (CurCamera.GetComponent<AudioListener>() != null)
                     CurCamera.GetComponent<AudioListener>().enabled = false;
 
-                if (CurCamera.transform.childCount != 0)
+                if (CurCamera.transform.childCount >= 2 && CurCamera.transform.GetChild(0).GetComponent<ParticleSystem>() != null && CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>() != null)
                 {
                     CurCamera.transform.GetChild(0).GetComponent<ParticleSystem>().enableEmission = false;
                     CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>().enableEmission = false;
@@ -578,7 +578,7 @@ public class H_camera : MonoBehaviour
                     WeatherController.RAIN = false;
                     WeatherController.WIND = false;
                 }
-                if (CurCamera.transform.childCount != 0)
+                if (CurCamera.transform.childCount >= 2 && CurCamera.transform.GetChild(0).GetComponent<ParticleSystem>() != null && CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>() != null)
                 {
                     CurCamera.transform.GetChild(0).GetComponent<ParticleSystem>().enableEmission = WeatherController.RAIN;
                     CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>().enableEmission = WeatherController.WIND;
