@@ -101,7 +101,7 @@ public class OfficersWindowMobile : SingletonMonoBehaviour<OfficersWindowMobile>
         }
         else
         {
-            officerSlot1 = System.Array.Find<OfficersWindowMobile.OfficerSlot>(this.officerSlots, (System.Predicate<OfficersWindowMobile.OfficerSlot>) (s => !s.Equipped));
+            officerSlot1 = System.Array.Find<OfficersWindowMobile.OfficerSlot>(this.officerSlots, (System.Predicate<OfficersWindowMobile.OfficerSlot>) (s => !s.Equipped && s.OfficerData != null));
             if (officerSlot1 == null)
                 officerSlot1 = System.Array.Find<OfficersWindowMobile.OfficerSlot>(this.officerSlots, (System.Predicate<OfficersWindowMobile.OfficerSlot>) (s => s.Equipped));
         }
