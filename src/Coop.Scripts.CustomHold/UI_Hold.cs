@@ -428,10 +428,10 @@ public class UI_Hold : MonoBehaviour
             gameObject.SetActive(true);
             num++;
 
-            if (!addedFirstItem && ItemList.transform.GetChild(1) != null)
+            if (!addedFirstItem)
             {
-                ItemList.transform.GetChild(1).GetComponent<Hold_Item>().SelectItem(false);
-                ItemList.transform.GetChild(1).GetComponent<PredlogItem>().ClickOnMe();
+                gameObject.GetComponent<Hold_Item>().SelectItem(false);
+                gameObject.GetComponent<PredlogItem>().ClickOnMe();
                 addedFirstItem = true;
             }
 
