@@ -462,7 +462,10 @@ public class SaveDataProfile : SaveDataBase
 		{
 			H_Notify.AddNotify(ConfigPanel.GetIconTovar(xpTovar), 5f, false, ((amount > 0) ? "+" : "") + amount + " ", false, amount < 0, amount > 0);
 		}
-		ConfigPanel.Singleton.RefreshXpPointsView();
+		if ((UnityEngine.Object)ConfigPanel.Singleton != (UnityEngine.Object)null)
+		{
+			ConfigPanel.Singleton.RefreshXpPointsView();
+		}
 	}
 
 	public void CalculateDeposit()
