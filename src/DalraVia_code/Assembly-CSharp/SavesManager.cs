@@ -5,6 +5,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 using UnityEngine;
 
 public class SavesManager : SingletonMonoBehaviour<SavesManager>
@@ -396,7 +397,21 @@ public class SavesManager : SingletonMonoBehaviour<SavesManager>
 		}
 		serializationSettings = new JsonSerializerSettings();
 		serializationSettings.TypeNameHandling = TypeNameHandling.Auto;
+		serializationSettings.Binder = new SaveTypesBinder();
 		serializationSettings.Converters.Add(new IntZConverter());
+	}
+
+	private class SaveTypesBinder : DefaultSerializationBinder
+	{
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			Type type = base.BindToType(assemblyName, typeName);
+			if (type == null || type.Assembly != typeof(SaveDataBase).Assembly)
+			{
+				throw new JsonSerializationException("Type " + typeName + " is not allowed in save data");
+			}
+			return type;
+		}
 	}
 
 	private T Parse<T>(string header, string data, bool hashCheck = true) where T : SaveDataBase
