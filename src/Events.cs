@@ -781,7 +781,8 @@ public class Events : MonoBehaviour
 		NewEvent eve = initEventThis;
 		clearMTSF();
 		
-		eve.SCR[eve.EXE].visualComponent.SetActive(false);
+		if(eve.SCR[eve.EXE].visualComponent != null)
+			eve.SCR[eve.EXE].visualComponent.SetActive(false);
 		eve.EXE++;
 		eve.debug_EXE++;
 	}
@@ -1525,7 +1526,7 @@ public class Events : MonoBehaviour
 				if (itType == CommandTypes.EnableEventRandom)
 				{
 					string[] nextQuests = eve.SCR[ex].param_str[0].Split(';');
-					tutorNextQuest = nextQuests[UnityEngine.Random.Range(0, nextQuests.Length - 1)];
+					tutorNextQuest = nextQuests[UnityEngine.Random.Range(0, nextQuests.Length)];
 					Log.OutDebug("EnableEventRandom: " + tutorNextQuest);
 				}
 				else
@@ -1796,6 +1797,7 @@ public class Events : MonoBehaviour
 						need.debug_EXE = need.SCR.Count - 1;
 						break;
 					}
+				passCond = true;
 				break;
 			}
 
@@ -1814,6 +1816,7 @@ public class Events : MonoBehaviour
 				}
 				else
 				{
+					countCheck = Mathf.Min(countCheck, CountSailsmans("TA_") + CountSailsmans("TP_") + CountSailsmans("TC_"));
 					while (countCheck > 0)
 					{
 						int index = UnityEngine.Random.Range(0, 5);
@@ -1832,6 +1835,7 @@ public class Events : MonoBehaviour
 				}
 				else
 				{
+					countInjured = Mathf.Min(countInjured, CountSailsmans("TW_"));
 					while (countInjured > 0)
 					{
 						int index = UnityEngine.Random.Range(0, 5);
@@ -1893,6 +1897,18 @@ public class Events : MonoBehaviour
 			SavesManager.Profile.AddTovarUNIVERSAL(tovar._SysIndex, -countToRemove);
 			H_Notify.AddNotify(ConfigPanel.GetIconTovar(tovar), 5f, false, "-" + countToRemove + " ", tovar._Type == AWE_global.SlotType.Flag || tovar._Type == AWE_global.SlotType.Fraction, true);
 		}
+	}
+
+	private int CountSailsmans(string prefix)
+	{
+		int total = 0;
+		for (int i = 0; i < 5; i++)
+		{
+			string name = prefix + (i + 1);
+			Tovar tovar = ConfigPanel.Singleton.TowarListLoad.Tovars.Find((Tovar t) => t._ID == name);
+			total += SavesManager.Profile.GetTowarCountUNIVERSAL(tovar._SysIndex);
+		}
+		return total;
 	}
 
 	void RemoveAllSailsmans(string name)
@@ -2483,7 +2499,7 @@ public class Events : MonoBehaviour
 						CommandTypes type3 = CommandTypes.None;
 									
 						if(need.SCR[i].type != CommandTypes.IfVisitLocationInOpenWorld || i + 2 >= need.SCR.Count)
-							if(need.SCR[i].type != CommandTypes.Fight)
+							if(need.SCR[i].type != CommandTypes.Fight || i + 1 >= need.SCR.Count)
 								continue;
 						
 						type3 = need.SCR[i + 1].type;

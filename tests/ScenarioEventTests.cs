@@ -121,4 +121,24 @@ public class ScenarioEventTests : IDisposable
         Assert.True(quests.GetComponent<Button>().interactable);
         Assert.False(ui.UI_journBtn.GetComponent<Button>().interactable);
     }
+
+    [Fact]
+    public void AnEventThatEndsAnotherQuestGoesOnToItsNextStep()
+    {
+        var ender = new NewEvent { ID = "ender", NAME = "ender" };
+        ender.ENABLE.Set(1);
+        ender.SCR.Add(new CMD { type = CommandTypes.EndQuest, DO = true, param_str = { "ended" } });
+        ender.SCR.Add(new CMD { type = CommandTypes.WaitForNextScriptStep, WAIT = true });
+        var ended = new NewEvent { ID = "ended", NAME = "ended" };
+        ended.SCR.Add(new CMD { type = CommandTypes.WaitForNextScriptStep, WAIT = true });
+        ended.SCR.Add(new CMD { type = CommandTypes.WaitForNextScriptStep, WAIT = true });
+        ended.SCR.Add(new CMD { type = CommandTypes.WaitForNextScriptStep, WAIT = true });
+        typeof(Events).GetField("eventsScrObj", BindingFlags.Instance | BindingFlags.NonPublic)
+            .SetValue(events, new EventsScriptableObject { Events = new List<NewEvent> { ender, ended } });
+        New_Event_Loader.Singleton.ProcessEvents();
+
+        NewGlobalMap.ProcessQuests(true);
+        Assert.Equal(2, ended.EXE.Get());                    // the other quest is at its last step
+        Assert.Equal(1, ender.EXE.Get());                    // and this one past the command
+    }
 }
