@@ -41,10 +41,15 @@ public class Drag : RectTransformMonoBehaviour, IPointerDownHandler, IDragHandle
     private Vector2 startAnchorMax;
     private Vector2 startSizeDelta;
     private Image imageToColor;
+    private Coroutine pointerDownCoroutine;
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        StartCoroutine(OnPointerDownCoroutine());
+        if (pointerDownCoroutine != null)
+        {
+            StopCoroutine(pointerDownCoroutine);
+        }
+        pointerDownCoroutine = StartCoroutine(OnPointerDownCoroutine());
     }
 
     private IEnumerator OnPointerDownCoroutine()
