@@ -838,7 +838,7 @@ public class NewGlobalMap : MonoBehaviour
         {
             OpenWrldLastCrd = ShipPoint.position * SCALE_COORD;
             T_Core.MyShip.transform.rotation = Quaternion.Euler(0, -ShipPoint.localRotation.eulerAngles.z - 90f, 0);
-            T_Core.MyShip.Ship_RotationCurr360 = T_Core.MyShip.transform.rotation.y;
+            T_Core.MyShip.Ship_RotationCurr360 = T_Core.MyShip.transform.rotation.eulerAngles.y;
             PrepareOFFSET();
             Vector3 shipPos = T_Core.MyShip.transform.position;
             shipPos.x = 0.1f;
