@@ -279,7 +279,7 @@ public class New_Event_Loader : MonoBehaviour {
                 if (color != null) Radial_go.GetComponent<SpriteRenderer>().color = color.Value; 
             }
 
-        if (cmd.param_bool.Count > 1 && cmd.param_bool[1])
+        if (cmd.param_bool.Count > 1 && cmd.param_bool[1] && cmd.visualComponent != null)
         {
             var Radial_go = cmd.visualComponent.transform.GetChild(0).gameObject;
             float pr = 0.13f;
