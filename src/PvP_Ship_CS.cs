@@ -478,7 +478,10 @@ public partial class Ship : MonoBehaviour
             this.Officers1.gameObject.SetActive(false);
             foreach (GameObject gameObject in Decor_AURA.Union(Decor_BORT).Union(Decor_NOSE).Union(Decor_PTCH).Union(Decor_WATR))
             {
-                gameObject.gameObject.SetActive(false);
+                if (gameObject != null)
+                {
+                    gameObject.gameObject.SetActive(false);
+                }
             }
         }
     }
