@@ -190,6 +190,14 @@ public class TutorialQuest10 : AbstractQuest
 
   protected override void OnResetProgress(object obj)
   {
+    RemoveListenerOneTime();
+    if (fakeButton != null)
+      Destroy(fakeButton);
+
+    skills.SetSpecialProfile(null);
+    config_panel.SetSpecialProfile(null);
+    config_panel.SetActiveMoneyPanel(true); //включаем панельку денег
+
     FinalizeQuestLogic();
 
     EndQuest();
