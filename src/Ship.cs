@@ -371,7 +371,7 @@ public partial class Ship : MonoBehaviour
                         if (this.NearestEnemyShip == T_Core.MyShip && T_Core.MyShip.NearestEnemyShip_dst < 180f)
                         {
                             this.Telegraph_LEFT.SetVisible(true);
-                            Telegraph_LEFT.SetParams_Cone((ParamsLink.Amunition_case._distance + ParamsLink.Base_Range) * AdvCnfg.DistanceEtalon, ParamsLink.Base_Width);
+                            Telegraph_LEFT.SetParams_Cone(((ParamsLink.Amunition_case != null ? ParamsLink.Amunition_case._distance : 0f) + ParamsLink.Base_Range) * AdvCnfg.DistanceEtalon, ParamsLink.Base_Width);
                         }
                     }
                     else if (this.NearestEnemyShip != T_Core.MyShip)
@@ -389,7 +389,7 @@ public partial class Ship : MonoBehaviour
 
                         if (this.Telegraph_LEFT != null && !this.Telegraph_LEFT.Circle)
                         {
-                            Telegraph_LEFT.SetParams_Cone((ParamsLink.Amunition_case._distance + ParamsLink.Base_Range) * AdvCnfg.DistanceEtalon, ParamsLink.Base_Width - PrecissionTime_LEFT * ParamsLink.Base_Width * 0.4f);
+                            Telegraph_LEFT.SetParams_Cone(((ParamsLink.Amunition_case != null ? ParamsLink.Amunition_case._distance : 0f) + ParamsLink.Base_Range) * AdvCnfg.DistanceEtalon, ParamsLink.Base_Width - PrecissionTime_LEFT * ParamsLink.Base_Width * 0.4f);
                         }
 
                         if (this.PrecissionTime_LEFT >= 2f)
