@@ -417,6 +417,8 @@ public class TutorialQuest3 : AbstractQuest
 
     protected override void OnResetProgress(object obj)
     {
+        config_panel.SetSpecialProfile(null);
+        profile = SavesManager.Profile;
         FinalizeQuestLogic();
         state = State.Final;
         state++;

@@ -501,6 +501,8 @@ public class TutorialQuest5 : AbstractQuest
     
     protected override void OnResetProgress(object obj)
     {
+        config_panel.SetSpecialProfile(null);
+        this.profile = SavesManager.Profile;
         state = State.Final;
         QuestLogic();
         EndQuest();
