@@ -62,8 +62,9 @@ public class H_Message : BaseWindow {
     public void Act_Btn_1() {
         Close();
         if (_callback != null) {
-            _callback(0);
+            var callback = _callback;
             _callback = null;
+            callback(0);
         }
         else if (_BtnFunc1 != null) {
             _BtnFunc1();
@@ -73,8 +74,9 @@ public class H_Message : BaseWindow {
     public void Act_Btn_2() {
         Close();
         if (_callback != null) {
-            _callback(1);
+            var callback = _callback;
             _callback = null;
+            callback(1);
         }
         else if (_BtnFunc2 != null) {
             _BtnFunc2();
@@ -84,8 +86,9 @@ public class H_Message : BaseWindow {
     public void Act_Btn_3() {
         Close();
         if (_callback != null) {
-            _callback(2);
+            var callback = _callback;
             _callback = null;
+            callback(2);
         }
         else if (_BtnFunc3 != null) {
             _BtnFunc3();
@@ -304,7 +307,7 @@ public class H_Message : BaseWindow {
 		Action BtnFunc2 = null,
 		Transform extraContent = null)
 	{
-		ShowMessage(MsgText, Btn_1, Btn_2, BtnFunc1, BtnFunc2);
+		ShowMessage(MsgText, Btn_1, Btn_2, BtnFunc1, BtnFunc2, extraContent);
 		singletone.Btns[0].interactable = BtnFunc1 != null;
 		singletone.Btns[1].interactable = BtnFunc2 != null;
         singletone.CheckBtnsInteractable();
