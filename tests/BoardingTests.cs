@@ -305,6 +305,31 @@ public class BoardingTests
         Assert.Equal(new[] { 0, 200, 600, 1200, 3000 }, System.Array.ConvertAll(new[] { 0, 1, 2, 3, 5 }, ExploreLandingArena.GetPointsForWave));
     }
 
+    // Between the arena's waves the choice window offers the points won so far; taking them goes on to the step that
+    // leaves. The arena's first step as its Prepare sets it.
+    [Fact]
+    public void TakingTheArenaRewardPaysThePointsTheChoiceWindowShows()
+    {
+        if (FreshGame.Outside(this)) return;
+        GameScene.Start();
+        LandTaskCondition choice = new LandTaskCondition { type = LandTaskTypes.ShowMultiChoiceWindow };
+        choice.boolParams.AddRange(new[] { true, true });
+        choice.stringParams.AddRange(new[] { "Arena_Choice", "", "Take", "", "Fight on" });
+        choice.intParams.AddRange(new[] { 1, 1 });
+        CMD arena = new CMD { type = CommandTypes.GoLandingArena, landTasks = new TasksForLandQuests(), param_int_save = 0 };
+        arena.landTasks.conditions.AddRange(new[] { choice, new LandTaskCondition { type = LandTaskTypes.EndWave } });
+        Explore.ArenaAnsver = new NewEvent { ID = "DLC_Town_Arena", EXE = 0 };
+        Explore.ArenaAnsver.SCR.Add(arena);
+        ExploreLandingArena.PointsTotal = 600;            // three waves won
+        new GameObject("LandingQuestLogic").AddComponent<ExploreLandingArena>();
+        StandIn.Frame();
+        Assert.True(H_Message.singletone.IsOpened());
+        int piastres = SavesManager.Profile.piastresAmount.Get();
+        H_Message.singletone.Act_Btn_1();                 // take the reward and leave
+        Assert.Equal(piastres + 600, SavesManager.Profile.piastresAmount.Get());
+        Assert.Empty(GameScene.Exceptions);
+    }
+
     // A land object as a landing scene holds it, woken once its parts are set.
     static T OnLand<T>(System.Action<T> setUp) where T : Component
     {

@@ -332,8 +332,8 @@ public class ExploreLandingArena : ExploreLandingQuest
         {
             Explore.ArenaAnsver.SCR[Explore.ArenaAnsver.EXE].landTasks.nextQuest = cond[condInd].stringParams[1];
         }
-        Explore.ArenaAnsver.SCR[Explore.ArenaAnsver.EXE].param_int_save = cond[condInd].intParams[0];
         GiveReward();
+        Explore.ArenaAnsver.SCR[Explore.ArenaAnsver.EXE].param_int_save = cond[condInd].intParams[0];
         GetRewardChoosen();
         H_input.Hide_Cursor();
         Cursor.lockState = CursorLockMode.Locked;
